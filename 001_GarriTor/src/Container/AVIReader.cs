@@ -1,0 +1,339 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using GarriTor.Helpers;
+
+namespace GarriTor.Container
+{
+	public class AVIReader : GarriTor.IReader
+	{
+		[global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+		[global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Never)]
+		private string filename_;
+
+		[global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+		[global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Never)]
+		private unsafe Reader.AVIReader * reader;
+
+		[global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+		[global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Never)]
+		private global::System.Collections.Generic.List<global::GarriTor.TrackInfo> tracks_;
+
+		[global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+		[global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Never)]
+		private bool m_isDisposed;
+
+		/// <summary>Initializes a new instance of the <see cref="GarriTor.Container.AVIReader" />.</summary>
+		public unsafe AVIReader()
+		{
+			this.m_isDisposed = false;
+			// The native reader is 504 bytes; Close must free it with the same size.
+			Reader.AVIReader* local2 = ((Reader.AVIReader*)(Module1.@new(504U)));
+			bool local3 = false;
+			Reader.AVIReader* local1 = null;
+
+			try
+			{
+				// If the allocation returned null, the reader stays null.
+				if ((local2) != null)
+				{
+					local1 = Module1.cyu(local2);
+				}
+
+				local3 = true;
+			}
+			finally
+			{
+				if (!local3)
+				{
+					Module1.delete(((void *)((Reader.AVIReader*)(local2))), 504U);
+				}
+			}
+
+			this.reader = local1;
+			global::GarriTor.DelegateInvocation.Invoke();
+		}
+
+		private void ReleaseOnce()
+		{
+			if (!(this.m_isDisposed))
+			{
+				this.Close();
+
+				this.m_isDisposed = true;
+			}
+		}
+
+		private void ReleaseNative()
+		{
+			this.Close();
+		}
+
+		/// <summary>Intializes the object with supplied arguments.</summary>
+		/// <param name="stream">The stream.</param>
+		/// <returns>True if initialization is successful else false.</returns>
+		[return: global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)]
+		public virtual bool Init(global::System.IO.Stream stream)
+		{
+			// Stream input is not supported; this always returns false.
+			return false;
+		}
+
+		/// <summary>Returns the next available frame from selected track.</summary>
+		/// <param name="track">Track ID.</param>
+		/// <returns>Valid
+		//  <see cref="GarriTor.MediaBuffer{T}"/> which contains the frame data for the specified track or null if no more frames available.</returns>
+		private unsafe global::GarriTor.MediaBuffer<byte> GetNextFrame(int track)
+		{
+			Network.RawPacket* local1 = Module1.cza(this.reader, track, false);
+
+			if (local1 == (null))
+			{
+				return null;
+			}
+
+			// The native packet is read at fixed byte offsets: length at 8, data pointer at 4, and
+			// two double-precision times in seconds at 48 and 56.
+			byte[] local4 = new byte[*((int*)(((sbyte*)(local1)) + 8))];
+			global::System.TimeSpan local5;
+			global::System.TimeSpan local6;
+			// The data pointer is read as a 32-bit int, so this layout holds only for a 32-bit
+			// process.
+			System.IntPtr local7 = new IntPtr(*((int*)(((sbyte*)(local1)) + 4)));
+			System.Runtime.InteropServices.Marshal.Copy(local7, local4, 0, local4.Length);
+			local6 = global::GarriTor.Helpers.NumberExtensions.SecondsToTimeSpanAccurate(*((double*)(((sbyte*)(local1)) + 56)));
+			local5 = global::GarriTor.Helpers.NumberExtensions.SecondsToTimeSpanAccurate(*((double*)(((sbyte*)(local1)) + 48)));
+			global::GarriTor.MediaBuffer<byte> local8 = new GarriTor.MediaBuffer<byte>(local4, local5, local6);
+			*((sbyte*)(((sbyte*)(local1)) + 42)) = ((sbyte) (1));
+			// The flag at offset 42 is set just before the native packet cleanup runs, and the
+			// packet is then freed as a 104-byte block.
+			Module1.cxv(local1);
+			Module1.delete(((void *)((Network.RawPacket*)(local1))), 104U);
+
+			return local8;
+		}
+
+		/// <summary>Returns the next available frame from selected track.</summary>
+		/// <param name="track">Track.</param>
+		/// <returns>Valid
+		//  <see cref="GarriTor.MediaBuffer{T}"/> which contains the frame data for the specified track or null if no more frames available.</returns>
+		public virtual global::GarriTor.MediaBuffer<byte> GetNextFrame(global::GarriTor.TrackInfo track)
+		{
+			return this.GetNextFrame(track.TrackNumber);
+		}
+
+		/// <summary>Gets the track status.</summary>
+		/// <param name="track">Track ID.</param>
+		/// <returns>
+		///  <see cref="GarriTor.TrackStatus" />.</returns>
+		private unsafe global::GarriTor.TrackStatus GetTrackStatus(int track)
+		{
+			global::GarriTor.TrackStatus local1 = Module1.czb(this.reader, track);
+
+			return local1;
+		}
+
+		/// <summary>Gets the track status.</summary>
+		/// <param name="track">Track.</param>
+		/// <returns>
+		///  <see cref="GarriTor.TrackStatus" />.</returns>
+		public virtual unsafe global::GarriTor.TrackStatus GetTrackStatus(global::GarriTor.TrackInfo track)
+		{
+			Reader.AVIReader* local1 = this.reader;
+			int local2 = track.TrackNumber;
+			global::GarriTor.TrackStatus local3 = Module1.czb(local1, local2);
+
+			return local3;
+		}
+
+		/// <summary>Gets or sets the current position inside the internal stream.</summary>
+		/// <value>
+		///  <see cref="System.TimeSpan" /> value.</value>
+		public virtual unsafe global::System.TimeSpan Position
+		{
+			get
+			{
+				double local1 = Module1.czc(this.reader);
+				global::System.TimeSpan local2 = global::GarriTor.Helpers.NumberExtensions.SecondsToTimeSpanAccurate(local1);
+
+				return local2;
+			}
+			set
+			{
+				Reader.AVIReader* local1 = this.reader;
+				double local2 = value.TotalSeconds;
+				Module1.czd(local1, local2);
+			}
+		}
+
+		/// <summary>Gets or sets the Container Tracks.</summary>
+		/// <value> IList&lt;TrackInfo&gt; reference.</value>
+		public virtual global::System.Collections.Generic.List<global::GarriTor.TrackInfo> Tracks
+		{
+			get
+			{
+				return this.tracks_;
+			}
+			protected set
+			{
+				this.tracks_ = value;
+			}
+		}
+
+		/// <summary>Gets the TrackInfo object.</summary>
+		/// <param name="track">Track ID</param>
+		/// <returns>
+		///  <see cref="GarriTor.TrackInfo" /> object of the specified track.</returns>
+		private global::GarriTor.TrackInfo GetTrack(int track)
+		{
+			// Indexes Tracks by list position and throws if Tracks is null or the index is out of
+			// range.
+			global::GarriTor.TrackInfo local1 = this.Tracks[track];
+
+			return local1;
+		}
+
+		private unsafe void Close()
+		{
+			Reader.AVIReader* local1 = this.reader;
+
+			if (local1 != null)
+			{
+				Module1.cyv(local1);
+				Module1.delete(((void *)((Reader.AVIReader*)(local1))), 504U);
+			}
+
+			this.reader = null;
+		}
+
+		/// <summary>
+		/// Maps native track types onto public codec values; H263 and generic video both map to 20,
+		/// and unknown types fall back to 0, the same as Audio.
+		/// </summary>
+		private global::GarriTor.Codec StreamTrackToCodec(Reader.StreamTrackInfo.StreamTrackType stt)
+		{
+			switch (stt)
+			{
+			case (Reader.StreamTrackInfo.StreamTrackType.Audio):
+			{
+				return ((GarriTor.Codec)(0));
+			}
+
+			case (Reader.StreamTrackInfo.StreamTrackType.AudioCbr):
+			{
+				return ((GarriTor.Codec)(1));
+			}
+
+			case (Reader.StreamTrackInfo.StreamTrackType.AudioVbr):
+			{
+				return ((GarriTor.Codec)(2));
+			}
+
+			case (Reader.StreamTrackInfo.StreamTrackType.Application):
+			{
+				return ((GarriTor.Codec)(3));
+			}
+
+			case (Reader.StreamTrackInfo.StreamTrackType.Control):
+			{
+				return ((GarriTor.Codec)(4));
+			}
+
+			case (Reader.StreamTrackInfo.StreamTrackType.Divx4):
+			{
+				return ((GarriTor.Codec)(5));
+			}
+
+			case (Reader.StreamTrackInfo.StreamTrackType.Divx5):
+			{
+				return ((GarriTor.Codec)(6));
+			}
+
+			case (Reader.StreamTrackInfo.StreamTrackType.Dv):
+			{
+				return ((GarriTor.Codec)(8));
+			}
+
+			case (Reader.StreamTrackInfo.StreamTrackType.Dxn):
+			{
+				return ((GarriTor.Codec)(10));
+			}
+
+			case (Reader.StreamTrackInfo.StreamTrackType.Flv1):
+			{
+				return ((GarriTor.Codec)(11));
+			}
+
+			case (Reader.StreamTrackInfo.StreamTrackType.Flv4):
+			{
+				return ((GarriTor.Codec)(15));
+			}
+
+			case (Reader.StreamTrackInfo.StreamTrackType.H263):
+			{
+				return ((GarriTor.Codec)(20));
+			}
+
+			case (Reader.StreamTrackInfo.StreamTrackType.Video):
+			{
+				return ((GarriTor.Codec)(20));
+			}
+
+			case (Reader.StreamTrackInfo.StreamTrackType.Vp6):
+			{
+				return ((GarriTor.Codec)(21));
+			}
+
+			case (Reader.StreamTrackInfo.StreamTrackType.X264):
+			{
+				return ((GarriTor.Codec)(22));
+			}
+
+			case (Reader.StreamTrackInfo.StreamTrackType.Xvid):
+			{
+				return ((GarriTor.Codec)(23));
+			}
+
+			case (Reader.StreamTrackInfo.StreamTrackType.G7231):
+			{
+				return ((GarriTor.Codec)(48));
+			}
+
+			case (Reader.StreamTrackInfo.StreamTrackType.Mp3):
+			{
+				return ((GarriTor.Codec)(49));
+			}
+
+			case (Reader.StreamTrackInfo.StreamTrackType.WavLaw):
+			{
+				return ((GarriTor.Codec)(50));
+			}
+
+			default:
+			{
+				return ((GarriTor.Codec)(0));
+			}
+			}
+		}
+
+		[global::System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
+		protected virtual void Dispose([global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+		{
+			if (A_0)
+			{
+				this.ReleaseOnce();
+			}
+			else
+			{
+				this.Close();
+			}
+		}
+
+		public void Dispose()
+		{
+			this.Dispose(true);
+			global::System.GC.SuppressFinalize(this);
+		}
+	}
+}

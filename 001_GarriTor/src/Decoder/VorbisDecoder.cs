@@ -1,0 +1,183 @@
+using System;
+using System.Linq;
+using System.Text;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using System.IO;
+using System.Diagnostics;
+
+namespace GarriTor.Decoder
+{
+    public unsafe class VorbisDecoder : AAudioDecoderBase, IDisposable
+    {
+        private AudioDecoderConfiguration configuration;
+
+        // byte[] for the Private Codec Specifc Data for the Header, Comment and CodeBook
+        private MediaBuffer<byte> header;
+        private MediaBuffer<byte> comm;
+        private MediaBuffer<byte> codeBook;
+
+        private global::Decoder.VorbisDecoder* decoder;
+        private Boolean m_isDisposed;
+
+        public VorbisDecoder()
+            : base()
+        {
+            // The native object is allocated first and then constructed in place, so a throw from
+            // the constructor call must free the raw block here or it leaks.
+            global::Decoder.VorbisDecoder* memory = (global::Decoder.VorbisDecoder*)Module1.@new(736u);
+
+            try
+            {
+                // A null allocation leaves decoder null, which DisposeNative tolerates.
+                decoder = memory != null ? Module1.dip(memory) : null;
+            }
+            catch
+            {
+                Module1.delete(memory);
+                throw;
+            }
+
+            DelegateInvocation.Invoke();
+        }
+
+        ~VorbisDecoder()
+        {
+            Dispose(false);
+        }
+
+        private void DisposeManaged()
+        {
+            if (m_isDisposed == false)
+            {
+                DisposeNative();
+
+                // note disposing has been done.
+                m_isDisposed = true;
+            }
+        }
+
+        private unsafe void DisposeNative()
+        {
+            if (decoder != null)
+            {
+                // The native destructor runs before the memory is freed; reversing them would
+                // touch freed memory.
+                Module1.diq(decoder);
+                Module1.delete(decoder);
+            }
+
+            // Clearing the pointer makes a second call a no-op.
+            decoder = null;
+        }
+
+        /// <summary>
+        /// Splits the codec private data into the three Vorbis headers. Returns false when the two
+        /// leading lengths are truncated or exceed the bytes left; the buffer is expected to start
+        /// at offset 0 of its array.
+        /// </summary>
+        Boolean DissectDecoderData(MediaBuffer<byte> inputBuffer)
+        {
+            // The headers are stored using the Xiph "laced" format to save space, which means that the three lengths are stored, then the three headers are concatenated. The two first lengths are sent before in usual format.
+            // The two the first values are bytes. If they are greater than 255, then 255 is added and subtracted from the final value. Repeat until value is not 255.
+            // As an example: 00 04 ff 02 47
+            // This means 00 is a byte and should be ignored. 04 is the length of the first packet, 255 + 2 = 257 is the length of the second and 47 the length of the third (until the end).
+
+            MemoryStream stream;
+            Int32 lengthHeader;
+            Int32 lengthComment;
+            Int32 lengthCodeBook;
+
+            stream = new MemoryStream(inputBuffer.Buffer.Array, 0, inputBuffer.Buffer.Count);
+
+            stream.ReadByte();// ignore the first byte.
+
+            lengthHeader = GetXiphLength(stream);
+            lengthComment = GetXiphLength(stream);
+
+            // The sum is taken in Int64 so two large lengths cannot overflow and pass the check.
+            if (lengthHeader < 0 || lengthComment < 0 ||
+                (Int64)lengthHeader + (Int64)lengthComment > stream.Length - stream.Position)
+            {
+                stream.Close();
+                return false;
+            }
+
+            // The codebook takes whatever remains. With 100 bytes, a 4 byte prefix and lengths 30
+            // and 20, it is 100 - 20 - 30 - 4 = 46.
+            lengthCodeBook = (Int32)inputBuffer.Buffer.Count - lengthComment - lengthHeader - ((int)stream.Position);
+
+            // Read here
+            header = ReadXiphBuffer(stream, lengthHeader);
+            comm = ReadXiphBuffer(stream, lengthComment);
+            codeBook = ReadXiphBuffer(stream, lengthCodeBook);
+
+            stream.Close();
+
+            return true;
+        }
+
+        /// <summary>
+        /// Reads one laced length: every 0xFF byte adds 255 and reading continues, the first byte
+        /// below 255 ends it. For ff ff 10 the result is 255 + 255 + 16 = 526. Returns -1 if the
+        /// stream ends first.
+        /// </summary>
+        Int32 GetXiphLength(MemoryStream stream)
+        {
+            Int32 returnValue;
+            Int32 _return = 0;
+
+            returnValue = stream.ReadByte();
+
+            if (returnValue == 0xFF)
+            {
+
+                do
+                {
+                    _return = returnValue + _return;
+                    returnValue = stream.ReadByte();
+                }
+                while (returnValue == 0xFF);
+            }
+
+            if (returnValue < 0)
+            {
+                return -1;
+            }
+
+            return _return + returnValue;
+        }
+
+        /// <summary>
+        /// A short read only trips the assert in debug builds; in release the tail of the array
+        /// stays zero.
+        /// </summary>
+        MediaBuffer<byte> ReadXiphBuffer(MemoryStream stream, Int32 length)
+        {
+            Byte[] _return = new Byte[length];
+
+            Boolean readed = length == stream.Read(_return, 0, length);
+
+            Debug.Assert(readed);
+
+            return new MediaBuffer<byte>(_return);
+        }
+
+        [HandleProcessCorruptedStateExceptions]
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)]bool disposing)
+        {
+            // Only the disposing path sets m_isDisposed; the finalizer path releases native memory
+            // without it, which DisposeNative allows because it nulls the pointer.
+            if (disposing)
+                DisposeManaged();
+            else
+                DisposeNative();
+        }
+
+        public sealed override void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}

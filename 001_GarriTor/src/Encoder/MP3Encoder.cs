@@ -1,0 +1,155 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Text;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using GarriTor.Helpers;
+
+namespace GarriTor.Encoder
+{
+    public unsafe partial class MP3Encoder : AAudioEncoderBase, IDisposable
+    {
+        private global::Encoder.MPEGAEncoder* encoder;
+        private Boolean m_isDisposed;
+
+        public MP3Encoder()
+            : base()
+        {
+            m_isDisposed = false;
+
+            // The 448 byte size must match the size passed to delete in the catch.
+            global::Encoder.MPEGAEncoder* memory = (global::Encoder.MPEGAEncoder*)Module1.@new(448u);
+
+            try
+            {
+                encoder = memory != null ? Module1.dcv(memory) : null;
+            }
+            catch
+            {
+                Module1.delete(memory, 448u);
+                throw;
+            }
+
+            DelegateInvocation.Invoke();
+            base.Codec = Codec.AudioCodecMP3;
+        }
+
+        ~MP3Encoder()
+        {
+            Dispose(false);
+        }
+
+        private void DisposeManaged()
+        {
+            if (m_isDisposed == false)
+            {
+                DisposeNative();
+
+                // note disposing has been done.
+                m_isDisposed = true;
+            }
+        }
+
+        /// <summary>
+        /// Feeds one input buffer and drains every packet the native encoder yields into
+        /// OutputQueue. Returns Error when the first call produces no packet, otherwise Success.
+        /// </summary>
+        public  override CodecOperationStatus Transform(MediaBuffer<byte> inputBuffer)
+        {
+            stopWatch.Restart();
+
+            Byte[] temp;
+            UInt32 _length;
+            global::Network.RawPacket* nPacket;
+            MediaBuffer<byte> _outputBuffer;
+            CodecOperationStatus _status;
+            TimeSpan dSum;
+            TimeSpan pts;
+            TimeSpan dur;
+            IntPtr _data;
+
+            global::Encoder.MPEGAEncoder* _processor;
+
+            // The input stays pinned until after the drain loop because the native call reads
+            // through this pointer.
+            Byte* code = (Byte*)inputBuffer.Buffer.Pin().ToPointer();
+
+            _status = CodecOperationStatus.Error;
+
+            _processor = encoder;
+            _length = (UInt32)(inputBuffer.Buffer.Count);
+
+            nPacket = Module1.ddh(_processor, code, _length);
+
+            if (nPacket != null)
+            {
+                _status = CodecOperationStatus.Success;
+
+                do
+                {
+                    temp = new Byte[nPacket->_length];
+
+                    // The native pointer goes through Int32, which suits only a 32 bit process.
+                    _data = new IntPtr((Int32)nPacket->_data);
+
+                    Marshal.Copy(_data, temp, 0, temp.Length);
+
+                    // Native duration and timestamp are in seconds.
+                    dur = ((Double)nPacket->_duration).SecondsToTimeSpanAccurate();
+                    pts = ((Double)nPacket->_pts).SecondsToTimeSpanAccurate();
+
+                    _outputBuffer = new MediaBuffer<byte>(temp, pts, dur);
+
+                    _outputBuffer.IsKeyFrame = true;// audio frames are all key frames.
+
+                    // The packet is copied out before it is destroyed and freed with its 104 byte
+                    // size.
+                    Module1.cxv(nPacket);
+                    Module1.delete(nPacket, 104u);
+
+                    // The time reported per packet runs from the start of this call, not per
+                    // packet.
+                    dSum = stopWatch.Elapsed;
+
+                    _outputBuffer.ProcessingTime = dSum;
+
+                    ((BlockingCollection<MediaBuffer<Byte>>)OutputQueue).Add(_outputBuffer);
+
+                    _processor = encoder;
+                    _length = (UInt32)(inputBuffer.Buffer.Count);
+
+                    // A null input pointer asks for packets still buffered, with no new samples;
+                    // the loop ends when none remain.
+                    nPacket = Module1.ddh(_processor, (Byte*)0, _length);
+                }
+                while (nPacket != null);
+            }
+
+            // Skipped if anything above throws, leaving the buffer pinned.
+            inputBuffer.Buffer.Unpin();
+
+            return _status;
+        }
+
+        public override MediaBuffer<byte> GetDecoderConfigurationInfo()
+        {
+            return null;
+        }
+
+        [HandleProcessCorruptedStateExceptions]
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)]bool disposing)
+        {
+            if (disposing)
+                DisposeManaged();
+            else
+                DisposeNative();
+        }
+
+        public sealed override void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}

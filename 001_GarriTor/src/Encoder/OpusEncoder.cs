@@ -1,0 +1,92 @@
+using System;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using System.Text;
+
+namespace GarriTor.Encoder
+{
+    public unsafe class OpusEncoder : AAudioEncoderBase, IDisposable
+    {
+        private Byte[] privateData;
+        private global::Encoder.OpusEncoderImpl* encoder;
+        private Boolean m_isDisposed;
+
+        /// <summary>
+        /// Constructor for the Opus encoder.
+        /// </summary>
+        public OpusEncoder()
+            : base()
+        {
+            // Constructed in place; a constructor throw frees the raw block.
+            global::Encoder.OpusEncoderImpl* memory = (global::Encoder.OpusEncoderImpl*)Module1.@new(32u);
+
+            try
+            {
+                encoder = memory != null ? Module1.dej(memory) : null;
+            }
+            catch
+            {
+                Module1.delete(memory);
+                throw;
+            }
+
+            m_isDisposed = false;
+            privateData = null;
+
+            DelegateInvocation.Invoke();
+            base.Codec = Codec.AudioCodecOpus;
+        }
+
+        ~OpusEncoder()
+        {
+            Dispose(false);
+        }
+
+        private void DisposeManaged()
+        {
+            if (m_isDisposed == false)
+            {
+                DisposeNative();
+
+                // note disposing has been done.
+                m_isDisposed = true;
+            }
+        }
+
+        private unsafe void DisposeNative()
+        {
+            if (encoder != null)
+            {
+                // Destroy before freeing; the null reset lets disposal run more than once.
+                Module1.dek(encoder);
+                Module1.delete(encoder);
+            }
+
+            encoder = null;
+        }
+
+        /// <summary>
+        /// Always null; privateData is never filled.
+        /// </summary>
+        public override MediaBuffer<byte> GetDecoderConfigurationInfo()
+        {
+            return null;
+        }
+
+        [HandleProcessCorruptedStateExceptions]
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)]bool disposing)
+        {
+            // The finalizer frees native state without setting the disposed flag.
+            if (disposing)
+                DisposeManaged();
+            else
+                DisposeNative();
+        }
+
+        public sealed override void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}

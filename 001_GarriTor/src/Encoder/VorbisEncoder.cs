@@ -1,0 +1,130 @@
+using System;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using System.Text;
+using GarriTor.Container;
+
+namespace GarriTor.Encoder
+{
+    public unsafe class VorbisEncoder : AAudioEncoderBase, IDisposable
+    {
+        private Byte[] privateData;
+        private global::Encoder.VorbisEncoder* encoder;
+        private Boolean m_isDisposed;
+
+        public VorbisEncoder()
+            : base()
+        {
+            // Constructed in place; a constructor throw frees the raw block.
+            global::Encoder.VorbisEncoder* memory = (global::Encoder.VorbisEncoder*)Module1.@new(344u);
+
+            try
+            {
+                encoder = memory != null ? Module1.dit(memory) : null;
+            }
+            catch
+            {
+                Module1.delete(memory);
+                throw;
+            }
+
+            m_isDisposed = false;
+            privateData = null;
+
+            DelegateInvocation.Invoke();
+            base.Codec = Codec.AudioCodecVorbis;
+        }
+
+        ~VorbisEncoder()
+        {
+            Dispose(false);
+        }
+
+        private void DisposeManaged()
+        {
+            if (m_isDisposed == false)
+            {
+                DisposeNative();
+
+                // note disposing has been done.
+                m_isDisposed = true;
+            }
+        }
+
+        private unsafe void DisposeNative()
+        {
+            if (encoder != null)
+            {
+                // Destroy before freeing; the null reset below keeps repeat disposal harmless.
+                Module1.diu(encoder);
+                Module1.delete(encoder);
+            }
+
+            encoder = null;
+        }
+
+        public virtual UInt32 GetUnEncodedBytes()
+        {
+            return 0;
+        }
+
+        /// <summary>
+        /// Built once and cached; later calls return the same bytes. The layout mirrors what
+        /// VorbisDecoder.DissectDecoderData reads: a lead byte, laced header and comment lengths,
+        /// then the three headers, with the codebook length left implied.
+        /// </summary>
+        public unsafe override GarriTor.MediaBuffer<byte> GetDecoderConfigurationInfo()
+        {
+            if (privateData == null)
+            {
+                byte[] buffer;
+
+                // Reads the native encoder's headers, so this must run before disposal.
+                global::Encoder.VorbisCodecPrivate* av = (global::Encoder.VorbisCodecPrivate*)(IntPtr)encoder->v;
+
+                EbmlWriter writer = EbmlWriter.CreateMemoryWriter();
+                // The lead byte is skipped by the decoder, which takes the lengths that follow.
+                writer.WriteByte((byte)0x02);
+
+                // Only two lengths are written; the codebook length is what remains after them.
+                writer.WriteXiphInt(av->HeaderLength);
+                writer.WriteXiphInt(av->CommentLength);
+
+                buffer = new Byte[av->HeaderLength];
+                Marshal.Copy((IntPtr)av->header, buffer, 0, av->HeaderLength);
+                writer.WriteBytes(buffer);
+
+                buffer = new Byte[av->CommentLength];
+                Marshal.Copy((IntPtr)av->comment, buffer, 0, av->CommentLength);
+                writer.WriteBytes(buffer);
+
+                buffer = new Byte[av->CodeBookLength];
+                Marshal.Copy((IntPtr)av->codebook, buffer, 0, av->CodeBookLength);
+                writer.WriteBytes(buffer);
+
+                // The whole memory stream is copied out after rewinding it to the start.
+                privateData = new Byte[writer.BaseStream.Length];
+                writer.BaseStream.Position = 0;
+                Int32 readSize = (Int32)writer.BaseStream.Length;
+                writer.BaseStream.Read(privateData, 0, readSize);
+            }
+
+            return new MediaBuffer<byte>(privateData);
+        }
+
+        [HandleProcessCorruptedStateExceptions]
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)]bool disposing)
+        {
+            if (disposing)
+                DisposeManaged();
+            else
+                DisposeNative();
+        }
+
+        public sealed override void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+
+class RtmpPlayEventArgs
+	: global::System.EventArgs
+{
+	public GarriTor.MediaBuffer<global::System.Byte> Samples;
+	public RtmpPlayEventArgs()
+	{
+	}
+}
+class RtmpPlay
+{
+	EventHandler<RtmpPlayEventArgs> _e;
+	
+	/// <summary>
+	/// Tracks every add and remove call through Interlocked, separately from the delegate list in
+	/// _e.
+	/// </summary>
+	long eventHandlerSubscriberCount;
+	
+	/// <summary>
+	/// Occurs when samples available.
+	/// </summary>
+	public event EventHandler<RtmpPlayEventArgs> OnSamplesAvailable
+	{
+		add
+		{
+			this._e = (EventHandler<RtmpPlayEventArgs>)global::System.Delegate.Combine(this._e, value);
+			global::System.Threading.Interlocked.Increment(ref eventHandlerSubscriberCount);
+		}
+		remove
+		{
+			this._e = (EventHandler<RtmpPlayEventArgs>)global::System.Delegate.Remove(this._e, value);
+			global::System.Threading.Interlocked.Decrement(ref eventHandlerSubscriberCount);
+		}
+	}
+	void raise_OnSamplesAvailable(object sender, RtmpPlayEventArgs e)
+	{
+		// Copying the delegate to a local first means a handler removed after the null check
+		// cannot leave a null delegate to invoke.
+		EventHandler<RtmpPlayEventArgs> handlers = this._e;
+		if (handlers != null)
+		handlers(sender, e);
+	}
+	
+	public RtmpPlay()
+	{
+	}
+}
