@@ -293,9 +293,9 @@ namespace Configurator_2
                         return;
                     }
                 }
-                // Convert.FromHexString throws FormatException on an odd length or a non-hex
-                // character.
-                chekbsum = Convert.FromHexString(str.Trim(':'));
+                // Throws FormatException on an odd length or a non-hex character.
+                var hex = str.Trim(':');
+                chekbsum = hex.Length % 2 == 0 ? System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, hex.Length / 2), k => Convert.ToByte(hex.Substring(k * 2, 2), 16))) : throw new FormatException();
                 // Only data records (type 00) are stored. Other types, such as extended address
                 // records, are skipped, so placement uses only the 16-bit offset.
                 if (chekbsum[3] == 0)
@@ -878,7 +878,7 @@ namespace Configurator_2
             hash[2] = 0x0d;
             port.Write(kada, 0, kada.Length);
             port.Write(hash, 1, 1);
-            port.Write(Convert.ToHexString(hash,0 ,1) );
+            port.Write(hash[0].ToString("X2") );
             port.Write(hash, 2, 1);
             
         }
@@ -893,7 +893,7 @@ namespace Configurator_2
             hash[2] = 0x0d;
             port.Write(kada, 0, kada.Length);
             port.Write(hash, 1, 1);
-            port.Write(Convert.ToHexString(hash,0 ,1) );
+            port.Write(hash[0].ToString("X2") );
             port.Write(hash, 2, 1);
 
         }
@@ -908,7 +908,7 @@ namespace Configurator_2
             hash[2] = 0x0d;
             port.Write(kada, 0, kada.Length);
             port.Write(hash, 1, 1);
-            port.Write(Convert.ToHexString(hash,0 ,1) );
+            port.Write(hash[0].ToString("X2") );
             port.Write(hash, 2, 1);
         }
 
@@ -948,7 +948,7 @@ namespace Configurator_2
             hash[2] = 0x0d;
             port.Write(kada, 0, kada.Length);
             port.Write(hash, 1, 1);
-            port.Write(Convert.ToHexString(hash,0 ,1) );
+            port.Write(hash[0].ToString("X2") );
             port.Write(hash, 2, 1);
         }
 
@@ -962,7 +962,7 @@ namespace Configurator_2
             hash[2] = 0x0d;
             port.Write(kada, 0, kada.Length);
             port.Write(hash, 1, 1);
-            port.Write(Convert.ToHexString(hash,0 ,1) );
+            port.Write(hash[0].ToString("X2") );
             port.Write(hash, 2, 1);
         }
 
@@ -976,7 +976,7 @@ namespace Configurator_2
             hash[2] = 0x0d;
             port.Write(kada, 0, kada.Length);
             port.Write(hash, 1, 1);
-            port.Write(Convert.ToHexString(hash,0 ,1) );
+            port.Write(hash[0].ToString("X2") );
             port.Write(hash, 2, 1);
         }
 
@@ -990,7 +990,7 @@ namespace Configurator_2
             hash[2] = 0x0d;
             port.Write(kada, 0, kada.Length);
             port.Write(hash, 1, 1);
-            port.Write(Convert.ToHexString(hash,0 ,1) );
+            port.Write(hash[0].ToString("X2") );
             port.Write(hash, 2, 1);
         }
 
@@ -1004,7 +1004,7 @@ namespace Configurator_2
             hash[2] = 0x0d;
             port.Write(kada, 0, kada.Length);
             port.Write(hash, 1, 1);
-            port.Write(Convert.ToHexString(hash,0 ,1) );
+            port.Write(hash[0].ToString("X2") );
             port.Write(hash, 2, 1);
         }
 
@@ -1019,7 +1019,7 @@ namespace Configurator_2
             hash[2] = 0x0d;
             port.Write(kada, 0, kada.Length);
             port.Write(hash, 1, 1);
-            port.Write(Convert.ToHexString(hash,0 ,1) );
+            port.Write(hash[0].ToString("X2") );
             port.Write(hash, 2, 1);
         }
 
@@ -1033,7 +1033,7 @@ namespace Configurator_2
             hash[2] = 0x0d;
             port.Write(kada, 0, kada.Length);
             port.Write(hash, 1, 1);
-            port.Write(Convert.ToHexString(hash,0 ,1) );
+            port.Write(hash[0].ToString("X2") );
             port.Write(hash, 2, 1);
         }
 
