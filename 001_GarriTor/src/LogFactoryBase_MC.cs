@@ -25,7 +25,7 @@ namespace GarriTor
             log = Logging.LogProvider.GetLogger(loggerName);
         }
         
-        protected virtual void Debug(string message, params object[] args) 
+        protected internal virtual void Debug(string message, params object[] args) 
         {
             if (log.IsDebugEnabled())
             {
@@ -44,7 +44,7 @@ namespace GarriTor
         /// </summary>
         public LogFactory() : base(typeof(T).Name) { }
 
-        protected override void Debug(string message, params object[] args)
+        protected internal override void Debug(string message, params object[] args)
         {
             if (log.IsDebugEnabled())
             {

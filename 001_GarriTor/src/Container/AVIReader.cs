@@ -80,6 +80,34 @@ namespace GarriTor.Container
 			return false;
 		}
 
+		/// <summary>Initializes the object with the supplied file.</summary>
+		/// <param name="fileName">The AVI file name.</param>
+		/// <returns>True if initialization is successful else false.</returns>
+		[return: global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)]
+		public virtual unsafe bool Init(string fileName)
+		{
+			this.filename_ = fileName;
+
+			if (!Module1.cyw(this.reader, fileName))
+			{
+				return false;
+			}
+
+			this.Tracks = new global::System.Collections.Generic.List<global::GarriTor.TrackInfo>();
+
+			for (int local1 = 0; local1 < Module1.cyx(this.reader); local1++)
+			{
+				Reader.StreamTrackInfo local2 = Module1.cyy(this.reader, local1);
+				this.Tracks.Add(new global::GarriTor.TrackInfo
+				{
+					TrackNumber = local1, Codec = this.StreamTrackToCodec(local2.type), IsVideo = local2.video, Width = local2.width, Height = local2.height,
+					FrameRate = local2.frameRate, Channels = local2.channels, SampleRate = local2.sampleRate, BitsPerSample = local2.bitsPerSample
+				});
+			}
+
+			return true;
+		}
+
 		/// <summary>Returns the next available frame from selected track.</summary>
 		/// <param name="track">Track ID.</param>
 		/// <returns>Valid
@@ -93,21 +121,16 @@ namespace GarriTor.Container
 				return null;
 			}
 
-			// The native packet is read at fixed byte offsets: length at 8, data pointer at 4, and
-			// two double-precision times in seconds at 48 and 56.
-			byte[] local4 = new byte[*((int*)(((sbyte*)(local1)) + 8))];
+			byte[] local4 = new byte[local1->_length];
 			global::System.TimeSpan local5;
 			global::System.TimeSpan local6;
-			// The data pointer is read as a 32-bit int, so this layout holds only for a 32-bit
-			// process.
-			System.IntPtr local7 = new IntPtr(*((int*)(((sbyte*)(local1)) + 4)));
+			System.IntPtr local7 = new IntPtr(local1->_data);
 			System.Runtime.InteropServices.Marshal.Copy(local7, local4, 0, local4.Length);
-			local6 = global::GarriTor.Helpers.NumberExtensions.SecondsToTimeSpanAccurate(*((double*)(((sbyte*)(local1)) + 56)));
-			local5 = global::GarriTor.Helpers.NumberExtensions.SecondsToTimeSpanAccurate(*((double*)(((sbyte*)(local1)) + 48)));
+			local6 = global::GarriTor.Helpers.NumberExtensions.SecondsToTimeSpanAccurate(local1->_duration);
+			local5 = global::GarriTor.Helpers.NumberExtensions.SecondsToTimeSpanAccurate(local1->_pts);
 			global::GarriTor.MediaBuffer<byte> local8 = new GarriTor.MediaBuffer<byte>(local4, local5, local6);
-			*((sbyte*)(((sbyte*)(local1)) + 42)) = ((sbyte) (1));
-			// The flag at offset 42 is set just before the native packet cleanup runs, and the
-			// packet is then freed as a 104-byte block.
+			local8.IsKeyFrame = local1->IsKeyFrame;
+			// The native packet cleanup runs, and the packet is then freed as a 104-byte block.
 			Module1.cxv(local1);
 			Module1.delete(((void *)((Network.RawPacket*)(local1))), 104U);
 

@@ -143,6 +143,31 @@ namespace GarriTor.Container
 			return false;
 		}
 
+		/// <summary>Initializes the writer with supplied file name, creating the file with the added tracks.</summary>
+		/// <param name="fileName">The AVI file name.</param>
+		/// <returns>True if the file is created else False.</returns>
+		[return: global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)]
+		public virtual unsafe bool Init(string fileName)
+		{
+			foreach (global::GarriTor.TrackInfo local1 in this.tempTrackList)
+			{
+				Module1.czi(this.writer, local1);
+			}
+
+			this.isInitialized = Module1.czh(this.writer, fileName);
+
+			return this.isInitialized;
+		}
+
+		/// <summary>Adds a track to be written; tracks are added before Init.</summary>
+		/// <param name="track">
+		//  <see cref="GarriTor.TrackInfo"/>.</param>
+		public virtual void AddTrack(global::GarriTor.TrackInfo track)
+		{
+			GarriTor.Helpers.Precondition.Evaluate(!this.isInitialized, "Tracks must be added before Init.");
+			this.tempTrackList.Add(track);
+		}
+
 		[global::System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
 		protected virtual void Dispose([global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
 		{

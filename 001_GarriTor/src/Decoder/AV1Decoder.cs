@@ -79,6 +79,11 @@ namespace GarriTor.Decoder
 			}
 		}
 
+		public override unsafe GarriTor.CodecOperationStatus Transform(GarriTor.MediaBuffer<byte> inputBuffer)
+		{
+			return this.Transform(((global::Decoder.IBaseVideoDecoder*)(this.pimpl)), inputBuffer);
+		}
+
 		public override GarriTor.VideoFrameType Predict(GarriTor.MediaBuffer<byte> inputBuffer)
 		{
 			// Every input is reported as frame type 1, whatever its content.

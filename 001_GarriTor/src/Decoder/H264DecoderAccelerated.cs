@@ -22,14 +22,14 @@ namespace GarriTor.Decoder
             try
             {
                 DelegateInvocation.Invoke();
-                InternalH264ACC* pimplTemp = (InternalH264ACC*)Module1.@new(4u);
+                InternalH264ACC* pimplTemp = (InternalH264ACC*)Module1.@new((uint)sizeof(InternalH264ACC));
                 pimpl = pimplTemp;
                 // A 160-byte native decoder; if its constructor throws, the raw block is freed and
                 // the error rethrown. A null allocation stores 0.
                 var ptr = (global::Decoder.H264Decoder2*)Module1.@new(160u);
                 try
                 {
-                    *(int*)(pimpl) = ptr != null ? (int)Module1.ConstructH264Decoder2(ptr) : 0;
+                    pimpl->decoder = ptr != null ? Module1.ConstructH264Decoder2(ptr) : null;
                 }
                 catch
                 {

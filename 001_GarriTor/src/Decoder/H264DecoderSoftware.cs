@@ -20,21 +20,21 @@ namespace GarriTor.Decoder
 			m_isDisposed = false;
             try
             {
-                // A 4-byte native holder. It is zeroed before use, so the slot reads 0 until a
-                // decoder is stored in it.
-                InternalH264* pimplTemp = (InternalH264*)Module1.@new(4u);
+                // A native holder for the decoder pointer. It is zeroed before use, so the slot
+                // reads null until a decoder is stored in it.
+                InternalH264* pimplTemp = (InternalH264*)Module1.@new((uint)sizeof(InternalH264));
                 try
                 {
                     if (pimplTemp != null)
                     {
-                        *(int*)(pimplTemp) = 0;
+                        pimplTemp->decoder = null;
                     }
                 }
                 catch
                 {
                     // If zeroing fails, the holder is freed here because pimpl has not taken
                     // ownership yet.
-                    Module1.delete(pimplTemp, 4u);
+                    Module1.delete(pimplTemp, (uint)sizeof(InternalH264));
                     throw;
                 }
                 pimpl = pimplTemp;
@@ -43,7 +43,7 @@ namespace GarriTor.Decoder
                 var ptr = (global::Decoder.H264Decoder*)Module1.@new(160u);
                 try
                 {
-                    *(int*)(pimpl) = ptr != null ? (int)Module1.ConstructH264Decoder(ptr) : 0;
+                    pimpl->decoder = ptr != null ? Module1.ConstructH264Decoder(ptr) : null;
                 }
                 catch
                 {

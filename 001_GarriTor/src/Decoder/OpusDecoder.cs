@@ -60,6 +60,23 @@ namespace GarriTor.Decoder
             decoder = null;
         }
 
+        public override AudioDecoderConfiguration Init(AudioDecoderConfiguration configuration)
+        {
+            this.configuration = configuration;
+            configuration.InitializationStatus = decoder->Init(configuration.Channels, configuration.Samplerate)
+                ? CodecOperationStatus.OK : CodecOperationStatus.INIT_ERROR;
+
+            return configuration;
+        }
+
+        /// <summary>
+        /// Decodes one Opus packet into 16-bit PCM.
+        /// </summary>
+        public override CodecOperationStatus Transform(MediaBuffer<byte> inputBuffer)
+        {
+            return AudioPackets.Drain(inputBuffer, (data, length) => decoder->Decode(data, length), OutputQueue);
+        }
+
         /// <summary>
         /// Passes the native pointer straight through, so it must not be called after disposal.
         /// </summary>

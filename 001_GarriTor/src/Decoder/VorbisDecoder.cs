@@ -72,6 +72,32 @@ namespace GarriTor.Decoder
         }
 
         /// <summary>
+        /// Takes the codec private data (DecoderSpecificData) apart and hands the three headers to the
+        /// engine; INIT_ERROR for truncated data or headers the engine refuses.
+        /// </summary>
+        public override AudioDecoderConfiguration Init(AudioDecoderConfiguration configuration)
+        {
+            this.configuration = configuration;
+            configuration.InitializationStatus = CodecOperationStatus.INIT_ERROR;
+
+            if (DissectDecoderData(configuration.DecoderSpecificData))
+            {
+                fixed (byte* h = header.Buffer.Array, c = comm.Buffer.Array, b = codeBook.Buffer.Array)
+                {
+                    if (decoder->Init(h, (UInt32)header.Buffer.Count, c, (UInt32)comm.Buffer.Count, b, (UInt32)codeBook.Buffer.Count))
+                        configuration.InitializationStatus = CodecOperationStatus.OK;
+                }
+            }
+
+            return configuration;
+        }
+
+        public override CodecOperationStatus Transform(MediaBuffer<byte> inputBuffer)
+        {
+            return AudioPackets.Drain(inputBuffer, (data, length) => decoder->Decode(data, length), OutputQueue);
+        }
+
+        /// <summary>
         /// Splits the codec private data into the three Vorbis headers. Returns false when the two
         /// leading lengths are truncated or exceed the bytes left; the buffer is expected to start
         /// at offset 0 of its array.

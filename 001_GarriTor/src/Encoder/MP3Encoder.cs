@@ -90,8 +90,7 @@ namespace GarriTor.Encoder
                 {
                     temp = new Byte[nPacket->_length];
 
-                    // The native pointer goes through Int32, which suits only a 32 bit process.
-                    _data = new IntPtr((Int32)nPacket->_data);
+                    _data = new IntPtr(nPacket->_data);
 
                     Marshal.Copy(_data, temp, 0, temp.Length);
 

@@ -66,6 +66,29 @@ namespace GarriTor.Encoder
         }
 
         /// <summary>
+        /// Hands the format, application, bitrate and bitrate mode to the engine; INIT_ERROR when the
+        /// engine refuses them (a sample rate Opus does not take).
+        /// </summary>
+        public override AudioEncoderConfiguration Init(AudioEncoderConfiguration configuration)
+        {
+            OpusAudioEncoderConfiguration opus = (OpusAudioEncoderConfiguration)configuration;
+
+            configuration.InitializationStatus = encoder->Init(opus.Channels, opus.Samplerate, opus.BitsPerSample,
+                opus.Application == OpusApplication.OPUS_APPLICATION_VOIP, opus.Bitrate, opus.BitrateMode == BitrateMode.CBR)
+                ? CodecOperationStatus.OK : CodecOperationStatus.INIT_ERROR;
+
+            return configuration;
+        }
+
+        /// <summary>
+        /// Queues one Opus packet for each whole 20 ms of PCM; the rest waits for the next call.
+        /// </summary>
+        public override CodecOperationStatus Transform(MediaBuffer<byte> inputBuffer)
+        {
+            return AudioPackets.Drain(inputBuffer, (data, length) => encoder->Encode(data, length), OutputQueue);
+        }
+
+        /// <summary>
         /// Always null; privateData is never filled.
         /// </summary>
         public override MediaBuffer<byte> GetDecoderConfigurationInfo()

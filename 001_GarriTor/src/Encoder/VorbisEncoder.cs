@@ -63,6 +63,22 @@ namespace GarriTor.Encoder
             encoder = null;
         }
 
+        /// <summary>
+        /// Hands the PCM format to the engine, which builds the three Vorbis headers from it.
+        /// </summary>
+        public override AudioEncoderConfiguration Init(AudioEncoderConfiguration configuration)
+        {
+            configuration.InitializationStatus = encoder->Init(configuration.Channels, configuration.Samplerate, configuration.BitsPerSample)
+                ? CodecOperationStatus.OK : CodecOperationStatus.INIT_ERROR;
+
+            return configuration;
+        }
+
+        public override CodecOperationStatus Transform(MediaBuffer<byte> inputBuffer)
+        {
+            return AudioPackets.Drain(inputBuffer, (data, length) => encoder->Encode(data, length), OutputQueue);
+        }
+
         public virtual UInt32 GetUnEncodedBytes()
         {
             return 0;

@@ -88,7 +88,7 @@ namespace GarriTor.Rtp
 		{
 			unchecked
 			{
-				System.UInt32 ssrc = (System.UInt32)streamConfiguration.Ssrc;
+				System.UInt32 ssrc = (System.UInt32)System.Net.IPAddress.HostToNetworkOrder((int)streamConfiguration.Ssrc); // libsrtp takes it in network byte order
 				return NativeMethods.srtp_remove_stream(pimpl->__impl, ssrc);
 			}
 		}

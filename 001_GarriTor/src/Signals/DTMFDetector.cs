@@ -18,14 +18,14 @@ namespace GarriTor.Signals
     {
         [EditorBrowsable(EditorBrowsableState.Never)]
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private unsafe ToneGenerator* det;
+        private unsafe global::Signals.ToneGenerator* det;
 
         public unsafe DTMFDetector()
 		{
         	// The 40-byte block is released by the catch below if construction throws, so a failed
         	// constructor leaks nothing.
-        	ToneGenerator* allocated = (ToneGenerator*)Module1.@new(40u);
-        	ToneGenerator* constructed;
+        	global::Signals.ToneGenerator* allocated = (global::Signals.ToneGenerator*)Module1.@new(40u);
+        	global::Signals.ToneGenerator* constructed;
 			try
 			{
 				constructed = allocated != null ? allocated->Construct() : null;
@@ -36,7 +36,7 @@ namespace GarriTor.Signals
 				throw;
 			}
 			det = constructed;
-			det->SetType(ToneGenerator.GeneratorTypes.DTMF);
+			det->SetType(global::Signals.ToneGenerator.GeneratorTypes.DTMF);
             GarriTor.DelegateInvocation.Invoke();
 			// Fixes the default sample rate at 0x1f40 until a caller sets SampleFrequency.
 			det->SampleFrequency(0x1f40);
@@ -87,7 +87,7 @@ namespace GarriTor.Signals
         {
         	// The pointer is nulled after release, so a second call from Dispose and the finalizer
         	// finds null and frees nothing twice.
-        	ToneGenerator* __det = det;
+        	global::Signals.ToneGenerator* __det = det;
         	if ((__det) != null)
 			{
 				__det->Dispose();

@@ -19,14 +19,14 @@ namespace GarriTor.Signals
     {
         [EditorBrowsable(EditorBrowsableState.Never)]
         [DebuggerBrowsableAttribute(DebuggerBrowsableState.Never)]
-        private unsafe ToneGenerator* gen;
+        private unsafe global::Signals.ToneGenerator* gen;
 
         public unsafe DTMFGenerator()
 		{
         	// On a throwing native constructor the raw block is freed here and the exception
         	// rethrown, so the field is never left pointing at half-built memory.
-        	ToneGenerator* allocated = (ToneGenerator*)Module1.@new(40u);
-        	ToneGenerator* constructed;
+        	global::Signals.ToneGenerator* allocated = (global::Signals.ToneGenerator*)Module1.@new(40u);
+        	global::Signals.ToneGenerator* constructed;
 			try
 			{
 				constructed = allocated != null ? allocated->Construct() : null;
@@ -37,7 +37,7 @@ namespace GarriTor.Signals
 				throw;
 			}
 			gen = constructed;
-			gen->SetType(ToneGenerator.GeneratorTypes.DTMF);
+			gen->SetType(global::Signals.ToneGenerator.GeneratorTypes.DTMF);
             GarriTor.DelegateInvocation.Invoke();
         }
 
@@ -51,7 +51,7 @@ namespace GarriTor.Signals
 		/// </summary>
 		private unsafe void DisposeImpl()
         {
-            ToneGenerator* __gen = gen;
+            global::Signals.ToneGenerator* __gen = gen;
             if ((__gen) != null)
             {
                 __gen->Dispose();

@@ -133,6 +133,14 @@ namespace GarriTor.Wave
 			// The byte count is halved to give the number of 16-bit samples; for example 320 bytes
 			// give 160 samples, and an odd trailing byte is ignored.
 			local2 = inputBuffer.Buffer.Count / 2;
+			if (!this.isInitialized)
+			{
+				// The IPP state is created on first use and handed the stored levels.
+				this.pALCMem = Module1.ippsALCInitAlloc_G169_16s();
+				this.isInitialized = true;
+				this.TargetLevel = this._targetLevel;
+				this.GainLevel = this._gainLevel;
+			}
 			Module1.ippsALC_G169_16s(((short*)(local5)), local3, local2, this.pALCMem);
 			inputBuffer.Buffer.Unpin();
 			local1.Buffer.Unpin();

@@ -1,0 +1,23 @@
+namespace GarriTor.Decoder
+{
+    internal unsafe partial class H264DecoderSoftware
+    {
+        public override CodecOperationStatus Transform(MediaBuffer<byte> inputBuffer)
+        {
+            return Transform((global::Decoder.IBaseVideoDecoder*)pimpl->decoder, inputBuffer);
+        }
+
+        /// <summary>
+        /// Frees the native decoder and its holder once; a second call finds the holder null.
+        /// </summary>
+        private void DisposeUnmanaged()
+        {
+            if (pimpl != null)
+            {
+                Module1.delete(pimpl->decoder, 160u);
+                Module1.delete(pimpl, (uint)sizeof(InternalH264));
+                pimpl = null;
+            }
+        }
+    }
+}

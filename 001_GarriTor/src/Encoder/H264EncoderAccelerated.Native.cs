@@ -1,0 +1,18 @@
+namespace GarriTor.Encoder
+{
+    internal unsafe partial class H264EncoderAccelerated
+    {
+        /// <summary>
+        /// Frees the native encoder and its engine once; a second call finds it null.
+        /// </summary>
+        private void DisposeUnmanaged()
+        {
+            if (encoder != null)
+            {
+                global::Encoder.IBaseVideoEncoder.Destruct(encoder);
+                Module1.delete(encoder, 104u);
+                encoder = null;
+            }
+        }
+    }
+}

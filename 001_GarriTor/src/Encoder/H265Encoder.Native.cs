@@ -1,0 +1,33 @@
+namespace GarriTor.Encoder
+{
+    public partial class H265Encoder
+    {
+        private static unsafe InternalH265Encoder* newInternalH265Encoder()
+        {
+            return (InternalH265Encoder*)Module1.@new((uint)sizeof(InternalH265Encoder));
+        }
+
+        private static unsafe global::Encoder.H265Encoder* newH265EncoderNative()
+        {
+            return global::Encoder.IBaseVideoEncoder.Construct((global::Encoder.H265Encoder*)Module1.@new((uint)sizeof(global::Encoder.H265Encoder)));
+        }
+
+        /// <summary>
+        /// Frees the native encoder, its engine and the holder once; a second call finds the
+        /// holder null.
+        /// </summary>
+        private unsafe void disposeInternal()
+        {
+            if (impl != null)
+            {
+                if (impl->encoder != null)
+                {
+                    global::Encoder.IBaseVideoEncoder.Destruct(impl->encoder);
+                    Module1.delete(impl->encoder);
+                }
+                Module1.delete(impl);
+                impl = null;
+            }
+        }
+    }
+}

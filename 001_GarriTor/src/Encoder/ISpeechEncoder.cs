@@ -1,0 +1,8 @@
+using System;
+
+namespace GarriTor.Encoder
+{
+    internal interface ISpeechEncoder : IDisposable
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace GarriTor.Rtp
+{
+	/// <summary>
+	/// A Secure RTP session.
+	/// </summary>
+	internal interface ISRtpSession
+	{
+	}
+}
