@@ -29,31 +29,34 @@ namespace Configurator2.Tests
         public Board(string port, string options = "")
         {
             Port = port;
-            var exe = Path.Combine(Path.GetDirectoryName(typeof(Board).Assembly.Location), "Board.exe");
+            var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Board.exe");
             process = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --port {port} --image {Image} {options}")
-                { UseShellExecute = false, RedirectStandardOutput = true });
+                { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
             process.OutputDataReceived += (s, e) => { lock (lines) if (e.Data != null) lines.Add(e.Data); };
+            process.ErrorDataReceived += (s, e) => { lock (lines) if (e.Data != null) lines.Add(e.Data); };
             process.BeginOutputReadLine();
-            Expect(null);
+            process.BeginErrorReadLine();
+            Wait(null);
         }
 
         /// <summary>
         /// Waits for each line in turn among what the board prints; other lines are passed over.
-        /// null stands for its first line.
         /// </summary>
         public void Expect(params string[] expected)
         {
             foreach (var line in expected)
-            {
-                var until = DateTime.Now.AddSeconds(5);
-                while (!Found(line))
-                {
-                    if (DateTime.Now > until)
-                        lock (lines)
-                            throw new TimeoutException($"board never printed \"{line}\"; it printed:\n{string.Join("\n", lines)}");
-                    Thread.Sleep(20);
-                }
-            }
+                Wait(line);
+        }
+
+        /// <summary>
+        /// null stands for any line.
+        /// </summary>
+        void Wait(string line)
+        {
+            for (var until = DateTime.Now.AddSeconds(5); !Found(line); Thread.Sleep(20))
+                if (DateTime.Now > until)
+                    lock (lines)
+                        throw new TimeoutException($"board never printed \"{line}\"; it printed:\n{string.Join("\n", lines)}");
         }
 
         bool Found(string line)
@@ -70,7 +73,8 @@ namespace Configurator2.Tests
 
         public void Dispose()
         {
-            process.Kill();
+            if (!process.HasExited)
+                process.Kill();
             process.WaitForExit();
             File.Delete(Port);
             File.Delete(Image);
