@@ -75,7 +75,7 @@ namespace Board
             address = int.Parse(Option(args, "address", "1"));
             bootId = Option(args, "boot-id", "WCH-BL1");
             blockSize = int.Parse(Option(args, "block", "256"));
-            bootDelay = int.Parse(Option(args, "boot-delay", "50"));
+            bootDelay = int.Parse(Option(args, "boot-delay", "20"));
             imageFile = Option(args, "image", null);
             boot = args.Contains("--boot");
 
@@ -104,6 +104,7 @@ namespace Board
                     if (boot && flashed && (DateTime.Now - lastByte).TotalSeconds > 1)
                     {
                         boot = false;
+                        frame.Clear();
                         Say($"boot loader: application started, image {imageEnd} bytes");
                     }
                     continue;

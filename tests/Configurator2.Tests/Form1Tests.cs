@@ -255,8 +255,8 @@ namespace Configurator2.Tests
         }
 
         [Theory]
-        [InlineData("WCH-BL1", 50, "boot loader S: answered WCH-BL1", "boot loader E: erase up to 0x0800FC00")]
-        [InlineData("STM32BL", 50, "boot loader S: answered STM32BL", "boot loader TE: erase")]
+        [InlineData("WCH-BL1", 20, "boot loader S: answered WCH-BL1", "boot loader E: erase up to 0x0800FC00")]
+        [InlineData("STM32BL", 20, "boot loader S: answered STM32BL", "boot loader TE: erase")]
         [InlineData("STM32BL", 400, "restarting: 1 bytes lost", "boot loader S: answered STM32BL", "boot loader TE: erase")]
         public void UpdateFirmware_FlashesTheFileIntoTheBoard(string bootId, int restart, params string[] start)
         {
