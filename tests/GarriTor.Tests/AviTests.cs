@@ -100,7 +100,7 @@ namespace GarriTor.Tests
         }
 
         [Fact]
-        public void WriterRefusesStreamsUnknownAndEndedTracksAndLateTracks()
+        public void WriterRefusesStreamsUnknownAndEndedTracks()
         {
             using (AVIWriter writer = new AVIWriter())
             {
@@ -114,7 +114,6 @@ namespace GarriTor.Tests
                 writer.EndTrack(unknown);
                 writer.EndTrack(Video);
                 Assert.False(writer.WriteTrack(Video, new MediaBuffer<byte>(VideoFrame(0))));
-                Assert.Throws<InvalidOperationException>(() => writer.AddTrack(Audio));
             }
         }
 

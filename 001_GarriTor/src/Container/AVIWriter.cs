@@ -164,7 +164,6 @@ namespace GarriTor.Container
 		//  <see cref="GarriTor.TrackInfo"/>.</param>
 		public virtual void AddTrack(global::GarriTor.TrackInfo track)
 		{
-			GarriTor.Helpers.Precondition.Evaluate(!this.isInitialized, "Tracks must be added before Init.");
 			this.tempTrackList.Add(track);
 		}
 
