@@ -30,12 +30,10 @@ namespace GarriTor
     public enum OpusApplication
     {
         OPUS_APPLICATION_VOIP,
-        OPUS_APPLICATION_AUDIO,
     }
 
     public enum BitrateMode
     {
-        VBR,
         CBR,
     }
 }

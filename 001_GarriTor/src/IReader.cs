@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 
 namespace GarriTor
 {
@@ -11,15 +9,6 @@ namespace GarriTor
     /// </summary>
     public interface IReader : IDisposable
     {
-        bool Init(Stream stream);
-
-        List<TrackInfo> Tracks { get; }
-
-        MediaBuffer<byte> GetNextFrame(TrackInfo track);
-
-        TrackStatus GetTrackStatus(TrackInfo track);
-
-        TimeSpan Position { get; set; }
     }
 
     /// <summary>
@@ -27,10 +16,5 @@ namespace GarriTor
     /// </summary>
     public interface IWriter : IDisposable
     {
-        bool Init(Stream stream);
-
-        bool WriteTrack(TrackInfo track, MediaBuffer<byte> inputBuffer);
-
-        void EndTrack(TrackInfo track);
     }
 }

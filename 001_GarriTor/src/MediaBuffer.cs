@@ -46,11 +46,6 @@ namespace GarriTor
 
         public TimeSpan EndTime { get; set; }
 
-        public TimeSpan Duration
-        {
-            get { return EndTime - StartTime; }
-        }
-
         /// <summary>
         /// Time spent producing this buffer.
         /// </summary>

@@ -36,21 +36,15 @@ namespace GarriTor
             get { return Array[Offset + index]; }
         }
 
-        /// <summary>
-        /// Pins the array; a second Pin before Unpin keeps the same pin.
-        /// </summary>
         public IntPtr Pin()
         {
-            if (!handle.IsAllocated)
-                handle = GCHandle.Alloc(Array, GCHandleType.Pinned);
-
+            handle = GCHandle.Alloc(Array, GCHandleType.Pinned);
             return Marshal.UnsafeAddrOfPinnedArrayElement(Array, Offset);
         }
 
         public void Unpin()
         {
-            if (handle.IsAllocated)
-                handle.Free();
+            handle.Free();
         }
     }
 }

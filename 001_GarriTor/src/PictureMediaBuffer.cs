@@ -47,13 +47,11 @@ namespace GarriTor
 
         /// <summary>
         /// A new picture of the kind T, sized for width by height pixels: 4 bytes a pixel for
-        /// Rgb32, 1.5 for Nv12, 3 for the others.
+        /// Rgb32, 3 for the others.
         /// </summary>
         public static T CreateFromTemplate<T>(int width, int height) where T : PictureMediaBuffer
         {
-            int sizeBytes = typeof(T) == typeof(Rgb32PictureMediaBuffer) ? width * height * 4
-                : typeof(T) == typeof(Nv12PictureMediaBuffer) ? width * height * 3 / 2
-                : width * height * 3;
+            int sizeBytes = typeof(T) == typeof(Rgb32PictureMediaBuffer) ? width * height * 4 : width * height * 3;
 
             var result = (T)Activator.CreateInstance(typeof(T), sizeBytes);
             result.Width = width;

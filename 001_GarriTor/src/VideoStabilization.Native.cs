@@ -7,12 +7,9 @@ namespace GarriTor
         /// </summary>
         private unsafe void DisposeNativeObjects()
         {
-            if (stabilizer != null)
-                NativeHeap.Delete(stabilizer, 24);
-            if (inputColorConverter != null)
-                NativeHeap.Delete(inputColorConverter, 44);
-            if (outputColorConverter != null)
-                NativeHeap.Delete(outputColorConverter, 44);
+            NativeHeap.Delete(stabilizer, 24);
+            NativeHeap.Delete(inputColorConverter, 44);
+            NativeHeap.Delete(outputColorConverter, 44);
             stabilizer = null;
             inputColorConverter = outputColorConverter = null;
         }

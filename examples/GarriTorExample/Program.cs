@@ -126,7 +126,7 @@ namespace GarriTorExample
                 Console.WriteLine("AVI:       {0} bytes, {1} tracks, video {2}x{3} at {4} fps: {5} frames, last at {6} ms, frames equal: {7}",
                     new FileInfo(path).Length, reader.Tracks.Count, track.Width, track.Height, track.FrameRate, count, last.StartTime.TotalMilliseconds, same);
                 Console.WriteLine("           audio {0} Hz: {1} bytes lasting {2} ms, equal: {3}",
-                    reader.Tracks[1].SampleRate, sound.Buffer.Count, sound.Duration.TotalMilliseconds, sound.Buffer.Array.SequenceEqual(digits));
+                    reader.Tracks[1].SampleRate, sound.Buffer.Count, (sound.EndTime - sound.StartTime).TotalMilliseconds, sound.Buffer.Array.SequenceEqual(digits));
             }
             File.Delete(path);
 
@@ -145,8 +145,8 @@ namespace GarriTorExample
                 int protectedSize = packet.ToOffsetBuffer().Count;
                 bool hidden = !packet.Payload.Take(160).SequenceEqual(digits.Take(160));
                 SRtpStatusCode unprotect = receiver.UnProtect(ref packet);
-                Console.WriteLine("SRTP:      {0} bytes protected ({1}) to {2} bytes, payload hidden: {3}; unprotected ({4}) seq {5} ssrc 0x{6:X}, equal: {7}",
-                    rtp.Length, protect, protectedSize, hidden, unprotect, packet.SequenceNumber, packet.Ssrc, packet.ToOffsetBuffer().Array.SequenceEqual(rtp));
+                Console.WriteLine("SRTP:      {0} bytes protected ({1}) to {2} bytes, payload hidden: {3}; unprotected ({4}), equal: {5}",
+                    rtp.Length, protect, protectedSize, hidden, unprotect, packet.ToOffsetBuffer().Array.SequenceEqual(rtp));
             }
             return 0;
         }

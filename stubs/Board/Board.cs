@@ -5,12 +5,11 @@
 // understood and what it changed, and keeps the flashed image.
 //
 //   mono Board.exe [--port /dev/ttyUSB0] [--version 2.1.05M] [--cfg1 N] [--cfg2 N] [--cfg3 N]
-//       [--cfg4 N] [--group N] [--number N] [--direction N] [--address N] [--boot-id WCH-BL1]
-//       [--block N] [--boot-delay MS] [--image FILE] [--boot]
+//       [--cfg4 N] [--boot-id WCH-BL1] [--boot-delay MS] [--image FILE] [--boot]
 //
-// --group/--number are its РИПАС address, --direction its ЭЛСИСТАР direction, --address its КБМ
-// address. --boot-id is the boot loader's seven-character answer to 'S', --block its block size,
-// --boot-delay the time it takes to restart into the boot loader (bytes sent meanwhile are lost),
+// Its РИПАС group and number, ЭЛСИСТАР direction and КБМ address start at 1. --boot-id is the
+// boot loader's seven-character answer to 'S' (its block size is 256), --boot-delay the time it
+// takes to restart into the boot loader (bytes sent meanwhile are lost),
 // --image the file it writes the flashed image to, --boot starts it in the boot loader (a board
 // whose update failed). Ctrl+C removes the link.
 using System;
@@ -49,7 +48,7 @@ namespace Board
         static int master;
         static string version;
         static byte[] cfg = { 0x3F, 0x02, 0x7A, 0xAA };
-        static int group, number, direction, address, blockSize, bootDelay;
+        static int group = 1, number = 1, direction = 1, address = 1, blockSize = 256, bootDelay;
         static string bootId, imageFile;
         static readonly List<byte> frame = new List<byte>();
         static bool boot, synced, flashed;
@@ -69,12 +68,7 @@ namespace Board
             version = Option(args, "version", "2.1.05M");
             for (var i = 0; i < 4; i++)
                 cfg[i] = byte.Parse(Option(args, "cfg" + (i + 1), cfg[i].ToString()));
-            group = int.Parse(Option(args, "group", "1"));
-            number = int.Parse(Option(args, "number", "1"));
-            direction = int.Parse(Option(args, "direction", "1"));
-            address = int.Parse(Option(args, "address", "1"));
             bootId = Option(args, "boot-id", "WCH-BL1");
-            blockSize = int.Parse(Option(args, "block", "256"));
             bootDelay = int.Parse(Option(args, "boot-delay", "20"));
             imageFile = Option(args, "image", null);
             boot = args.Contains("--boot");

@@ -21,7 +21,7 @@ internal static unsafe partial class Module1
         NativeHandle.Free(ref p->engine);
     }
 
-    // Opens a file; false when it is missing or not RIFF AVI.
+    // Opens a file; false when it is not RIFF AVI.
     public static bool cyw(Reader.AVIReader* p, string fileName) => NativeHandle.Get<Reader.AVIReaderEngine>(p->engine).Open(fileName);
 
     // Number of tracks and the header of one track.
@@ -137,8 +137,6 @@ namespace Reader
 
         public bool Open(string fileName)
         {
-            if (!File.Exists(fileName))
-                return false;
             file = new BinaryReader(File.OpenRead(fileName));
             string riff = Id();
             file.ReadUInt32();
@@ -206,9 +204,7 @@ namespace Reader
         // An idx1 entry: "nnxx" names stream nn; the offset counts from the movi FourCC to the chunk header.
         private void AddFrame(string ckid, uint flags, uint offset, uint size)
         {
-            if (!int.TryParse(ckid.Substring(0, 2), out int n) || n >= Tracks.Count)
-                return;
-            Track t = Tracks[n];
+            Track t = Tracks[int.Parse(ckid.Substring(0, 2))];
             double units = t.SampleSize == 0 ? 1 : size / t.SampleSize;
             t.Frames.Add(new Frame { Offset = movi + offset + 8, Size = (int)size, Key = (flags & 0x10) != 0,
                 Pts = t.Units * t.Scale / t.Rate, Duration = units * t.Scale / t.Rate });

@@ -8,8 +8,7 @@ internal unsafe struct InternalFaceDetection
     /// <summary>Frees the detector, which FaceDetector allocated with Module1.@new.</summary>
     public void Dispose()
     {
-        if (detector != null)
-            Module1.delete(detector, 4u);
+        Module1.delete(detector, 4u);
         detector = null;
     }
 }
@@ -62,8 +61,7 @@ internal static unsafe partial class NativeMethods
     /// <summary>Frees the tracker, which ObjectTracker allocated with NativeMethods.New.</summary>
     public static void InternalObjectTrackerDestructor(InternalObjectTracker* p)
     {
-        if (p->__impl != null)
-            Delete(p->__impl, 4u);
+        Delete(p->__impl, 4u);
         p->__impl = null;
     }
 }

@@ -23,8 +23,7 @@ internal static unsafe class NativeBlock
 
     public static void Free(void* p)
     {
-        if (p != null)
-            Marshal.FreeHGlobal(new IntPtr(p));
+        Marshal.FreeHGlobal(new IntPtr(p));
     }
 }
 

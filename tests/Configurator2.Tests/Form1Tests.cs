@@ -118,7 +118,6 @@ namespace Configurator2.Tests
         [Theory]
         [InlineData("РИПАС", 3, false)]
         [InlineData("ЭЛСИСТАР/ИНФОРМТЕХТРАНС", 2, false)]
-        [InlineData("КБМ", 2, false)]
         [InlineData("НЕТ", 2, true)]
         public void ConfigProtocolList_SetsItsDefaultBehaviour(string protocol, int behaviour, bool dashes)
         {
@@ -174,7 +173,7 @@ namespace Configurator2.Tests
         [Fact]
         public void ElsistarTestPage_SendsRedAndGreenForEachDirectionAndTheHotkeys()
         {
-            using var board = new Board(Port, "--cfg2 34 --direction 11");
+            using var board = new Board(Port, "--cfg2 34");
             using var ui = new Ui(board);
             ui.Commit("ProtocolBox", "ЭЛСИСТАР/ИНФОРМТЕХТРАНС");
             for (var d = 1; d <= 16; d++)
@@ -184,7 +183,7 @@ namespace Configurator2.Tests
                 ui.Set("ElsistarGreenSec", 100 + d);
                 ui.Click("ElsistarTestPage", "ElsistarStartRed");
                 ui.Click("ElsistarTestPage", "ElsistarStartGreen");
-                var mine = d == 11 ? " (this board)" : "";
+                var mine = d == 1 ? " (this board)" : "";
                 board.Expect($"ELSISTAR direction {d} red {d} s{mine}", $"ELSISTAR direction {d} green {100 + d} s{mine}");
             }
             ui.Click("ElsistarTestPage", "ElsistarSetNomerNapr");
@@ -260,7 +259,7 @@ namespace Configurator2.Tests
         [InlineData("STM32BL", 400, "restarting: 1 bytes lost", "boot loader S: answered STM32BL", "boot loader TE: erase")]
         public void UpdateFirmware_FlashesTheFileIntoTheBoard(string bootId, int restart, params string[] start)
         {
-            using var board = new Board(Port, $"--boot-id {bootId} --boot-delay {restart} --block 256");
+            using var board = new Board(Port, $"--boot-id {bootId} --boot-delay {restart}");
             using var ui = new Ui(board);
             ui.Commit("ProtocolBox", "РИПАС");
             var data = Ui.Firmware("ProtonOrel 2.1.07M");

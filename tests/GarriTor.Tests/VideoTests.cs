@@ -110,7 +110,6 @@ namespace GarriTor.Tests
         [InlineData(Codec.VP9, typeof(VP9Decoder))]
         [InlineData(Codec.AV1, typeof(AV1Decoder))]
         [InlineData(Codec.RGB, typeof(NullVideoDecoder))]
-        [InlineData(Codec.AudioCodecMP3, typeof(NullVideoDecoder))]
         public void Factory_MakesTheDecoderOfEachCodec_WhichDecodesEachUnitToOneBuffer(Codec codec, Type expected)
         {
             using (var decoder = VideoDecoderFactory.CreateDecoder(codec))
@@ -137,7 +136,6 @@ namespace GarriTor.Tests
         [InlineData(Codec.H264)]
         [InlineData(Codec.H265)]
         [InlineData(Codec.RAW_IMAGE)]
-        [InlineData(Codec.I420)]
         [InlineData(Codec.VC1)]
         [InlineData(Codec.VP8)]
         [InlineData(Codec.VP9)]

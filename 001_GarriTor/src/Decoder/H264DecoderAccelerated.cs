@@ -25,7 +25,7 @@ namespace GarriTor.Decoder
                 InternalH264ACC* pimplTemp = (InternalH264ACC*)Module1.@new((uint)sizeof(InternalH264ACC));
                 pimpl = pimplTemp;
                 // A 160-byte native decoder; if its constructor throws, the raw block is freed and
-                // the error rethrown. A null allocation stores 0.
+                // the error rethrown. A null allocation stores null.
                 var ptr = (global::Decoder.H264Decoder2*)Module1.@new(160u);
                 try
                 {

@@ -18,11 +18,5 @@ namespace GarriTor.Decoder
     /// </summary>
     public struct SpeechDecoderCodecSpecificValue
     {
-        public SpeechDecoderCodecSpecificValue(int value)
-        {
-            Value = value;
-        }
-
-        public int Value { get; private set; }
     }
 }

@@ -7,14 +7,5 @@ namespace GarriTor.Encoder
     /// </summary>
     public interface IAudioEncoderBase : IDisposable
     {
-        Codec Codec { get; }
-
-        AudioEncoderConfiguration Init(AudioEncoderConfiguration configuration);
-
-        CodecOperationStatus Transform(MediaBuffer<byte> inputBuffer);
-
-        MediaBufferCollection<MediaBuffer<byte>> OutputQueue { get; }
-
-        MediaBuffer<byte> GetDecoderConfigurationInfo();
     }
 }

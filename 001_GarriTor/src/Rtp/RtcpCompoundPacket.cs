@@ -8,10 +8,8 @@ namespace GarriTor.Rtp
 	/// </summary>
 	public class RtcpCompoundPacket
 	{
-		/// <summary>
-		/// Gets the RTCP packets, each with its header.
-		/// </summary>
-		public List<byte[]> Packets { get; } = new List<byte[]>();
+		// The RTCP packets, each with its header.
+		readonly List<byte[]> packets = new List<byte[]>();
 		
 		/// <summary>
 		/// Splits the data from <paramref name="read"/> on by the length fields of the packet headers and adds the packets.
@@ -28,7 +26,7 @@ namespace GarriTor.Rtp
 				int length = left < 4 ? left : Math.Min((data[read + 2] << 8 | data[read + 3]) + 1 << 2, left);
 				byte[] packet = new byte[length];
 				Buffer.BlockCopy(data, (int)read, packet, 0, length);
-				Packets.Add(packet);
+				packets.Add(packet);
 				read += (uint)length;
 			}
 		}
@@ -39,7 +37,7 @@ namespace GarriTor.Rtp
 		public OffsetBuffer<byte> ToOffsetBuffer()
 		{
 			List<byte> data = new List<byte>();
-			foreach (byte[] packet in Packets)
+			foreach (byte[] packet in packets)
 			{
 				data.AddRange(packet);
 			}

@@ -27,26 +27,6 @@ namespace GarriTor.Rtp
 		}
 		
 		/// <summary>
-		/// Gets the payload type.
-		/// </summary>
-		public int PayloadType => header[1] & 0x7F;
-		
-		/// <summary>
-		/// Gets the sequence number.
-		/// </summary>
-		public ushort SequenceNumber => (ushort)(header[2] << 8 | header[3]);
-		
-		/// <summary>
-		/// Gets the timestamp.
-		/// </summary>
-		public uint Timestamp => (uint)(header[4] << 24 | header[5] << 16 | header[6] << 8 | header[7]);
-		
-		/// <summary>
-		/// Gets the synchronization source.
-		/// </summary>
-		public uint Ssrc => (uint)(header[8] << 24 | header[9] << 16 | header[10] << 8 | header[11]);
-		
-		/// <summary>
 		/// Gets the payload (with any padding; behind SRTP, the encrypted payload and the trailer).
 		/// </summary>
 		public byte[] Payload { get; }

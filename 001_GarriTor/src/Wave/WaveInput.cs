@@ -385,7 +385,7 @@ namespace GarriTor.Wave
 
         /// <summary>
         /// Copies one packet into managed memory, then hands the buffer back to the device and
-        /// frees the packet wrapper; null when no packet is queued.
+        /// frees the 8-byte packet wrapper; null when no packet is queued.
         /// </summary>
         unsafe private byte[] GetNextDataRaw()
         {
@@ -398,7 +398,7 @@ namespace GarriTor.Wave
             IntPtr p = new IntPtr(f->buffer);
             Marshal.Copy(p, data, 0, data.Length);
             win->RelesasePacket(f->buffer);
-            NativeHeap.Delete(f, sizeof(Audio.FramePacket));
+            NativeHeap.Delete(f, 8);
 
             return data;
         }
@@ -437,7 +437,7 @@ namespace GarriTor.Wave
                     continue;
                 r->AddData(f->buffer, (uint)f->bytesRecorded);
                 win->RelesasePacket(f->buffer);
-                NativeHeap.Delete(f, sizeof(Audio.FramePacket));
+                NativeHeap.Delete(f, 8);
             }
 
             uint length = (uint)r->length;

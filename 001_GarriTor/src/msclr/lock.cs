@@ -10,7 +10,7 @@ namespace msclr
     /// </summary>
     internal sealed class @lock : IDisposable
     {
-        private object syncRoot;
+        private readonly object syncRoot;
 
         public @lock(object syncRoot)
         {
@@ -20,11 +20,7 @@ namespace msclr
 
         public void Dispose()
         {
-            if (syncRoot != null)
-            {
-                Monitor.Exit(syncRoot);
-                syncRoot = null;
-            }
+            Monitor.Exit(syncRoot);
         }
     }
 }
