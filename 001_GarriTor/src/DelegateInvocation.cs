@@ -5,23 +5,12 @@ namespace GarriTor
     #pragma warning disable 1591
 
     /// <summary>
-    /// A hook the library calls as each of its objects starts work; it runs the delegate
-    /// registered with it, if any.
+    /// The library calls this as each of its objects starts work; here it does nothing.
     /// </summary>
     public static class DelegateInvocation
     {
-        private static Action hook;
-
-        public static void Register(Action action)
-        {
-            hook = action;
-        }
-
         public static void Invoke()
         {
-            Action local = hook;
-            if (local != null)
-                local();
         }
     }
 }

@@ -295,7 +295,11 @@ namespace Configurator_2
                 }
                 // Throws FormatException on an odd length or a non-hex character.
                 var hex = str.Trim(':');
-                chekbsum = hex.Length % 2 == 0 ? System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, hex.Length / 2), k => Convert.ToByte(hex.Substring(k * 2, 2), 16))) : throw new FormatException();
+                if (hex.Length % 2 != 0)
+                    throw new FormatException();
+                chekbsum = new byte[hex.Length / 2];
+                for (int k = 0; k < chekbsum.Length; k++)
+                    chekbsum[k] = Convert.ToByte(hex.Substring(k * 2, 2), 16);
                 // Only data records (type 00) are stored. Other types, such as extended address
                 // records, are skipped, so placement uses only the 16-bit offset.
                 if (chekbsum[3] == 0)

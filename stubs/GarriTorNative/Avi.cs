@@ -138,6 +138,8 @@ namespace Reader
         public bool Open(string fileName)
         {
             file = new BinaryReader(File.OpenRead(fileName));
+            if (file.BaseStream.Length < 12)
+                return false;
             string riff = Id();
             file.ReadUInt32();
             if (riff != "RIFF" || Id() != "AVI ")

@@ -121,8 +121,9 @@ namespace GarriTor.Tests
             {
                 Assert.False(reader.Init(new MemoryStream()));
                 File.WriteAllText(path + ".txt", "RIFF....WAVEfmt ");
-                try { Assert.False(reader.Init(path + ".txt")); }
-                finally { File.Delete(path + ".txt"); }
+                File.WriteAllText(path + ".short", "RIF");
+                try { Assert.False(reader.Init(path + ".txt")); Assert.False(reader.Init(path + ".short")); }
+                finally { File.Delete(path + ".txt"); File.Delete(path + ".short"); }
             }
 
             using (AVIReader reader = new AVIReader())

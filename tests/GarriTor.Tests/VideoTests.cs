@@ -24,8 +24,8 @@ namespace GarriTor.Tests
         }
 
         [Theory]
-        [InlineData(new byte[] { 0, 0, 0x80, 0, 2, 9 }, VideoFrameType.Header)]
-        [InlineData(new byte[] { 7, 0, 0, 0x83, 0, 0xFD, 9 }, VideoFrameType.Inter)]
+        [InlineData(new byte[] { 0, 0, 0x80, 0x02, 0x08, 9 }, VideoFrameType.Header)]
+        [InlineData(new byte[] { 7, 0, 0, 0x80, 0x06, 0x0A, 9 }, VideoFrameType.Inter)]
         [InlineData(new byte[] { 0, 0, 0x7F, 0, 2, 9 }, VideoFrameType.None)]
         [InlineData(new byte[] { 0, 0, 0x80, 0 }, VideoFrameType.None)]
         public void H263_PredictsFromThePictureStartCode(byte[] data, VideoFrameType expected)
@@ -79,7 +79,7 @@ namespace GarriTor.Tests
             using (var h263 = new H263Decoder())
             using (var h264 = new H264DecoderSoftware())
             {
-                Assert.Equal(VideoFrameType.Header, h263.Predict(Unit(At(20, 0, 0, 0x80, 0, 2))));
+                Assert.Equal(VideoFrameType.Inter, h263.Predict(Unit(At(20, 0, 0, 0x80, 0, 2))));
                 Assert.Equal(VideoFrameType.None, h263.Predict(Unit(At(21, 0, 0, 0x80, 0, 2))));
                 Assert.Equal(VideoFrameType.IFrame, h264.Predict(Unit(At(20, 0, 0, 1, 0x65, 9))));
                 Assert.Equal(VideoFrameType.None, h264.Predict(Unit(At(21, 0, 0, 1, 0x65, 9))));

@@ -86,19 +86,19 @@ namespace GarriTor.Decoder
 				// buffer.
 				if (((inputBuffer.Buffer[startIndex] == 0) && ((inputBuffer.Buffer[startIndex + 1]) == 0) && ((sbyte)(inputBuffer.Buffer[startIndex + 2] & 128)) != 0))
                 {
-                    // Bit 1 set gives Header, bit 1 clear gives Inter; buffers of 4 bytes or fewer
-                    // always give None.
+                    // PTYPE bit 9, the picture coding type: set (INTER) gives Inter, clear (INTRA)
+                    // gives Header; buffers of 4 bytes or fewer always give None.
                     int pictureType = (int)((sbyte)(inputBuffer.Buffer[startIndex + 4] & 2));
                     if ((pictureType != 0))
 					{
 						if (pictureType == 2)
-							return VideoFrameType.Header;
+							return VideoFrameType.Inter;
 						else
 							return VideoFrameType.None;
 					}
                     else
                     {
-                        return VideoFrameType.Inter;
+                        return VideoFrameType.Header;
                     }
                 }
             }
