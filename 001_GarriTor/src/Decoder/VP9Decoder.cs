@@ -1,46 +1,9 @@
-using System;
-
 namespace GarriTor.Decoder
 {
     /// <summary>
-    /// VP9 decoder over the native VP8/VP9 engine, which takes one frame per Transform.
+    /// VP9 decoder over the same native VP8/VP9 engine as VP8Decoder, which takes one frame per Transform.
     /// </summary>
-    public class VP9Decoder : AVideoDecoderBase
+    public class VP9Decoder : VP8Decoder
     {
-        private unsafe global::Decoder.VP8Decoder* decoder;
-
-        public unsafe VP9Decoder()
-        {
-            decoder = global::Decoder.VP8Decoder.Construct((global::Decoder.VP8Decoder*)NativeHeap.New(sizeof(global::Decoder.VP8Decoder)));
-        }
-
-        ~VP9Decoder()
-        {
-            Dispose(false);
-        }
-
-        public override unsafe CodecOperationStatus Transform(MediaBuffer<byte> inputBuffer)
-        {
-            return Transform((global::Decoder.IBaseVideoDecoder*)decoder, inputBuffer);
-        }
-
-        protected virtual unsafe void Dispose(bool disposing)
-        {
-            if (decoder != null)
-            {
-                NativeHeap.Delete(decoder);
-                decoder = null;
-            }
-            if (disposing)
-            {
-                base.Dispose();
-            }
-        }
-
-        public sealed override void Dispose()
-        {
-            Dispose(true);
-            GC.SuppressFinalize(this);
-        }
     }
 }
