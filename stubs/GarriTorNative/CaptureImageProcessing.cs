@@ -61,7 +61,7 @@ internal static unsafe partial class NativeMethods
     /// <summary>Frees the tracker, which ObjectTracker allocated with NativeMethods.New.</summary>
     public static void InternalObjectTrackerDestructor(InternalObjectTracker* p)
     {
-        Delete(p->__impl, 4u);
+        Delete(p->__impl, (uint)sizeof(ImageProcessing.ObjectTrackingNative));
         p->__impl = null;
     }
 }

@@ -20,8 +20,10 @@ namespace GarriTor.Tests
 
         static byte[] Bytes(MediaBuffer<byte> b) { return b.Buffer.Array.Skip(b.Buffer.Offset).Take(b.Buffer.Count).ToArray(); }
 
-        [Fact]
-        public void WaveInputDeliversTheFileAsTimedPcmPacedByTheFormat()
+        [Theory]
+        [InlineData(16)]
+        [InlineData(8)]
+        public void WaveInputDeliversTheFileAsTimedPcmPacedByTheFormat(int bits)
         {
             byte[] pcm = Enumerable.Range(0, 3200).Select(i => (byte)(i * 7)).ToArray();
             string file = Path.GetTempFileName();
@@ -34,9 +36,10 @@ namespace GarriTor.Tests
                     List<AudioDeviceInfo> devices = input.Devices;
                     Assert.Equal(new[] { uint.MaxValue, 0u }, devices.Select(d => d.Index));
                     input.SampleRate = 8000;
-                    Assert.Equal(320, input.SetTransferBufferSizeMilliseconds(20));
+                    input.BitsPerSample = bits;
+                    Assert.Equal(20 * bits, input.SetTransferBufferSizeMilliseconds(20));
                     Assert.True(input.OpenDevice());
-                    Assert.Equal(new[] { 1, 16, 8000, 320 }, new[] { input.Channels, input.BitsPerSample, input.SampleRate, input.TransferBufferSize });
+                    Assert.Equal(new[] { 1, bits, 8000, 20 * bits }, new[] { input.Channels, input.BitsPerSample, input.SampleRate, input.TransferBufferSize });
 
                     var clock = Stopwatch.StartNew();
                     input.Start();
@@ -48,11 +51,11 @@ namespace GarriTor.Tests
                     input.CloseDevice();
 
                     Assert.Equal(pcm, buffers.SelectMany(Bytes));
-                    Assert.True(clock.ElapsedMilliseconds >= 200, "10 buffers of 20 ms came in " + clock.ElapsedMilliseconds + " ms");
+                    Assert.True(clock.ElapsedMilliseconds >= 200, buffers.Count + " buffers of 20 ms came in " + clock.ElapsedMilliseconds + " ms");
                     for (int i = 0; i < buffers.Count; i++)
                     {
                         var audio = Assert.IsType<AudioMediaBuffer>(buffers[i]);
-                        Assert.Equal(new[] { 1, 16, 8000 }, new[] { audio.Channels, audio.BitsPerSample, audio.Samplerate });
+                        Assert.Equal(new[] { 1, bits, 8000 }, new[] { audio.Channels, audio.BitsPerSample, audio.Samplerate });
                         Assert.Equal(TimeSpan.FromMilliseconds(20 * i), audio.StartTime);
                         Assert.Equal(TimeSpan.FromMilliseconds(20 * (i + 1)), audio.EndTime);
                     }
@@ -186,6 +189,17 @@ namespace GarriTor.Tests
                 Assert.Equal(new object[] { PictureFormat.Argb, 4, 2, 16, 32 }, new object[] { argb.Format, argb.Width, argb.Height, argb.Stride, argb.Buffer.Count });
                 using (Bitmap back = argb.ArgbToBitmap())
                     AssertSamePixels(source, back, source.GetPixel(0, 0).A);
+            }
+        }
+
+        [Fact]
+        public void BitmapsOfAWidthWithPaddedRowsConvertRowByRow()
+        {
+            using (var source = new Bitmap(5, 2, PixelFormat.Format24bppRgb))
+            {
+                source.SetPixel(0, 1, Color.FromArgb(1, 2, 3));
+                Assert.Equal(new byte[] { 3, 2, 1 }, Bytes(source.BitmapToRgb24()).Skip(15).Take(3));
+                Assert.Equal(new byte[] { 3, 2, 1, 255 }, Bytes(source.BitmapToRgb32()).Skip(20).Take(4));
             }
         }
 

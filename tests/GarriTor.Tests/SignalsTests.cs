@@ -151,6 +151,12 @@ namespace GarriTor.Tests
                 var inplace = new MediaBuffer<byte>(Pcm(noise));
                 reduction.AttenuateInplace(inplace);
                 Assert.Equal(new string('N', 10), reduction.Metric.NoiseLine);
+
+                // 20 samples of a longer array: the last chunk is 4 samples, and what follows is left alone.
+                byte[] longer = Pcm(noise);
+                reduction.AttenuateInplace(new MediaBuffer<byte>(new OffsetBuffer<byte>(longer, 0, 40)));
+                Assert.Equal("NN", reduction.Metric.NoiseLine);
+                Assert.Equal(Pcm(noise).Skip(40), longer.Skip(40));
             }
         }
 

@@ -220,6 +220,9 @@ namespace GarriTor.Tests
                 var other = new VideoEncoderConfiguration();
                 Assert.Same(other, encoder.Init(other));
                 Assert.Equal(CodecOperationStatus.InvalidParameters, other.InitializationStatus);
+                var noMode = new H264VideoEncoderConfiguration { Mode = (H264EncoderMode)2 };
+                Assert.Same(noMode, encoder.Init(noMode));
+                Assert.Equal(CodecOperationStatus.InvalidParameters, noMode.InitializationStatus);
                 Assert.Null(encoder.Engine);
 
                 Assert.Equal(OK, encoder.Init(new H264VideoEncoderConfiguration { Mode = H264EncoderMode.Accelerated }).InitializationStatus);

@@ -63,6 +63,12 @@ namespace GarriTor.Decoder
         {
             base.Init(configuration);
 
+            // A decoder from an earlier Init is released before the new one replaces it.
+            if (decoder != null)
+            {
+                decoder.Dispose();
+            }
+
             // Hardware decoding is used only with an H.264 configuration that asks for it, on
             // Vista or later, and not on a server edition; every other case falls back to
             // software.

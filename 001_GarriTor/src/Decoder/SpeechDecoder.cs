@@ -101,10 +101,6 @@ namespace GarriTor.Decoder
             // A second call fails here even with the same codec.
             Precondition.Evaluate(!isCodecSet, "The codec can only be set once.");
 
-            // sdCodec is assigned before the switch, so an unsupported codec is still stored
-            // although the call throws and isCodecSet stays false.
-            sdCodec = codec;
-
             switch (codec)
             {
                 case Codec.SpeechCodecAMR:
@@ -178,7 +174,8 @@ namespace GarriTor.Decoder
             }
 
             // Set last, so a throw from the default case leaves the decoder free to take another
-            // codec.
+            // codec and GetCodec does not report the rejected one.
+            sdCodec = codec;
             isCodecSet = true;
         }
 

@@ -94,6 +94,14 @@ namespace GarriTor.Encoder
                 }
             }
 
+            // Any other mode has no engine, and is marked InvalidParameters like a configuration
+            // that is not H.264.
+            if (encoder == null)
+            {
+                configuration.InitializationStatus = CodecOperationStatus.InvalidParameters;
+                return configuration;
+            }
+
             // The status comes from the engine's Init, which receives the caller's configuration.
             return encoder.Init(configuration);
         }

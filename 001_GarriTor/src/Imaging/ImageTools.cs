@@ -152,7 +152,7 @@ namespace GarriTor.Imaging
 
                 outputBuffer.Width = inputBuffer.Width;
                 outputBuffer.Height = inputBuffer.Height;
-                // Stride is set to width * 3, so the byte copy below assumes tightly packed rows.
+                // Stride is set to width * 3: the output rows are tightly packed.
                 outputBuffer.Stride = inputBuffer.Width * 3;
                 outputBuffer.Format = PictureFormat.Rgb24;
 
@@ -164,11 +164,12 @@ namespace GarriTor.Imaging
                     bmpData = inputBuffer.LockBits(boundaries, System.Drawing.Imaging.ImageLockMode.ReadWrite, pixelFormat);
                     var ptrFirstPixel = bmpData.Scan0;
 
-                    // Copies as many bytes as the output buffer holds, reading the bitmap from
-                    // Scan0 as one block.
-                    var length = outputBuffer.Buffer.Count;
+                    // Copies the bitmap row by row, as its rows are padded to bmpData.Stride bytes
+                    // while the output rows are width * 3.
+                    var length = outputBuffer.Stride;
                     var array = outputBuffer.Buffer.Array;
-                    System.Runtime.InteropServices.Marshal.Copy(ptrFirstPixel, array, 0, length);
+                    for (var y = 0; y < h; y++)
+                        System.Runtime.InteropServices.Marshal.Copy(ptrFirstPixel + y * bmpData.Stride, array, y * length, length);
                 }
 
                 inputBuffer.UnlockBits(bmpData);
@@ -287,9 +288,11 @@ namespace GarriTor.Imaging
                         bmpData = inputBuffer.LockBits(boundaries, System.Drawing.Imaging.ImageLockMode.ReadWrite, pixelFormat);
                         var ptrFirstPixel = bmpData.Scan0;
 
-                        var length = tempRgb24.Buffer.Count;
+                        // Row by row, as the bitmap's rows are padded to bmpData.Stride bytes.
+                        var length = tempRgb24.Stride;
                         var array = tempRgb24.Buffer.Array;
-                        System.Runtime.InteropServices.Marshal.Copy(ptrFirstPixel, array, 0, length);
+                        for (var y = 0; y < height; y++)
+                            System.Runtime.InteropServices.Marshal.Copy(ptrFirstPixel + y * bmpData.Stride, array, y * length, length);
                         inputBuffer.UnlockBits(bmpData);
                     }
 

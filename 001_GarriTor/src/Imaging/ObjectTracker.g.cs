@@ -27,26 +27,26 @@ namespace GarriTor.Imaging
 		public ObjectTracker()
 		{
 			this.m_isDisposed = false;
-			InternalObjectTracker* tracker = (InternalObjectTracker*)NativeMethods.New(4u);
+			InternalObjectTracker* tracker = (InternalObjectTracker*)NativeMethods.New((uint)sizeof(InternalObjectTracker));
 			try
 			{
 				if (tracker != null)
 				{
-					ImageProcessing.ObjectTrackingNative* native = (ImageProcessing.ObjectTrackingNative*)NativeMethods.New(4u);
+					ImageProcessing.ObjectTrackingNative* native = (ImageProcessing.ObjectTrackingNative*)NativeMethods.New((uint)sizeof(ImageProcessing.ObjectTrackingNative));
 					try
 					{
 						tracker->__impl = native != null ? NativeMethods.ObjectTrackingNativeConstructor(native) : null;
 					}
 					catch
 					{
-						NativeMethods.Delete(native, 4u);
+						NativeMethods.Delete(native, (uint)sizeof(ImageProcessing.ObjectTrackingNative));
 						throw;
 					}
 				}
 			}
 			catch
 			{
-				NativeMethods.Delete(tracker, 4u);
+				NativeMethods.Delete(tracker, (uint)sizeof(InternalObjectTracker));
 				throw;
 			}
 			this.impl = tracker;
@@ -68,7 +68,7 @@ namespace GarriTor.Imaging
 			if (pObj != null)
 			{
 				NativeMethods.InternalObjectTrackerDestructor(pObj);
-				NativeMethods.Delete(pObj, 4u);
+				NativeMethods.Delete(pObj, (uint)sizeof(InternalObjectTracker));
 			}
 		}
 		#endregion

@@ -111,8 +111,9 @@ namespace GarriTor.Signals
                     uint sampleBufferLength = ((uint)(genSamples->Count));
                     if ((sampleBufferLength == 0))
                     {
-                        // This early return skips the release below, so an empty packet is not
-                        // freed here.
+                        // An empty packet is released as below before null is returned.
+                        genSamples->Dispose();
+                        Module1.delete(genSamples, ((uint)(104u)));
                         return null;
                     }
                     returnValue = new byte[((int)(sampleBufferLength))];

@@ -183,7 +183,7 @@ namespace GarriTor.Wave
 						pInput < pEnd;
 						pInput += 16, pDestination += 16)
 			{
-				this.ChunkedAttenuation(pInput, 16, pDestination);
+				this.ChunkedAttenuation(pInput, (int)Math.Min(16, pEnd - pInput), pDestination);
 			}
 			samples.Buffer.Unpin();
 			result.Buffer.Unpin();
@@ -206,7 +206,7 @@ namespace GarriTor.Wave
 					pCurrent < pEnd;
 					pCurrent += 16)
 			{
-				this.ChunkedAttenuation(pCurrent, 16, pCurrent);
+				this.ChunkedAttenuation(pCurrent, (int)Math.Min(16, pEnd - pCurrent), pCurrent);
 			}
 			samples.Buffer.Unpin();
 		}

@@ -33,8 +33,11 @@ namespace GarriTor.Wave
             }
             remove
             {
-                samplesAvailableHandlers = (EventHandler<WaveInputEventArgs>)System.Delegate.Remove(samplesAvailableHandlers, value);
-                Interlocked.Decrement(ref eventHandlerSubscriberCount);
+                EventHandler<WaveInputEventArgs> before = samplesAvailableHandlers;
+                samplesAvailableHandlers = (EventHandler<WaveInputEventArgs>)System.Delegate.Remove(before, value);
+                // Only a handler that was there is counted off.
+                if (samplesAvailableHandlers != before)
+                    Interlocked.Decrement(ref eventHandlerSubscriberCount);
             }
         }
         EventHandler<WaveInputEventArgs> samplesAvailableHandlers;
@@ -373,12 +376,12 @@ namespace GarriTor.Wave
 
         private static String LookupDeviceNameByGuid(String guid)
         {
-            RegistryKey key = Registry.LocalMachine.OpenSubKey("System\\CurrentControlSet\\Control\\MediaCategories");
-
-            key = key.OpenSubKey(guid);
-
-            if (key != null)
-                return (String)key.GetValue("Name");
+            using (RegistryKey categories = Registry.LocalMachine.OpenSubKey("System\\CurrentControlSet\\Control\\MediaCategories"))
+            using (RegistryKey key = categories.OpenSubKey(guid))
+            {
+                if (key != null)
+                    return (String)key.GetValue("Name");
+            }
 
             return null;
         }
@@ -461,7 +464,7 @@ namespace GarriTor.Wave
 
         /// <summary>
         /// Timestamps come from the running byte total, not the clock. At 44100 Hz mono, 88200
-        /// bytes end at 1 second. The divisor assumes 2 bytes per sample whatever BitsPerSample is.
+        /// bytes end at 1 second; the divisor takes BitsPerSample / 8 bytes per sample.
         /// </summary>
         unsafe private MediaBuffer<byte> GetNextDataTimed()
         {
@@ -479,7 +482,7 @@ namespace GarriTor.Wave
             channels  = (int)win->GetChannels();
             sampleRate  = (int)win->GetSampleRate();
 
-            long dataEncodeTime = retrievedByteCount * TimeSpan.TicksPerSecond / (sampleRate * channels * 2);
+            long dataEncodeTime = retrievedByteCount * TimeSpan.TicksPerSecond / (sampleRate * channels * ((int)win->GetBitsPerSample() / 8));
 
             AudioMediaBuffer mb = new AudioMediaBuffer(data) { BitsPerSample = (int)win->GetBitsPerSample(), Channels = (int)win->GetChannels(), Samplerate = (int)win->GetSampleRate() };
             mb.StartTime = TimeSpan.FromTicks(previousEndTime);
@@ -555,11 +558,12 @@ namespace GarriTor.Wave
         #endregion
 
         /// <summary>
-        /// The device is stopped and freed before the callback thread is joined, and win is set to
+        /// The callback thread is joined before the device is stopped and freed, and win is set to
         /// null so a second Close skips the native part.
         /// </summary>
         private unsafe void Close()
         {
+            this.StopCallBackThread();
             Audio.WaveIn* device = this.win;
             if (device != null)
             {
@@ -572,7 +576,6 @@ namespace GarriTor.Wave
                 }
                 this.win = null;
             }
-            this.StopCallBackThread();
         }
 
         #region Disposer
