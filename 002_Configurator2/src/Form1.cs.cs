@@ -281,7 +281,7 @@ namespace Configurator_2
                     }
                     if (!Result || !Result1)
                     {
-                        MessageBox.Show("Данный файл не предназначен для данного оборудования!"); label18.Text = "Не выбран."; StartUpdate.Enabled = false; return;
+                        MessageBox.Show("Данный файл не предназначен для данного оборудования!"); label18.Text = "Не выбран."; StartUpdate.Enabled = false; sr.Close(); return;
                     }
                     else
                     {
@@ -293,13 +293,17 @@ namespace Configurator_2
                         return;
                     }
                 }
-                // Throws FormatException on an odd length or a non-hex character.
+                // An empty line, an odd length, a character that is not hex, or a record shorter
+                // than its count, address, type, data and checksum mark the file as damaged.
                 var hex = str.Trim(':');
-                if (hex.Length % 2 != 0)
-                    throw new FormatException();
+                var valid = hex.Length > 0 && hex.Length % 2 == 0;
                 chekbsum = new byte[hex.Length / 2];
-                for (int k = 0; k < chekbsum.Length; k++)
-                    chekbsum[k] = Convert.ToByte(hex.Substring(k * 2, 2), 16);
+                for (int k = 0; valid && k < chekbsum.Length; k++)
+                    valid = byte.TryParse(hex.Substring(k * 2, 2), System.Globalization.NumberStyles.AllowHexSpecifier, null, out chekbsum[k]);
+                if (!valid || chekbsum.Length < chekbsum[0] + 5)
+                {
+                    MessageBox.Show("Файл поврежден или имеет не верный формат!"); label18.Text = "Не выбран."; StartUpdate.Enabled = false; sr.Close(); return;
+                }
                 // Only data records (type 00) are stored. Other types, such as extended address
                 // records, are skipped, so placement uses only the 16-bit offset.
                 if (chekbsum[3] == 0)
@@ -308,7 +312,7 @@ namespace Configurator_2
                     // ":02000000AABB99", 02+00+00+00+AA+BB+99 = 0x200.
                     if (Crc(chekbsum) != 0)
                     {
-                        MessageBox.Show("Файл поврежден или имеет не верный формат!"); label18.Text = "Не выбран."; StartUpdate.Enabled = false; return;
+                        MessageBox.Show("Файл поврежден или имеет не верный формат!"); label18.Text = "Не выбран."; StartUpdate.Enabled = false; sr.Close(); return;
                     }
                     var count = chekbsum[0];
                     // Record offset, high byte first. It indexes bin_file1 directly.
@@ -326,6 +330,7 @@ namespace Configurator_2
                     }
                 }
             }
+            sr.Close();
         }
 
         private void Form1_FormClosing(object sender, FormClosingEventArgs e)
@@ -397,6 +402,9 @@ namespace Configurator_2
             // the end of the method.
             port.ReadTimeout = 3000;
             port.WriteTimeout = 3000;
+            // A failed update sets the protocol's line settings back, as the pages stay shown.
+            var baudRate = port.BaudRate;
+            var parity = port.Parity;
             var firmware_update_ok = false;
             try
             {
@@ -509,6 +517,7 @@ namespace Configurator_2
             {
                 MessageBox.Show("Сбой обновления!\nОшибка порта!");
                 BeginInvoke((MethodInvoker)(() => { UpdateProgress.Visible = false; UpdateLabel.Visible = false; }));
+                port.BaudRate = baudRate; port.Parity = parity; port.ReadTimeout = 1000; port.WriteTimeout = 1000;
                 return;
             }
             if (firmware_update_ok) // ----Обновление ПО устройства без перезагрузки--------
@@ -516,7 +525,7 @@ namespace Configurator_2
                 try
                 {
                     // This pass repeats the sequence with an 80 ms pause. It does not inspect the
-                    // 'S' reply, always sends "TE", and counts addresses from zero.
+                    // 'S' reply and always sends "TE"; like the first pass it starts at addrinit.
                     var age = 0;
                     var count = new byte[256];
                     var firstkada = "svc reset".ToCharArray();
@@ -557,7 +566,7 @@ namespace Configurator_2
 
                     BeginInvoke((MethodInvoker)(() => { UpdateProgress.Value = 0; UpdateProgress.Maximum = (int)(addr); UpdateProgress.Visible = true; UpdateLabel.Visible = true; }));
 
-                    for (var adress = 0x00; adress < addr; adress += age)
+                    for (var adress = (int)addrinit; adress < addr; adress += age)
                     {
                         count[0] = 0x42;
                         if ((adress + age) >= addr) age = (int)(addr - adress);
@@ -585,11 +594,12 @@ namespace Configurator_2
                 }
                 catch (TimeoutException)
                 {
-                    // A second timeout ends the update. The method returns before the 1000 ms
-                    // timeouts are restored.
+                    // A second timeout ends the update, with the protocol's speed, parity and 1000 ms
+                    // timeouts set back.
                     firmware_update_ok = true;
                     MessageBox.Show("Сбой обновления!\nУстройство не отвечает!");
                     BeginInvoke((MethodInvoker)(() => { UpdateProgress.Visible = false; UpdateLabel.Visible = false; }));
+                    port.BaudRate = baudRate; port.Parity = parity; port.ReadTimeout = 1000; port.WriteTimeout = 1000;
                     return;
 
                 }
@@ -597,6 +607,7 @@ namespace Configurator_2
                 {
                     MessageBox.Show("Сбой обновления!\nОшибка порта!");
                     BeginInvoke((MethodInvoker)(() => { UpdateProgress.Visible = false; UpdateLabel.Visible = false; }));
+                    port.BaudRate = baudRate; port.Parity = parity; port.ReadTimeout = 1000; port.WriteTimeout = 1000;
                     return;
                 }
             }
@@ -607,11 +618,17 @@ namespace Configurator_2
         }
         
         /// <summary>
-        /// A separate thread keeps the window responding during the upload.
+        /// A separate thread keeps the window responding during the upload; the pages are disabled
+        /// until it ends, so no other exchange shares the port with it.
         /// </summary>
         private void StartUpdate_Click(object sender, EventArgs e)
         {
-            System.Threading.Thread firmware_update = new System.Threading.Thread(Update_firmware);
+            tabControl1.Enabled = false;
+            System.Threading.Thread firmware_update = new System.Threading.Thread(() =>
+            {
+                try { Update_firmware(); }
+                finally { BeginInvoke((MethodInvoker)(() => { tabControl1.Enabled = true; })); }
+            });
             firmware_update.Start();
         }
 
@@ -1346,11 +1363,11 @@ namespace Configurator_2
             if (soft_version[0] == '2')
             {
                 // Each nibble is 0..15 and is clamped to 10. The three brightness controls have a
-                // minimum of 1, while the volume control accepts 0.
-                if ((tmp3 & 0x0f) > 10) YarkostRed.Value = 10; else YarkostRed.Value = (decimal)(tmp3 & 0x0f);
-                if (((tmp3 >> 4) & 0x0f) > 10) YarkostGreen.Value = 10; else YarkostGreen.Value = (decimal)((tmp3 >> 4) & 0x0f);
+                // minimum of 1, so a brightness of 0 is shown as 1, while the volume control accepts 0.
+                if ((tmp3 & 0x0f) > 10) YarkostRed.Value = 10; else YarkostRed.Value = (decimal)Math.Max(1, tmp3 & 0x0f);
+                if (((tmp3 >> 4) & 0x0f) > 10) YarkostGreen.Value = 10; else YarkostGreen.Value = (decimal)Math.Max(1, (tmp3 >> 4) & 0x0f);
                 if ((tmp4 & 0x0f) > 10) UrovenZvuka.Value = 10; else UrovenZvuka.Value = (decimal)(tmp4 & 0x0f);
-                if (((tmp4 >> 4) & 0x0f) > 10) YarkostYellow.Value = 10; else YarkostYellow.Value = (decimal)((tmp4 >> 4) & 0x0f);
+                if (((tmp4 >> 4) & 0x0f) > 10) YarkostYellow.Value = 10; else YarkostYellow.Value = (decimal)Math.Max(1, (tmp4 >> 4) & 0x0f);
             }
 
         }

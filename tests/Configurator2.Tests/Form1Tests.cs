@@ -1,6 +1,8 @@
+using System;
 using System.IO;
 using System.IO.Ports;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -80,11 +82,12 @@ namespace Configurator2.Tests
         }
 
         [Theory]
-        [InlineData("2.1.05M", 7, 3, 10, 5, "svc cfg3: answered 0x37", "svc cfg4: answered 0x5C")]
-        [InlineData("1.2.05P", 10, 10, 10, 10)]
-        public void ReadConfig_FillsTheBoxesListsAndLevels(string version, int red, int green, int volume, int yellow, params string[] lines)
+        [InlineData("2.1.05M", 55, 92, 7, 3, 10, 5, "svc cfg3: answered 0x37", "svc cfg4: answered 0x5C")]
+        [InlineData("2.1.05M", 48, 5, 1, 3, 5, 1, "svc cfg3: answered 0x30", "svc cfg4: answered 0x05")]
+        [InlineData("1.2.05P", 55, 92, 10, 10, 10, 10)]
+        public void ReadConfig_FillsTheBoxesListsAndLevels(string version, int cfg3, int cfg4, int red, int green, int volume, int yellow, params string[] lines)
         {
-            using var board = new Board(Port, $"--version {version} --cfg1 165 --cfg2 67 --cfg3 55 --cfg4 92");
+            using var board = new Board(Port, $"--version {version} --cfg1 165 --cfg2 67 --cfg3 {cfg3} --cfg4 {cfg4}");
             using var ui = new Ui(board);
             ui.Commit("ProtocolBox", "КБМ");
             Assert.Equal(new[] { "Конфигурация прочитана." }, ui.Click("ConfigPage", "ReadConfig", 1));
@@ -254,17 +257,38 @@ namespace Configurator2.Tests
         }
 
         [Theory]
-        [InlineData("WCH-BL1", 20, "boot loader S: answered WCH-BL1", "boot loader E: erase up to 0x0800FC00")]
-        [InlineData("STM32BL", 20, "boot loader S: answered STM32BL", "boot loader TE: erase")]
-        [InlineData("STM32BL", 400, "restarting: 1 bytes lost", "boot loader S: answered STM32BL", "boot loader TE: erase")]
-        public void UpdateFirmware_FlashesTheFileIntoTheBoard(string bootId, int restart, params string[] start)
+        [InlineData(":10000000ZZ")]
+        [InlineData(":0100000001FE ")]
+        [InlineData(":0400000001FB")]
+        public void ChooseFirmware_RefusesADamagedLineAndForgetsTheFileChosenBefore(string line)
+        {
+            using var board = new Board(Port);
+            using var ui = new Ui(board);
+            ui.Commit("ProtocolBox", "РИПАС");
+            var data = Ui.Firmware("ProtonOrel 2.1.07M");
+            Assert.Equal(new[] { "Файл успешно прочитан." }, ui.ChooseFile(Ui.Hex(data)));
+            var file = Ui.Hex(data);
+            File.WriteAllText(file, File.ReadAllText(file).Replace(":00000001FF", line + "\n:00000001FF"));
+            Assert.Equal(new[] { "Файл поврежден или имеет не верный формат!" }, ui.ChooseFile(file));
+            Assert.False(ui.Get<Button>("StartUpdate").Enabled);
+            Assert.Equal("Не выбран.", ui.Get<Label>("label18").Text);
+        }
+
+        [Theory]
+        [InlineData("WCH-BL1", 20, 0, "boot loader S: answered WCH-BL1", "boot loader E: erase up to 0x0800FC00")]
+        [InlineData("STM32BL", 20, 0, "boot loader S: answered STM32BL", "boot loader TE: erase")]
+        [InlineData("STM32BL", 400, 0, "restarting: 1 bytes lost", "boot loader S: answered STM32BL", "boot loader TE: erase")]
+        [InlineData("STM32BL", 400, 0x100, "restarting: 1 bytes lost", "boot loader S: answered STM32BL", "boot loader TE: erase")]
+        public void UpdateFirmware_FlashesTheFileIntoTheBoard(string bootId, int restart, int offset, params string[] start)
         {
             using var board = new Board(Port, $"--boot-id {bootId} --boot-delay {restart}");
             using var ui = new Ui(board);
             ui.Commit("ProtocolBox", "РИПАС");
             var data = Ui.Firmware("ProtonOrel 2.1.07M");
-            ui.ChooseFile(Ui.Hex(data));
-            Assert.Equal(new[] { "ПО обновлено." }, ui.Click("UpdatePage", "StartUpdate", 1));
+            ui.ChooseFile(Ui.Hex(data, start: offset));
+            Assert.Empty(ui.Click("UpdatePage", "StartUpdate"));
+            Assert.Throws<InvalidOperationException>(() => ui.Click("UpdatePage", "StartUpdate"));
+            Assert.Equal(new[] { "ПО обновлено." }, ui.Do(() => { }, 1));
             board.Expect(new[] { $"svc reset: boot loader in {restart} ms" }.Concat(start).Concat(new[]
             {
                 "boot loader e: flash erased", "boot loader A: address 0x0000", "boot loader b: block size 256",
@@ -273,9 +297,10 @@ namespace Configurator2.Tests
             }).ToArray());
             Assert.Equal(data, File.ReadAllBytes(board.Image));
             ui.Do(() => { });
-            Assert.Equal(data.Length, ui.Get<ProgressBar>("UpdateProgress").Maximum);
+            Assert.Equal(offset + data.Length, ui.Get<ProgressBar>("UpdateProgress").Maximum);
             Assert.False(ui.Get<ProgressBar>("UpdateProgress").Visible);
             Assert.Equal(new[] { "communicationPage" }, ui.Pages);
+            Assert.True(SpinWait.SpinUntil(() => ui.Get<TabControl>("tabControl1").Enabled, 5000));
         }
     }
 }

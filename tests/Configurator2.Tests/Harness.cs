@@ -213,15 +213,15 @@ namespace Configurator2.Tests
         }
 
         /// <summary>
-        /// Intel HEX file of data at offset 0 after an extended address record, in 16-byte
+        /// Intel HEX file of data at offset start after an extended address record, in 16-byte
         /// records; the sixth record's checksum is off by one when corrupt.
         /// </summary>
-        public static string Hex(byte[] data, bool corrupt = false)
+        public static string Hex(byte[] data, bool corrupt = false, int start = 0)
         {
             var text = new StringBuilder(":020000040800F2\n");
             for (var at = 0; at < data.Length; at += 16)
             {
-                var record = new byte[] { 16, (byte)(at >> 8), (byte)at, 0 }.Concat(data.Skip(at).Take(16)).ToList();
+                var record = new byte[] { 16, (byte)((start + at) >> 8), (byte)(start + at), 0 }.Concat(data.Skip(at).Take(16)).ToList();
                 record.Add((byte)(0 - record.Sum(b => b) + (corrupt && at == 0x50 ? 1 : 0)));
                 text.Append(':').Append(string.Concat(record.Select(b => b.ToString("X2")))).Append('\n');
             }
