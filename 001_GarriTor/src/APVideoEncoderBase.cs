@@ -41,8 +41,8 @@ namespace GarriTor
             System.Runtime.InteropServices.Marshal.Copy(new IntPtr(packet->_data), frame, 0, frame.Length);
             var output = new MediaBuffer<byte>(frame).CopyMetaDataFrom(inputBuffer);
             output.IsKeyFrame = packet->IsKeyFrame;
-            Module1.cxv(packet);
-            Module1.delete(packet, 104u);
+            NativeMethods.RawPacketDestructor(packet);
+            NativeMethods.Delete(packet, 104u);
             LastEncodedFrameType = output.IsKeyFrame ? VideoFrameType.IFrame : VideoFrameType.PredictedFrame;
             OutputQueue.Add(output);
             return APVideoEncoderBaseHelper.ConvertStatusToManaged(status);

@@ -68,8 +68,8 @@ namespace GarriTor
 
             var picture = new byte[packet->_length];
             System.Runtime.InteropServices.Marshal.Copy(new IntPtr(packet->_data), picture, 0, picture.Length);
-            Module1.cxv(packet);
-            Module1.delete(packet, 104u);
+            NativeMethods.RawPacketDestructor(packet);
+            NativeMethods.Delete(packet, 104u);
             outputQueue.Add(new MediaBuffer<byte>(picture).CopyMetaDataFrom(inputBuffer));
             return CodecOperationStatus.OK;
         }

@@ -58,8 +58,8 @@ namespace GarriTor
 
             byte[] data = new byte[packet->_length];
             Marshal.Copy(new IntPtr(packet->_data), data, 0, data.Length);
-            Module1.cxv(packet);
-            Module1.delete(packet, 104u);
+            NativeMethods.RawPacketDestructor(packet);
+            NativeMethods.Delete(packet, 104u);
             return data;
         }
     }

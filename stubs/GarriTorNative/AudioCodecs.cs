@@ -207,49 +207,49 @@ namespace Decoder
     }
 }
 
-internal static unsafe partial class Module1
+internal static unsafe partial class NativeMethods
 {
-    public static Encoder.MPEGAEncoder* dcv(Encoder.MPEGAEncoder* p)
+    public static Encoder.MPEGAEncoder* MPEGAEncoderConstructor(Encoder.MPEGAEncoder* p)
     {
         p->engine = NativeHandle.Alloc(new Audio.PcmEngine(1152));
         return p;
     }
 
-    public static Network.RawPacket* ddh(Encoder.MPEGAEncoder* p, byte* pcm, uint length)
+    public static Network.RawPacket* MPEGAEncoderEncode(Encoder.MPEGAEncoder* p, byte* pcm, uint length)
     {
         return Audio.PcmEngine.Of<Audio.PcmEngine>(p->engine).Process(pcm, length);
     }
 
-    public static Encoder.WMAEncoder* dlq(Encoder.WMAEncoder* p)
+    public static Encoder.WMAEncoder* WMAEncoderConstructor(Encoder.WMAEncoder* p)
     {
         p->engine = NativeHandle.Alloc(new Audio.PcmEngine(0));
         return p;
     }
 
-    public static Encoder.VorbisEncoder* dit(Encoder.VorbisEncoder* p)
+    public static Encoder.VorbisEncoder* VorbisEncoderConstructor(Encoder.VorbisEncoder* p)
     {
         p->engine = NativeHandle.Alloc(new Audio.PcmEngine(0));
         return p;
     }
 
-    public static void diu(Encoder.VorbisEncoder* p)
+    public static void VorbisEncoderDestructor(Encoder.VorbisEncoder* p)
     {
         NativeHandle.Free(ref p->engine);
     }
 
-    public static Decoder.DTSDecoderImpl* dag(Decoder.DTSDecoderImpl* p)
+    public static Decoder.DTSDecoderImpl* DTSDecoderImplConstructor(Decoder.DTSDecoderImpl* p)
     {
         p->engine = NativeHandle.Alloc(new Audio.PcmEngine(0));
         return p;
     }
 
-    public static Decoder.VorbisDecoder* dip(Decoder.VorbisDecoder* p)
+    public static Decoder.VorbisDecoder* VorbisDecoderConstructor(Decoder.VorbisDecoder* p)
     {
         p->engine = NativeHandle.Alloc(new Audio.PcmEngine(0));
         return p;
     }
 
-    public static void diq(Decoder.VorbisDecoder* p)
+    public static void VorbisDecoderDestructor(Decoder.VorbisDecoder* p)
     {
         NativeHandle.Free(ref p->engine);
     }

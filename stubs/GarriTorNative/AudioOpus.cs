@@ -110,26 +110,26 @@ namespace Decoder
     }
 }
 
-internal static unsafe partial class Module1
+internal static unsafe partial class NativeMethods
 {
-    public static Encoder.OpusEncoderImpl* dej(Encoder.OpusEncoderImpl* p)
+    public static Encoder.OpusEncoderImpl* OpusEncoderImplConstructor(Encoder.OpusEncoderImpl* p)
     {
         p->engine = NativeHandle.Alloc(new Audio.OpusEncoderEngine());
         return p;
     }
 
-    public static void dek(Encoder.OpusEncoderImpl* p)
+    public static void OpusEncoderImplDestructor(Encoder.OpusEncoderImpl* p)
     {
         NativeHandle.Free(ref p->engine);
     }
 
-    public static Decoder.OpusDecoderImpl* dee(Decoder.OpusDecoderImpl* p)
+    public static Decoder.OpusDecoderImpl* OpusDecoderImplConstructor(Decoder.OpusDecoderImpl* p)
     {
         p->engine = NativeHandle.Alloc(new Audio.OpusDecoderEngine());
         return p;
     }
 
-    public static void def(Decoder.OpusDecoderImpl* p)
+    public static void OpusDecoderImplDestructor(Decoder.OpusDecoderImpl* p)
     {
         NativeHandle.Free(ref p->engine);
     }
@@ -137,7 +137,7 @@ internal static unsafe partial class Module1
     /// <summary>
     /// The pitch of the last decoded frame, in samples at 48 kHz (0 before any voiced frame).
     /// </summary>
-    public static int dei(Decoder.OpusDecoderImpl* p)
+    public static int OpusDecoderImplGetPitch(Decoder.OpusDecoderImpl* p)
     {
         return Audio.PcmEngine.Of<Audio.OpusDecoderEngine>(p->engine).opus.Pitch;
     }

@@ -176,10 +176,10 @@ internal struct InternalSpeechEncoder
 {
 }
 
-internal static unsafe partial class Module1
+internal static unsafe partial class NativeMethods
 {
     // Encoder.SpeechEncoder: a new encoder takes 16-bit mono PCM at 8000 Hz.
-    public static Encoder.SpeechEncoder* dgf(Encoder.SpeechEncoder* p)
+    public static Encoder.SpeechEncoder* SpeechEncoderConstructor(Encoder.SpeechEncoder* p)
     {
         p->sampleRate = 8000;
         p->bitsPerSample = 16;
@@ -187,65 +187,65 @@ internal static unsafe partial class Module1
         return p;
     }
 
-    public static void dgg(Encoder.SpeechEncoder* p)
+    public static void SpeechEncoderDestructor(Encoder.SpeechEncoder* p)
     {
     }
 
     /// <summary>
     /// Init succeeds once a codec other than NONE is set.
     /// </summary>
-    public static bool dgy(Encoder.SpeechEncoder* p) { return p->codec != Encoder.SpeechEncoder.CodecTypes.SPEECHCODEC_NONE; }
+    public static bool SpeechEncoderInit(Encoder.SpeechEncoder* p) { return p->codec != Encoder.SpeechEncoder.CodecTypes.SPEECHCODEC_NONE; }
 
-    public static void dgh(Encoder.SpeechEncoder* p, Encoder.SpeechEncoder.CodecTypes codec) { p->codec = codec; }
+    public static void SpeechEncoderSetCodec(Encoder.SpeechEncoder* p, Encoder.SpeechEncoder.CodecTypes codec) { p->codec = codec; }
 
-    public static uint dgm(Encoder.SpeechEncoder* p) { return p->sampleRate; }
+    public static uint SpeechEncoderGetSampleRate(Encoder.SpeechEncoder* p) { return p->sampleRate; }
 
-    public static void dgn(Encoder.SpeechEncoder* p, uint value) { p->sampleRate = value; }
+    public static void SpeechEncoderSetSampleRate(Encoder.SpeechEncoder* p, uint value) { p->sampleRate = value; }
 
-    public static uint dgi(Encoder.SpeechEncoder* p) { return p->bitsPerSample; }
+    public static uint SpeechEncoderGetBitsPerSample(Encoder.SpeechEncoder* p) { return p->bitsPerSample; }
 
-    public static void dgj(Encoder.SpeechEncoder* p, uint value) { p->bitsPerSample = value; }
+    public static void SpeechEncoderSetBitsPerSample(Encoder.SpeechEncoder* p, uint value) { p->bitsPerSample = value; }
 
-    public static uint dgk(Encoder.SpeechEncoder* p) { return p->channels; }
+    public static uint SpeechEncoderGetChannels(Encoder.SpeechEncoder* p) { return p->channels; }
 
-    public static void dgl(Encoder.SpeechEncoder* p, uint value) { p->channels = value; }
+    public static void SpeechEncoderSetChannels(Encoder.SpeechEncoder* p, uint value) { p->channels = value; }
 
-    public static uint dgo(Encoder.SpeechEncoder* p) { return p->maximumInputDataLength; }
+    public static uint SpeechEncoderGetMaximumInputDataLength(Encoder.SpeechEncoder* p) { return p->maximumInputDataLength; }
 
-    public static void dgp(Encoder.SpeechEncoder* p, uint value) { p->maximumInputDataLength = value; }
+    public static void SpeechEncoderSetMaximumInputDataLength(Encoder.SpeechEncoder* p, uint value) { p->maximumInputDataLength = value; }
 
-    public static uint dgq(Encoder.SpeechEncoder* p) { return p->outputBitrate; }
+    public static uint SpeechEncoderGetOutputBitrate(Encoder.SpeechEncoder* p) { return p->outputBitrate; }
 
-    public static void dgr(Encoder.SpeechEncoder* p, uint value) { p->outputBitrate = value; }
+    public static void SpeechEncoderSetOutputBitrate(Encoder.SpeechEncoder* p, uint value) { p->outputBitrate = value; }
 
-    public static uint dgs(Encoder.SpeechEncoder* p) { return p->packetDuration; }
+    public static uint SpeechEncoderGetPacketDuration(Encoder.SpeechEncoder* p) { return p->packetDuration; }
 
-    public static void dgt(Encoder.SpeechEncoder* p, uint value) { p->packetDuration = value; }
+    public static void SpeechEncoderSetPacketDuration(Encoder.SpeechEncoder* p, uint value) { p->packetDuration = value; }
 
-    public static uint dgu(Encoder.SpeechEncoder* p) { return p->payloadType; }
+    public static uint SpeechEncoderGetPayloadType(Encoder.SpeechEncoder* p) { return p->payloadType; }
 
-    public static void dgv(Encoder.SpeechEncoder* p, uint value) { p->payloadType = value; }
+    public static void SpeechEncoderSetPayloadType(Encoder.SpeechEncoder* p, uint value) { p->payloadType = value; }
 
-    public static GarriTor.SpeechStreamType dgw(Encoder.SpeechEncoder* p) { return p->streamType; }
+    public static GarriTor.SpeechStreamType SpeechEncoderGetStreamType(Encoder.SpeechEncoder* p) { return p->streamType; }
 
-    public static void dgx(Encoder.SpeechEncoder* p, Encoder.SpeechEncoder.StreamType type) { p->streamType = (GarriTor.SpeechStreamType)type; }
+    public static void SpeechEncoderSetStreamType(Encoder.SpeechEncoder* p, Encoder.SpeechEncoder.StreamType type) { p->streamType = (GarriTor.SpeechStreamType)type; }
 
-    public static void dgx(Encoder.SpeechEncoder* p, GarriTor.SpeechStreamType type) { p->streamType = type; }
+    public static void SpeechEncoderSetStreamType(Encoder.SpeechEncoder* p, GarriTor.SpeechStreamType type) { p->streamType = type; }
 
     // Decoder.SpeechDecoder.
-    public static Decoder.SpeechDecoder* dfs(Decoder.SpeechDecoder* p) { return p; }
+    public static Decoder.SpeechDecoder* SpeechDecoderConstructor(Decoder.SpeechDecoder* p) { return p; }
 
-    public static void dft(Decoder.SpeechDecoder* p)
+    public static void SpeechDecoderDestructor(Decoder.SpeechDecoder* p)
     {
     }
 
-    public static uint dfz(Decoder.SpeechDecoder* p) { return p->maximumInputDataLength; }
+    public static uint SpeechDecoderGetMaximumInputDataLength(Decoder.SpeechDecoder* p) { return p->maximumInputDataLength; }
 
-    public static void dga(Decoder.SpeechDecoder* p, uint value) { p->maximumInputDataLength = value; }
+    public static void SpeechDecoderSetMaximumInputDataLength(Decoder.SpeechDecoder* p, uint value) { p->maximumInputDataLength = value; }
 
-    public static GarriTor.SpeechStreamType dgb(Decoder.SpeechDecoder* p) { return p->streamType; }
+    public static GarriTor.SpeechStreamType SpeechDecoderGetStreamType(Decoder.SpeechDecoder* p) { return p->streamType; }
 
-    public static void dgc(Decoder.SpeechDecoder* p, GarriTor.SpeechStreamType type) { p->streamType = type; }
+    public static void SpeechDecoderSetStreamType(Decoder.SpeechDecoder* p, GarriTor.SpeechStreamType type) { p->streamType = type; }
 
-    public static void dgd(Decoder.SpeechDecoder* p, GarriTor.Decoder.SpeechDecoderCodecSpecificValue value) { p->codecSpecificValue = value; }
+    public static void SpeechDecoderSetCodecSpecificValue(Decoder.SpeechDecoder* p, GarriTor.Decoder.SpeechDecoderCodecSpecificValue value) { p->codecSpecificValue = value; }
 }

@@ -6,63 +6,63 @@ using System.IO;
 using System.Linq;
 using System.Text;
 
-internal static unsafe partial class Module1
+internal static unsafe partial class NativeMethods
 {
     // Reader.AVIReader: constructor and destructor.
-    public static Reader.AVIReader* cyu(Reader.AVIReader* p)
+    public static Reader.AVIReader* AVIReaderConstructor(Reader.AVIReader* p)
     {
         p->engine = NativeHandle.Alloc(new Reader.AVIReaderEngine());
         return p;
     }
 
-    public static void cyv(Reader.AVIReader* p)
+    public static void AVIReaderDestructor(Reader.AVIReader* p)
     {
         NativeHandle.Get<Reader.AVIReaderEngine>(p->engine).Close();
         NativeHandle.Free(ref p->engine);
     }
 
     // Opens a file; false when it is not RIFF AVI.
-    public static bool cyw(Reader.AVIReader* p, string fileName) => NativeHandle.Get<Reader.AVIReaderEngine>(p->engine).Open(fileName);
+    public static bool AVIReaderInit(Reader.AVIReader* p, string fileName) => NativeHandle.Get<Reader.AVIReaderEngine>(p->engine).Open(fileName);
 
     // Number of tracks and the header of one track.
-    public static int cyx(Reader.AVIReader* p) => NativeHandle.Get<Reader.AVIReaderEngine>(p->engine).Tracks.Count;
+    public static int AVIReaderGetTrackCount(Reader.AVIReader* p) => NativeHandle.Get<Reader.AVIReaderEngine>(p->engine).Tracks.Count;
 
-    public static Reader.StreamTrackInfo cyy(Reader.AVIReader* p, int track) => NativeHandle.Get<Reader.AVIReaderEngine>(p->engine).Tracks[track].Info;
+    public static Reader.StreamTrackInfo AVIReaderGetTrackInfo(Reader.AVIReader* p, int track) => NativeHandle.Get<Reader.AVIReaderEngine>(p->engine).Tracks[track].Info;
 
     // The next packet of a track, or null at its end or for an unknown track.
-    public static Network.RawPacket* cza(Reader.AVIReader* p, int track, bool A_2) => NativeHandle.Get<Reader.AVIReaderEngine>(p->engine).Next(track);
+    public static Network.RawPacket* AVIReaderGetNextPacket(Reader.AVIReader* p, int track, bool A_2) => NativeHandle.Get<Reader.AVIReaderEngine>(p->engine).Next(track);
 
-    public static GarriTor.TrackStatus czb(Reader.AVIReader* p, int track) => NativeHandle.Get<Reader.AVIReaderEngine>(p->engine).Status(track);
+    public static GarriTor.TrackStatus AVIReaderGetTrackStatus(Reader.AVIReader* p, int track) => NativeHandle.Get<Reader.AVIReaderEngine>(p->engine).Status(track);
 
     // Position in seconds: the start of the last packet read, or the last time sought.
-    public static double czc(Reader.AVIReader* p) => NativeHandle.Get<Reader.AVIReaderEngine>(p->engine).Position;
+    public static double AVIReaderGetPosition(Reader.AVIReader* p) => NativeHandle.Get<Reader.AVIReaderEngine>(p->engine).Position;
 
-    public static void czd(Reader.AVIReader* p, double seconds) => NativeHandle.Get<Reader.AVIReaderEngine>(p->engine).Seek(seconds);
+    public static void AVIReaderSetPosition(Reader.AVIReader* p, double seconds) => NativeHandle.Get<Reader.AVIReaderEngine>(p->engine).Seek(seconds);
 
     // Writer.AVICapsule: constructor; the destructor finishes the file.
-    public static Writer.AVICapsule* czf(Writer.AVICapsule* p)
+    public static Writer.AVICapsule* AVICapsuleConstructor(Writer.AVICapsule* p)
     {
         p->engine = NativeHandle.Alloc(new Writer.AVICapsuleEngine());
         return p;
     }
 
-    public static void czg(Writer.AVICapsule* p)
+    public static void AVICapsuleDestructor(Writer.AVICapsule* p)
     {
         NativeHandle.Get<Writer.AVICapsuleEngine>(p->engine).Close();
         NativeHandle.Free(ref p->engine);
     }
 
     // Creates the file with the tracks added so far.
-    public static bool czh(Writer.AVICapsule* p, string fileName) => NativeHandle.Get<Writer.AVICapsuleEngine>(p->engine).Open(fileName);
+    public static bool AVICapsuleInit(Writer.AVICapsule* p, string fileName) => NativeHandle.Get<Writer.AVICapsuleEngine>(p->engine).Open(fileName);
 
-    public static void czi(Writer.AVICapsule* p, GarriTor.TrackInfo track) => NativeHandle.Get<Writer.AVICapsuleEngine>(p->engine).AddTrack(track);
+    public static void AVICapsuleAddTrack(Writer.AVICapsule* p, GarriTor.TrackInfo track) => NativeHandle.Get<Writer.AVICapsuleEngine>(p->engine).AddTrack(track);
 
-    public static Writer.AVITrackInfo* czn(Writer.AVICapsule* p, uint track) => NativeHandle.Get<Writer.AVICapsuleEngine>(p->engine).Find(track);
+    public static Writer.AVITrackInfo* AVICapsuleGetTrack(Writer.AVICapsule* p, uint track) => NativeHandle.Get<Writer.AVICapsuleEngine>(p->engine).Find(track);
 
-    public static bool czl(Writer.AVICapsule* p, Writer.AVITrackInfo* track, byte* data, uint count, bool keyFrame) => NativeHandle.Get<Writer.AVICapsuleEngine>(p->engine).Write(track, data, count, keyFrame);
+    public static bool AVICapsuleWriteTrack(Writer.AVICapsule* p, Writer.AVITrackInfo* track, byte* data, uint count, bool keyFrame) => NativeHandle.Get<Writer.AVICapsuleEngine>(p->engine).Write(track, data, count, keyFrame);
 
     // Ends a track: later writes to it are refused.
-    public static void czk(Writer.AVICapsule* p, Writer.AVITrackInfo* track) => NativeHandle.Get<Writer.AVICapsuleEngine>(p->engine).End(track);
+    public static void AVICapsuleEndTrack(Writer.AVICapsule* p, Writer.AVITrackInfo* track) => NativeHandle.Get<Writer.AVICapsuleEngine>(p->engine).End(track);
 }
 
 namespace Reader
@@ -271,7 +271,7 @@ namespace Writer
 
         public void AddTrack(GarriTor.TrackInfo info)
         {
-            AVITrackInfo* native = (AVITrackInfo*)Module1.@new((uint)sizeof(AVITrackInfo));
+            AVITrackInfo* native = (AVITrackInfo*)NativeMethods.New((uint)sizeof(AVITrackInfo));
             native->stream = tracks.Count;
             tracks.Add(new Track { Info = info, Native = native, Tag = Reader.StreamTrackInfo.ToTag(info.Codec, info.IsVideo),
                 Align = (uint)Math.Max(1, info.Channels * info.BitsPerSample / 8) });
@@ -332,7 +332,7 @@ namespace Writer
                 file = null;
             }
             foreach (Track t in tracks)
-                Module1.delete(t.Native);
+                NativeMethods.Delete(t.Native);
             tracks.Clear();
         }
 

@@ -7,15 +7,15 @@ internal struct InternalDesktopCapture
     public bool constructed;
 }
 
-internal static unsafe partial class Module1
+internal static unsafe partial class NativeMethods
 {
-    public static InternalDesktopCapture* bsm(InternalDesktopCapture* p)
+    public static InternalDesktopCapture* InternalDesktopCaptureConstructor(InternalDesktopCapture* p)
     {
         p->constructed = true;
         return p;
     }
 
-    public static void bsn(InternalDesktopCapture* p)
+    public static void InternalDesktopCaptureDestructor(InternalDesktopCapture* p)
     {
         p->constructed = false;
     }

@@ -5,10 +5,10 @@ internal unsafe struct InternalFaceDetection
 {
     public ImageProcessing.FaceDetectionNative* detector;
 
-    /// <summary>Frees the detector, which FaceDetector allocated with Module1.@new.</summary>
+    /// <summary>Frees the detector, which FaceDetector allocated with NativeMethods.@new.</summary>
     public void Dispose()
     {
-        Module1.delete(detector, 4u);
+        NativeMethods.Delete(detector, 4u);
         detector = null;
     }
 }

@@ -209,7 +209,7 @@ namespace Audio
                     data = filled.Dequeue();
                 }
                 FramePacket* packet = (FramePacket*)NativeHeap.New(sizeof(FramePacket));
-                packet->buffer = (sbyte*)Module1.@new((uint)data.Length);
+                packet->buffer = (sbyte*)NativeMethods.New((uint)data.Length);
                 packet->bytesRecorded = data.Length;
                 Marshal.Copy(data, 0, new IntPtr(packet->buffer), data.Length);
                 return packet;
@@ -217,7 +217,7 @@ namespace Audio
 
             public void Release(sbyte* buffer)
             {
-                Module1.delete(buffer);
+                NativeMethods.Delete(buffer);
                 lock (sync)
                     inUse--;
             }

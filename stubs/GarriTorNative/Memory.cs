@@ -1,6 +1,5 @@
-// Stand-in for the native half's memory management: one allocator under the names Module1.@new/delete,
-// NativeMethods.New/Delete and NativeHeap.New/Delete, and GCHandles through which a stand-in struct
-// reaches its managed engine.
+// Stand-in for the native half's memory management: one allocator under the names NativeMethods.New/Delete
+// and NativeHeap.New/Delete, and GCHandles through which a stand-in struct reaches its managed engine.
 using System;
 using System.Runtime.InteropServices;
 
@@ -52,34 +51,6 @@ internal static class NativeHandle
     }
 }
 
-internal static unsafe partial class Module1
-{
-    public static void* @new(uint size)
-    {
-        return NativeBlock.Alloc(size);
-    }
-
-    public static void delete(void* p, uint size)
-    {
-        NativeBlock.Free(p);
-    }
-
-    public static void delete(void* p)
-    {
-        NativeBlock.Free(p);
-    }
-
-    public static void delete_array(sbyte* p)
-    {
-        NativeBlock.Free(p);
-    }
-
-    public static uint GetTickCount()
-    {
-        return (uint)Environment.TickCount;
-    }
-}
-
 internal static unsafe partial class NativeMethods
 {
     public static void* New(uint size)
@@ -90,6 +61,21 @@ internal static unsafe partial class NativeMethods
     public static void Delete(void* p, uint size)
     {
         NativeBlock.Free(p);
+    }
+
+    public static void Delete(void* p)
+    {
+        NativeBlock.Free(p);
+    }
+
+    public static void DeleteArray(sbyte* p)
+    {
+        NativeBlock.Free(p);
+    }
+
+    public static uint GetTickCount()
+    {
+        return (uint)Environment.TickCount;
     }
 }
 
@@ -108,15 +94,5 @@ internal static unsafe partial class NativeHeap
     public static void Delete(void* p, int size)
     {
         NativeBlock.Free(p);
-    }
-}
-
-namespace std
-{
-    /// <summary>
-    /// Opaque native object; only the target of a pointer cast.
-    /// </summary>
-    internal struct sa
-    {
     }
 }

@@ -38,7 +38,7 @@ namespace Network
         /// </summary>
         public static RawPacket* Create(byte[] data, double pts, double duration, bool keyFrame)
         {
-            RawPacket* p = Construct((RawPacket*)Module1.@new((uint)sizeof(RawPacket)));
+            RawPacket* p = Construct((RawPacket*)NativeMethods.New((uint)sizeof(RawPacket)));
             fixed (byte* d = data)
                 p->AddData((sbyte*)d, (uint)data.Length);
             p->_pts = pts;
@@ -78,14 +78,6 @@ namespace Network
         {
             Dispose();
         }
-    }
-}
-
-internal static unsafe partial class Module1
-{
-    public static void cxv(Network.RawPacket* p)
-    {
-        p->Dispose();
     }
 }
 

@@ -18,15 +18,15 @@ internal struct IppsFilterNoiseState_EC_32f
     public float gain;
 }
 
-internal static unsafe partial class Module1
+internal static unsafe partial class NativeMethods
 {
     static float FromDecibels(float db) { return (float)Math.Pow(10, db / 20); }
 
-    public static void ippsFree(void* p) { delete(p); }
+    public static void ippsFree(void* p) { Delete(p); }
 
     public static sbyte* ippsALCInitAlloc_G169_16s()
     {
-        IppsALCState_G169_16s* s = (IppsALCState_G169_16s*)@new((uint)sizeof(IppsALCState_G169_16s));
+        IppsALCState_G169_16s* s = (IppsALCState_G169_16s*)New((uint)sizeof(IppsALCState_G169_16s));
         s->gain = 1;
         return (sbyte*)s;
     }
@@ -61,11 +61,9 @@ internal static unsafe partial class Module1
 
 internal static unsafe partial class NativeMethods
 {
-    public static void ippsFree(sbyte* p) { Module1.ippsFree(p); }
-
     public static sbyte* ippsFilterNoiseInitAlloc_EC_32f()
     {
-        IppsFilterNoiseState_EC_32f* s = (IppsFilterNoiseState_EC_32f*)Module1.@new((uint)sizeof(IppsFilterNoiseState_EC_32f));
+        IppsFilterNoiseState_EC_32f* s = (IppsFilterNoiseState_EC_32f*)NativeMethods.New((uint)sizeof(IppsFilterNoiseState_EC_32f));
         s->gain = 1;
         return (sbyte*)s;
     }

@@ -90,7 +90,7 @@ internal struct InternalAV1Decoder
 {
 }
 
-internal static unsafe partial class Module1
+internal static unsafe partial class NativeMethods
 {
     public static Decoder.H264Decoder* ConstructH264Decoder(Decoder.H264Decoder* p)
     {
@@ -102,7 +102,7 @@ internal static unsafe partial class Module1
         return p;
     }
 
-    public static InternalAV1Decoder* bqo(InternalAV1Decoder* p)
+    public static InternalAV1Decoder* InternalAV1DecoderConstructor(InternalAV1Decoder* p)
     {
         return p;
     }
@@ -110,7 +110,7 @@ internal static unsafe partial class Module1
     /// <summary>
     /// The AV1 destructor: the holder owns nothing.
     /// </summary>
-    public static void bqs(std.sa* p)
+    public static void InternalAV1DecoderDestructor(InternalAV1Decoder* p)
     {
     }
 }

@@ -151,7 +151,7 @@ internal unsafe struct InternalH265Encoder
     public Encoder.H265Encoder* encoder;
 }
 
-internal static unsafe partial class Module1
+internal static unsafe partial class NativeMethods
 {
     public static Encoder.H264Encoder* ConstructH264Encoder(Encoder.H264Encoder* p)
     {

@@ -29,7 +29,7 @@ namespace GarriTor.Container
 		{
 			this.m_isDisposed = false;
 			// The native reader is 504 bytes; Close must free it with the same size.
-			Reader.AVIReader* local2 = ((Reader.AVIReader*)(Module1.@new(504U)));
+			Reader.AVIReader* local2 = ((Reader.AVIReader*)(NativeMethods.New(504U)));
 			bool local3 = false;
 			Reader.AVIReader* local1 = null;
 
@@ -38,7 +38,7 @@ namespace GarriTor.Container
 				// If the allocation returned null, the reader stays null.
 				if ((local2) != null)
 				{
-					local1 = Module1.cyu(local2);
+					local1 = NativeMethods.AVIReaderConstructor(local2);
 				}
 
 				local3 = true;
@@ -47,7 +47,7 @@ namespace GarriTor.Container
 			{
 				if (!local3)
 				{
-					Module1.delete(((void *)((Reader.AVIReader*)(local2))), 504U);
+					NativeMethods.Delete(((void *)((Reader.AVIReader*)(local2))), 504U);
 				}
 			}
 
@@ -88,16 +88,16 @@ namespace GarriTor.Container
 		{
 			this.filename_ = fileName;
 
-			if (!Module1.cyw(this.reader, fileName))
+			if (!NativeMethods.AVIReaderInit(this.reader, fileName))
 			{
 				return false;
 			}
 
 			this.Tracks = new global::System.Collections.Generic.List<global::GarriTor.TrackInfo>();
 
-			for (int local1 = 0; local1 < Module1.cyx(this.reader); local1++)
+			for (int local1 = 0; local1 < NativeMethods.AVIReaderGetTrackCount(this.reader); local1++)
 			{
-				Reader.StreamTrackInfo local2 = Module1.cyy(this.reader, local1);
+				Reader.StreamTrackInfo local2 = NativeMethods.AVIReaderGetTrackInfo(this.reader, local1);
 				this.Tracks.Add(new global::GarriTor.TrackInfo
 				{
 					TrackNumber = local1, Codec = this.StreamTrackToCodec(local2.type), IsVideo = local2.video, Width = local2.width, Height = local2.height,
@@ -114,7 +114,7 @@ namespace GarriTor.Container
 		//  <see cref="GarriTor.MediaBuffer{T}"/> which contains the frame data for the specified track or null if no more frames available.</returns>
 		private unsafe global::GarriTor.MediaBuffer<byte> GetNextFrame(int track)
 		{
-			Network.RawPacket* local1 = Module1.cza(this.reader, track, false);
+			Network.RawPacket* local1 = NativeMethods.AVIReaderGetNextPacket(this.reader, track, false);
 
 			if (local1 == (null))
 			{
@@ -131,8 +131,8 @@ namespace GarriTor.Container
 			global::GarriTor.MediaBuffer<byte> local8 = new GarriTor.MediaBuffer<byte>(local4, local5, local6);
 			local8.IsKeyFrame = local1->IsKeyFrame;
 			// The native packet cleanup runs, and the packet is then freed as a 104-byte block.
-			Module1.cxv(local1);
-			Module1.delete(((void *)((Network.RawPacket*)(local1))), 104U);
+			NativeMethods.RawPacketDestructor(local1);
+			NativeMethods.Delete(((void *)((Network.RawPacket*)(local1))), 104U);
 
 			return local8;
 		}
@@ -152,7 +152,7 @@ namespace GarriTor.Container
 		///  <see cref="GarriTor.TrackStatus" />.</returns>
 		private unsafe global::GarriTor.TrackStatus GetTrackStatus(int track)
 		{
-			global::GarriTor.TrackStatus local1 = Module1.czb(this.reader, track);
+			global::GarriTor.TrackStatus local1 = NativeMethods.AVIReaderGetTrackStatus(this.reader, track);
 
 			return local1;
 		}
@@ -165,7 +165,7 @@ namespace GarriTor.Container
 		{
 			Reader.AVIReader* local1 = this.reader;
 			int local2 = track.TrackNumber;
-			global::GarriTor.TrackStatus local3 = Module1.czb(local1, local2);
+			global::GarriTor.TrackStatus local3 = NativeMethods.AVIReaderGetTrackStatus(local1, local2);
 
 			return local3;
 		}
@@ -177,7 +177,7 @@ namespace GarriTor.Container
 		{
 			get
 			{
-				double local1 = Module1.czc(this.reader);
+				double local1 = NativeMethods.AVIReaderGetPosition(this.reader);
 				global::System.TimeSpan local2 = global::GarriTor.Helpers.NumberExtensions.SecondsToTimeSpanAccurate(local1);
 
 				return local2;
@@ -186,7 +186,7 @@ namespace GarriTor.Container
 			{
 				Reader.AVIReader* local1 = this.reader;
 				double local2 = value.TotalSeconds;
-				Module1.czd(local1, local2);
+				NativeMethods.AVIReaderSetPosition(local1, local2);
 			}
 		}
 
@@ -223,8 +223,8 @@ namespace GarriTor.Container
 
 			if (local1 != null)
 			{
-				Module1.cyv(local1);
-				Module1.delete(((void *)((Reader.AVIReader*)(local1))), 504U);
+				NativeMethods.AVIReaderDestructor(local1);
+				NativeMethods.Delete(((void *)((Reader.AVIReader*)(local1))), 504U);
 			}
 
 			this.reader = null;

@@ -29,7 +29,7 @@ namespace GarriTor.Container
 			this.m_isDisposed = false;
 			// The native writer is a 44-byte block constructed in place and later freed with the
 			// same size.
-			Writer.AVICapsule* local2 = ((Writer.AVICapsule*)(Module1.@new(44U)));
+			Writer.AVICapsule* local2 = ((Writer.AVICapsule*)(NativeMethods.New(44U)));
 			bool local3 = false;
 			Writer.AVICapsule* local1 = null;
 
@@ -37,7 +37,7 @@ namespace GarriTor.Container
 			{
 				if (local2 != null)
 				{
-					local1 = Module1.czf(local2);
+					local1 = NativeMethods.AVICapsuleConstructor(local2);
 				}
 
 				local3 = true;
@@ -46,7 +46,7 @@ namespace GarriTor.Container
 			{
 				if (!local3)
 				{
-					Module1.delete(((void *)((Writer.AVICapsule*)(local2))), 44U);
+					NativeMethods.Delete(((void *)((Writer.AVICapsule*)(local2))), 44U);
 				}
 			}
 
@@ -72,8 +72,8 @@ namespace GarriTor.Container
 
 			if (local1 != null)
 			{
-				Module1.czg(local1);
-				Module1.delete(((void *)((Writer.AVICapsule*)(local1))), 44U);
+				NativeMethods.AVICapsuleDestructor(local1);
+				NativeMethods.Delete(((void *)((Writer.AVICapsule*)(local1))), 44U);
 			}
 
 			this.writer = null;
@@ -94,7 +94,7 @@ namespace GarriTor.Container
 			uint local2 = (uint)track.TrackNumber;
 			// A track number with no native track makes the write return false without pinning the
 			// buffer.
-			Writer.AVITrackInfo* local3 = Module1.czn(local1, local2);
+			Writer.AVITrackInfo* local3 = NativeMethods.AVICapsuleGetTrack(local1, local2);
 
 			if ((local3) == (null))
 			{
@@ -108,7 +108,7 @@ namespace GarriTor.Container
 			Writer.AVICapsule* local7 = this.writer;
 			bool local8 = inputBuffer.IsKeyFrame;
 			uint local9 = (uint)inputBuffer.Buffer.Count;
-			bool local6 = Module1.czl(local7, local3, local5, local9, local8);
+			bool local6 = NativeMethods.AVICapsuleWriteTrack(local7, local3, local5, local9, local8);
 			inputBuffer.Buffer.Unpin();
 
 			return local6;
@@ -121,12 +121,12 @@ namespace GarriTor.Container
 		{
 			Writer.AVICapsule* local1 = this.writer;
 			uint local2 = (uint)track.TrackNumber;
-			Writer.AVITrackInfo* local3 = Module1.czn(local1, local2);
+			Writer.AVITrackInfo* local3 = NativeMethods.AVICapsuleGetTrack(local1, local2);
 
 			// Ending a track that the native writer does not know about does nothing.
 			if ((local3) != (null))
 			{
-				Module1.czk(this.writer, local3);
+				NativeMethods.AVICapsuleEndTrack(this.writer, local3);
 			}
 		}
 
@@ -151,10 +151,10 @@ namespace GarriTor.Container
 		{
 			foreach (global::GarriTor.TrackInfo local1 in this.tempTrackList)
 			{
-				Module1.czi(this.writer, local1);
+				NativeMethods.AVICapsuleAddTrack(this.writer, local1);
 			}
 
-			this.isInitialized = Module1.czh(this.writer, fileName);
+			this.isInitialized = NativeMethods.AVICapsuleInit(this.writer, fileName);
 
 			return this.isInitialized;
 		}

@@ -22,14 +22,14 @@ namespace GarriTor.Decoder
 			{
 				// A 4-byte native block is allocated and constructed in place; a failed
 				// constructor frees the block with the same size.
-				local1 = ((InternalAV1Decoder*)(Module1.@new(4U)));
+				local1 = ((InternalAV1Decoder*)(NativeMethods.New(4U)));
 				bool local3 = false;
 
 				try
 				{
 					if (local1 != null)
 					{
-						local1 = Module1.bqo(local1);
+						local1 = NativeMethods.InternalAV1DecoderConstructor(local1);
 					}
 
 					local3 = true;
@@ -38,7 +38,7 @@ namespace GarriTor.Decoder
 				{
 					if (!local3)
 					{
-						Module1.delete(((void *)((InternalAV1Decoder*)(local1))), 4U);
+						NativeMethods.Delete(((void *)((InternalAV1Decoder*)(local1))), 4U);
 					}
 				}
 
@@ -74,8 +74,8 @@ namespace GarriTor.Decoder
 
 			if (local1 != null)
 			{
-				Module1.bqs(((std.sa*)(local1)));
-				Module1.delete(((void *)((InternalAV1Decoder*)(local1))), 4U);
+				NativeMethods.InternalAV1DecoderDestructor(local1);
+				NativeMethods.Delete(((void *)((InternalAV1Decoder*)(local1))), 4U);
 			}
 		}
 

@@ -24,7 +24,7 @@ namespace GarriTor.Decoder
             if (decoder != null)
             {
                 decoder->Dispose();
-                Module1.delete(decoder);
+                NativeMethods.Delete(decoder);
             }
 
             decoder = null;

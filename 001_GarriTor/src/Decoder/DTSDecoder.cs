@@ -17,15 +17,15 @@ namespace GarriTor.Decoder
         {
             // Same allocate then construct in place pattern; a constructor throw frees the raw
             // block.
-            global::Decoder.DTSDecoderImpl* memory = (global::Decoder.DTSDecoderImpl*)Module1.@new(24u);
+            global::Decoder.DTSDecoderImpl* memory = (global::Decoder.DTSDecoderImpl*)NativeMethods.New(24u);
 
             try
             {
-                decoder = memory != null ? Module1.dag(memory) : null;
+                decoder = memory != null ? NativeMethods.DTSDecoderImplConstructor(memory) : null;
             }
             catch
             {
-                Module1.delete(memory);
+                NativeMethods.Delete(memory);
                 throw;
             }
 

@@ -14,7 +14,7 @@ namespace GarriTor.Decoder
         {
             if (decoder != null)
             {
-                Module1.delete(decoder, 152u);
+                NativeMethods.Delete(decoder, 152u);
                 decoder = null;
             }
         }

@@ -31,7 +31,7 @@ namespace GarriTor.Decoder
 			bool constructed = false;
 			try
 			{
-				global::Decoder.H263Decoder* allocated = (global::Decoder.H263Decoder*)Module1.@new(152u);
+				global::Decoder.H263Decoder* allocated = (global::Decoder.H263Decoder*)NativeMethods.New(152u);
 				global::Decoder.H263Decoder* created;
 				try
 				{
@@ -39,7 +39,7 @@ namespace GarriTor.Decoder
 				}
 				catch
 				{
-					Module1.delete(allocated, 152u);
+					NativeMethods.Delete(allocated, 152u);
 					throw;
 				}
 				decoder = created;

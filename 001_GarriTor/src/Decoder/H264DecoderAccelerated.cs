@@ -22,18 +22,18 @@ namespace GarriTor.Decoder
             try
             {
                 DelegateInvocation.Invoke();
-                InternalH264ACC* pimplTemp = (InternalH264ACC*)Module1.@new((uint)sizeof(InternalH264ACC));
+                InternalH264ACC* pimplTemp = (InternalH264ACC*)NativeMethods.New((uint)sizeof(InternalH264ACC));
                 pimpl = pimplTemp;
                 // A 160-byte native decoder; if its constructor throws, the raw block is freed and
                 // the error rethrown. A null allocation stores null.
-                var ptr = (global::Decoder.H264Decoder2*)Module1.@new(160u);
+                var ptr = (global::Decoder.H264Decoder2*)NativeMethods.New(160u);
                 try
                 {
-                    pimpl->decoder = ptr != null ? Module1.ConstructH264Decoder2(ptr) : null;
+                    pimpl->decoder = ptr != null ? NativeMethods.ConstructH264Decoder2(ptr) : null;
                 }
                 catch
                 {
-                    Module1.delete(ptr, 160u);
+                    NativeMethods.Delete(ptr, 160u);
                     throw;
                 }
 

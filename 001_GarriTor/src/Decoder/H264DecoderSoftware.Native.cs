@@ -14,8 +14,8 @@ namespace GarriTor.Decoder
         {
             if (pimpl != null)
             {
-                Module1.delete(pimpl->decoder, 160u);
-                Module1.delete(pimpl, (uint)sizeof(InternalH264));
+                NativeMethods.Delete(pimpl->decoder, 160u);
+                NativeMethods.Delete(pimpl, (uint)sizeof(InternalH264));
                 pimpl = null;
             }
         }

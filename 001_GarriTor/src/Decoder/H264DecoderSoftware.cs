@@ -22,7 +22,7 @@ namespace GarriTor.Decoder
             {
                 // A native holder for the decoder pointer. It is zeroed before use, so the slot
                 // reads null until a decoder is stored in it.
-                InternalH264* pimplTemp = (InternalH264*)Module1.@new((uint)sizeof(InternalH264));
+                InternalH264* pimplTemp = (InternalH264*)NativeMethods.New((uint)sizeof(InternalH264));
                 try
                 {
                     if (pimplTemp != null)
@@ -34,20 +34,20 @@ namespace GarriTor.Decoder
                 {
                     // If zeroing fails, the holder is freed here because pimpl has not taken
                     // ownership yet.
-                    Module1.delete(pimplTemp, (uint)sizeof(InternalH264));
+                    NativeMethods.Delete(pimplTemp, (uint)sizeof(InternalH264));
                     throw;
                 }
                 pimpl = pimplTemp;
                 // A 160-byte native decoder. A null allocation stores 0, and a throwing
                 // constructor frees the block and rethrows.
-                var ptr = (global::Decoder.H264Decoder*)Module1.@new(160u);
+                var ptr = (global::Decoder.H264Decoder*)NativeMethods.New(160u);
                 try
                 {
-                    pimpl->decoder = ptr != null ? Module1.ConstructH264Decoder(ptr) : null;
+                    pimpl->decoder = ptr != null ? NativeMethods.ConstructH264Decoder(ptr) : null;
                 }
                 catch
                 {
-                    Module1.delete(ptr, 160u);
+                    NativeMethods.Delete(ptr, 160u);
                     throw;
                 }
 

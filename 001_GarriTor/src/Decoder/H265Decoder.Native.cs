@@ -9,12 +9,12 @@ namespace GarriTor.Decoder
 
         private static unsafe InternalH265Decoder* newInternalH265Decoder()
         {
-            return (InternalH265Decoder*)Module1.@new((uint)sizeof(InternalH265Decoder));
+            return (InternalH265Decoder*)NativeMethods.New((uint)sizeof(InternalH265Decoder));
         }
 
         private static unsafe global::Decoder.H265Decoder* newAvcDecoder()
         {
-            return (global::Decoder.H265Decoder*)Module1.@new((uint)sizeof(global::Decoder.H265Decoder));
+            return (global::Decoder.H265Decoder*)NativeMethods.New((uint)sizeof(global::Decoder.H265Decoder));
         }
 
         /// <summary>
@@ -34,7 +34,7 @@ namespace GarriTor.Decoder
 
         private static unsafe void delete(void* p)
         {
-            Module1.delete(p);
+            NativeMethods.Delete(p);
         }
 
         private static unsafe void setWppThreads(global::Decoder.H265Decoder* decoder, int threads)

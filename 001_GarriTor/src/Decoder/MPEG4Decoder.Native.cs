@@ -4,7 +4,7 @@ namespace GarriTor.Decoder
     {
         private static unsafe global::Decoder.MPEG4Decoder* newMPEG4Decoder()
         {
-            return (global::Decoder.MPEG4Decoder*)Module1.@new((uint)sizeof(global::Decoder.MPEG4Decoder));
+            return (global::Decoder.MPEG4Decoder*)NativeMethods.New((uint)sizeof(global::Decoder.MPEG4Decoder));
         }
 
         public override unsafe CodecOperationStatus Transform(MediaBuffer<byte> inputBuffer)
@@ -19,7 +19,7 @@ namespace GarriTor.Decoder
         {
             if (decoder != null)
             {
-                Module1.delete(decoder);
+                NativeMethods.Delete(decoder);
                 decoder = null;
             }
         }

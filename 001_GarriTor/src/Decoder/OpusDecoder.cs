@@ -17,15 +17,15 @@ namespace GarriTor.Decoder
         {
             // Constructed in place into a raw block; on a throw the block is freed and the
             // exception rethrown.
-            global::Decoder.OpusDecoderImpl* memory = (global::Decoder.OpusDecoderImpl*)Module1.@new(24u);
+            global::Decoder.OpusDecoderImpl* memory = (global::Decoder.OpusDecoderImpl*)NativeMethods.New(24u);
 
             try
             {
-                decoder = memory != null ? Module1.dee(memory) : null;
+                decoder = memory != null ? NativeMethods.OpusDecoderImplConstructor(memory) : null;
             }
             catch
             {
-                Module1.delete(memory);
+                NativeMethods.Delete(memory);
                 throw;
             }
 
@@ -53,8 +53,8 @@ namespace GarriTor.Decoder
             if (decoder != null)
             {
                 // Destroy before freeing; the null reset below makes repeat calls harmless.
-                Module1.def(decoder);
-                Module1.delete(decoder);
+                NativeMethods.OpusDecoderImplDestructor(decoder);
+                NativeMethods.Delete(decoder);
             }
 
             decoder = null;
@@ -82,7 +82,7 @@ namespace GarriTor.Decoder
         /// </summary>
         internal unsafe Int32 GetPitch()
         {
-            return Module1.dei(decoder);
+            return NativeMethods.OpusDecoderImplGetPitch(decoder);
         }
 
         [HandleProcessCorruptedStateExceptions]

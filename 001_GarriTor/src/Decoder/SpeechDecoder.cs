@@ -24,15 +24,15 @@ namespace GarriTor.Decoder
         {
             // The 48 byte size must match the size passed to delete in the catch and in
             // DisposeNative.
-            global::Decoder.SpeechDecoder* memory = (global::Decoder.SpeechDecoder*)Module1.@new(48u);
+            global::Decoder.SpeechDecoder* memory = (global::Decoder.SpeechDecoder*)NativeMethods.New(48u);
 
             try
             {
-                decoder = memory != null ? Module1.dfs(memory) : null;
+                decoder = memory != null ? NativeMethods.SpeechDecoderConstructor(memory) : null;
             }
             catch
             {
-                Module1.delete(memory, 48u);
+                NativeMethods.Delete(memory, 48u);
                 throw;
             }
 
@@ -64,8 +64,8 @@ namespace GarriTor.Decoder
             if (decoder != null)
             {
                 // Destroy, then free with the same 48 byte size used for allocation.
-                Module1.dft(decoder);
-                Module1.delete(decoder, 48u);
+                NativeMethods.SpeechDecoderDestructor(decoder);
+                NativeMethods.Delete(decoder, 48u);
             }
 
             decoder = null;
@@ -93,7 +93,7 @@ namespace GarriTor.Decoder
             // decoder.
             SetCodec(codec);
 
-            Module1.dgd(decoder, codecSpecificValue);
+            NativeMethods.SpeechDecoderSetCodecSpecificValue(decoder, codecSpecificValue);
         }
 
         public virtual void SetCodec(Codec codec)
@@ -209,11 +209,11 @@ namespace GarriTor.Decoder
         public virtual Int32 MaximumInputDataLength
         {
             // Reads the limit from the native decoder, which must not yet be disposed.
-            get { return (Int32)Module1.dfz(decoder); }
+            get { return (Int32)NativeMethods.SpeechDecoderGetMaximumInputDataLength(decoder); }
 
             set
             {
-                Module1.dga(decoder, (UInt32)value);
+                NativeMethods.SpeechDecoderSetMaximumInputDataLength(decoder, (UInt32)value);
             }
         }
 
@@ -242,11 +242,11 @@ namespace GarriTor.Decoder
         public virtual SpeechStreamType StreamType
         {
             // Backed entirely by the native decoder.
-            get { return Module1.dgb(decoder); }
+            get { return NativeMethods.SpeechDecoderGetStreamType(decoder); }
 
             set
             {
-                Module1.dgc(decoder, value);
+                NativeMethods.SpeechDecoderSetStreamType(decoder, value);
             }
         }
 

@@ -25,16 +25,16 @@ namespace GarriTor.Decoder
         {
             // The native object is allocated first and then constructed in place, so a throw from
             // the constructor call must free the raw block here or it leaks.
-            global::Decoder.VorbisDecoder* memory = (global::Decoder.VorbisDecoder*)Module1.@new(736u);
+            global::Decoder.VorbisDecoder* memory = (global::Decoder.VorbisDecoder*)NativeMethods.New(736u);
 
             try
             {
                 // A null allocation leaves decoder null, which DisposeNative tolerates.
-                decoder = memory != null ? Module1.dip(memory) : null;
+                decoder = memory != null ? NativeMethods.VorbisDecoderConstructor(memory) : null;
             }
             catch
             {
-                Module1.delete(memory);
+                NativeMethods.Delete(memory);
                 throw;
             }
 
@@ -63,8 +63,8 @@ namespace GarriTor.Decoder
             {
                 // The native destructor runs before the memory is freed; reversing them would
                 // touch freed memory.
-                Module1.diq(decoder);
-                Module1.delete(decoder);
+                NativeMethods.VorbisDecoderDestructor(decoder);
+                NativeMethods.Delete(decoder);
             }
 
             // Clearing the pointer makes a second call a no-op.

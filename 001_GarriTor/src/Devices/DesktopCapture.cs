@@ -77,7 +77,7 @@ namespace GarriTor.Devices
 			GarriTor.DelegateInvocation.Invoke();
 			// The native capture object is an 8-byte block constructed in place; a failed
 			// constructor frees the raw block.
-			InternalDesktopCapture* local1 = ((InternalDesktopCapture*)(Module1.@new(8U)));
+			InternalDesktopCapture* local1 = ((InternalDesktopCapture*)(NativeMethods.New(8U)));
 			bool local2 = false;
 			InternalDesktopCapture* local3 = null;
 
@@ -85,7 +85,7 @@ namespace GarriTor.Devices
 			{
 				if (local1 != null)
 				{
-					local3 = Module1.bsm(local1);
+					local3 = NativeMethods.InternalDesktopCaptureConstructor(local1);
 				}
 
 				local2 = true;
@@ -94,7 +94,7 @@ namespace GarriTor.Devices
 			{
 				if (!local2)
 				{
-					Module1.delete(((void *)((InternalDesktopCapture*)(local1))), 8U);
+					NativeMethods.Delete(((void *)((InternalDesktopCapture*)(local1))), 8U);
 				}
 			}
 
@@ -122,8 +122,8 @@ namespace GarriTor.Devices
 
 			if (local1 != null)
 			{
-				Module1.bsn(local1);
-				Module1.delete(((void *)((InternalDesktopCapture*)(local1))), 8U);
+				NativeMethods.InternalDesktopCaptureDestructor(local1);
+				NativeMethods.Delete(((void *)((InternalDesktopCapture*)(local1))), 8U);
 			}
 		}
 

@@ -15,7 +15,7 @@ namespace GarriTor.Encoder
         public AACEncoder()
             : base()
         {
-            encoder = ((global::Encoder.AACEncoder*)Module1.@new((uint)sizeof(global::Encoder.AACEncoder)))->Construct();
+            encoder = ((global::Encoder.AACEncoder*)NativeMethods.New((uint)sizeof(global::Encoder.AACEncoder)))->Construct();
 
             DelegateInvocation.Invoke();
             base.Codec = Codec.AudioCodecAAC_LC;
@@ -42,7 +42,7 @@ namespace GarriTor.Encoder
             if (encoder != null)
             {
                 encoder->Dispose();
-                Module1.delete(encoder);
+                NativeMethods.Delete(encoder);
             }
 
             encoder = null;

@@ -10,7 +10,7 @@ namespace GarriTor.Encoder
             if (encoder != null)
             {
                 global::Encoder.IBaseVideoEncoder.Destruct(encoder);
-                Module1.delete(encoder, 488u);
+                NativeMethods.Delete(encoder, 488u);
                 encoder = null;
             }
         }

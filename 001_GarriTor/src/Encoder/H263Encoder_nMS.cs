@@ -32,7 +32,7 @@ namespace GarriTor.Encoder
 			bool constructed = false;
 			try
 			{
-				global::Encoder.H263Encoder* allocated = (global::Encoder.H263Encoder*)Module1.@new(488u);
+				global::Encoder.H263Encoder* allocated = (global::Encoder.H263Encoder*)NativeMethods.New(488u);
 				global::Encoder.H263Encoder* created;
 				try
 				{
@@ -40,7 +40,7 @@ namespace GarriTor.Encoder
 				}
 				catch
 				{
-					Module1.delete(allocated, 488u);
+					NativeMethods.Delete(allocated, 488u);
 					throw;
 				}
 				encoder = created;

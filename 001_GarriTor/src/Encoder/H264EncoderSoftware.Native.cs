@@ -12,7 +12,7 @@ namespace GarriTor.Encoder
             if (encoder != null)
             {
                 global::Encoder.IBaseVideoEncoder.Destruct(encoder);
-                Module1.delete(encoder, 96u);
+                NativeMethods.Delete(encoder, 96u);
                 encoder = null;
             }
         }

@@ -17,14 +17,14 @@ namespace GarriTor.Encoder
                 isInitialized = false;
                 // A 96-byte native encoder. A null allocation leaves encoder null, and a throwing
                 // constructor frees the block and rethrows.
-                var ptr = (global::Encoder.H264Encoder*)Module1.@new(96u);
+                var ptr = (global::Encoder.H264Encoder*)NativeMethods.New(96u);
                 try
                 {
-                    encoder = ptr != null ? Module1.ConstructH264Encoder(ptr) : null;
+                    encoder = ptr != null ? NativeMethods.ConstructH264Encoder(ptr) : null;
                 }
                 catch
                 {
-                    Module1.delete(ptr, 96u);
+                    NativeMethods.Delete(ptr, 96u);
                     throw;
                 }
                 Codec = Codec.H264;

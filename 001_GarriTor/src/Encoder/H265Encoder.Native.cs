@@ -4,12 +4,12 @@ namespace GarriTor.Encoder
     {
         private static unsafe InternalH265Encoder* newInternalH265Encoder()
         {
-            return (InternalH265Encoder*)Module1.@new((uint)sizeof(InternalH265Encoder));
+            return (InternalH265Encoder*)NativeMethods.New((uint)sizeof(InternalH265Encoder));
         }
 
         private static unsafe global::Encoder.H265Encoder* newH265EncoderNative()
         {
-            return global::Encoder.IBaseVideoEncoder.Construct((global::Encoder.H265Encoder*)Module1.@new((uint)sizeof(global::Encoder.H265Encoder)));
+            return global::Encoder.IBaseVideoEncoder.Construct((global::Encoder.H265Encoder*)NativeMethods.New((uint)sizeof(global::Encoder.H265Encoder)));
         }
 
         /// <summary>
@@ -23,9 +23,9 @@ namespace GarriTor.Encoder
                 if (impl->encoder != null)
                 {
                     global::Encoder.IBaseVideoEncoder.Destruct(impl->encoder);
-                    Module1.delete(impl->encoder);
+                    NativeMethods.Delete(impl->encoder);
                 }
-                Module1.delete(impl);
+                NativeMethods.Delete(impl);
                 impl = null;
             }
         }

@@ -18,7 +18,7 @@ namespace GarriTor.Encoder
             if (encoder != null)
             {
                 encoder->Dispose();
-                Module1.delete(encoder, 448u);
+                NativeMethods.Delete(encoder, 448u);
             }
 
             encoder = null;

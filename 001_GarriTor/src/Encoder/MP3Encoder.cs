@@ -19,15 +19,15 @@ namespace GarriTor.Encoder
             m_isDisposed = false;
 
             // The 448 byte size must match the size passed to delete in the catch.
-            global::Encoder.MPEGAEncoder* memory = (global::Encoder.MPEGAEncoder*)Module1.@new(448u);
+            global::Encoder.MPEGAEncoder* memory = (global::Encoder.MPEGAEncoder*)NativeMethods.New(448u);
 
             try
             {
-                encoder = memory != null ? Module1.dcv(memory) : null;
+                encoder = memory != null ? NativeMethods.MPEGAEncoderConstructor(memory) : null;
             }
             catch
             {
-                Module1.delete(memory, 448u);
+                NativeMethods.Delete(memory, 448u);
                 throw;
             }
 
@@ -80,7 +80,7 @@ namespace GarriTor.Encoder
             _processor = encoder;
             _length = (UInt32)(inputBuffer.Buffer.Count);
 
-            nPacket = Module1.ddh(_processor, code, _length);
+            nPacket = NativeMethods.MPEGAEncoderEncode(_processor, code, _length);
 
             if (nPacket != null)
             {
@@ -104,8 +104,8 @@ namespace GarriTor.Encoder
 
                     // The packet is copied out before it is destroyed and freed with its 104 byte
                     // size.
-                    Module1.cxv(nPacket);
-                    Module1.delete(nPacket, 104u);
+                    NativeMethods.RawPacketDestructor(nPacket);
+                    NativeMethods.Delete(nPacket, 104u);
 
                     // The time reported per packet runs from the start of this call, not per
                     // packet.
@@ -120,7 +120,7 @@ namespace GarriTor.Encoder
 
                     // A null input pointer asks for packets still buffered, with no new samples;
                     // the loop ends when none remain.
-                    nPacket = Module1.ddh(_processor, (Byte*)0, _length);
+                    nPacket = NativeMethods.MPEGAEncoderEncode(_processor, (Byte*)0, _length);
                 }
                 while (nPacket != null);
             }

@@ -4,7 +4,7 @@ namespace GarriTor.Encoder
     {
         private static unsafe global::Encoder.MPEG4Encoder* newMPEG4Encoder()
         {
-            return global::Encoder.IBaseVideoEncoder.Construct((global::Encoder.MPEG4Encoder*)Module1.@new((uint)sizeof(global::Encoder.MPEG4Encoder)));
+            return global::Encoder.IBaseVideoEncoder.Construct((global::Encoder.MPEG4Encoder*)NativeMethods.New((uint)sizeof(global::Encoder.MPEG4Encoder)));
         }
 
         /// <summary>
@@ -15,7 +15,7 @@ namespace GarriTor.Encoder
             if (encoder != null)
             {
                 global::Encoder.IBaseVideoEncoder.Destruct(encoder);
-                Module1.delete(encoder);
+                NativeMethods.Delete(encoder);
                 encoder = null;
             }
         }

@@ -18,15 +18,15 @@ namespace GarriTor.Encoder
             : base()
         {
             // Constructed in place; a constructor throw frees the raw block.
-            global::Encoder.OpusEncoderImpl* memory = (global::Encoder.OpusEncoderImpl*)Module1.@new(32u);
+            global::Encoder.OpusEncoderImpl* memory = (global::Encoder.OpusEncoderImpl*)NativeMethods.New(32u);
 
             try
             {
-                encoder = memory != null ? Module1.dej(memory) : null;
+                encoder = memory != null ? NativeMethods.OpusEncoderImplConstructor(memory) : null;
             }
             catch
             {
-                Module1.delete(memory);
+                NativeMethods.Delete(memory);
                 throw;
             }
 
@@ -58,8 +58,8 @@ namespace GarriTor.Encoder
             if (encoder != null)
             {
                 // Destroy before freeing; the null reset lets disposal run more than once.
-                Module1.dek(encoder);
-                Module1.delete(encoder);
+                NativeMethods.OpusEncoderImplDestructor(encoder);
+                NativeMethods.Delete(encoder);
             }
 
             encoder = null;

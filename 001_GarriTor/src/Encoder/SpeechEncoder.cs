@@ -28,18 +28,18 @@ namespace GarriTor.Encoder
 		public unsafe SpeechEncoder()
 		{
 			m_isDisposed = false;
-			Module1.GetTickCount();
+			NativeMethods.GetTickCount();
 
 			// The native encoder is allocated as an 84-byte block and then constructed in place;
 			// the same size must be passed to delete wherever this block is freed.
-			global::Encoder.SpeechEncoder* local1 = ((global::Encoder.SpeechEncoder*)(Module1.@new(84U)));
+			global::Encoder.SpeechEncoder* local1 = ((global::Encoder.SpeechEncoder*)(NativeMethods.New(84U)));
 			bool local2 = false;
 
 			try
 			{
 				if (local1 != null)
 				{
-					local1 = Module1.dgf(local1);
+					local1 = NativeMethods.SpeechEncoderConstructor(local1);
 				}
 
 				local2 = true;
@@ -50,14 +50,14 @@ namespace GarriTor.Encoder
 				// construction does not leak and a successful one is not freed here.
 				if (!local2)
 				{
-					Module1.delete(((void *)((global::Encoder.SpeechEncoder*)(local1))), 84U);
+					NativeMethods.Delete(((void *)((global::Encoder.SpeechEncoder*)(local1))), 84U);
 				}
 			}
 
 			this.encoder = local1;
 			// The stream type is set to value 1 right after construction, so a new encoder always
 			// starts with that stream type until StreamType is assigned.
-			Module1.dgx(local1, (global::Encoder.SpeechEncoder.StreamType) (1));
+			NativeMethods.SpeechEncoderSetStreamType(local1, (global::Encoder.SpeechEncoder.StreamType) (1));
 			global::GarriTor.DelegateInvocation.Invoke();
 		}
 
@@ -81,8 +81,8 @@ namespace GarriTor.Encoder
 
 			if (local1 != null)
 			{
-				Module1.dgg(local1);
-				Module1.delete(((void *)((global::Encoder.SpeechEncoder*)(local1))), 84U);
+				NativeMethods.SpeechEncoderDestructor(local1);
+				NativeMethods.Delete(((void *)((global::Encoder.SpeechEncoder*)(local1))), 84U);
 			}
 
 			this.encoder = null;
@@ -106,7 +106,7 @@ namespace GarriTor.Encoder
 				// Init requires SetCodec to have been called first; without it the precondition
 				// fails before any native call.
 				global::GarriTor.Helpers.Precondition.Evaluate(local5 != 0, local4);
-				local3 = Module1.dgy(this.encoder);
+				local3 = NativeMethods.SpeechEncoderInit(this.encoder);
 			}
 			finally
 			{
@@ -262,7 +262,7 @@ namespace GarriTor.Encoder
 			{
 				this.isCodecSet = true;
 				this.encoderCodec = global::Encoder.SpeechEncoder.CodecTypes.SPEECHCODEC_NONE;
-				Module1.dgh(this.encoder, global::Encoder.SpeechEncoder.CodecTypes.SPEECHCODEC_NONE);
+				NativeMethods.SpeechEncoderSetCodec(this.encoder, global::Encoder.SpeechEncoder.CodecTypes.SPEECHCODEC_NONE);
 
 				return;
 			}
@@ -270,7 +270,7 @@ namespace GarriTor.Encoder
 
 			// Any value outside 38 to 54 also reaches this call with the previous encoderCodec and
 			// marks the codec as set.
-			Module1.dgh(this.encoder, this.encoderCodec);
+			NativeMethods.SpeechEncoderSetCodec(this.encoder, this.encoderCodec);
 			this.isCodecSet = true;
 		}
 
@@ -291,14 +291,14 @@ namespace GarriTor.Encoder
 			{
 				// Native getters return a 64-bit value that is truncated to int; values above
 				// int.MaxValue wrap.
-				ulong local1 = Module1.dgm(this.encoder);
+				ulong local1 = NativeMethods.SpeechEncoderGetSampleRate(this.encoder);
 
 				return ((int) (local1));
 			}
 			set
 			{
 				// Negative values become large unsigned numbers when passed to the native setter.
-				Module1.dgn(this.encoder, ((uint) (value)));
+				NativeMethods.SpeechEncoderSetSampleRate(this.encoder, ((uint) (value)));
 			}
 		}
 
@@ -308,13 +308,13 @@ namespace GarriTor.Encoder
 		{
 			get
 			{
-				ulong local1 = Module1.dgi(this.encoder);
+				ulong local1 = NativeMethods.SpeechEncoderGetBitsPerSample(this.encoder);
 
 				return ((int) (local1));
 			}
 			set
 			{
-				Module1.dgj(this.encoder, ((uint) (value)));
+				NativeMethods.SpeechEncoderSetBitsPerSample(this.encoder, ((uint) (value)));
 			}
 		}
 
@@ -324,13 +324,13 @@ namespace GarriTor.Encoder
 		{
 			get
 			{
-				ulong local1 = Module1.dgk(this.encoder);
+				ulong local1 = NativeMethods.SpeechEncoderGetChannels(this.encoder);
 
 				return ((int) (local1));
 			}
 			set
 			{
-				Module1.dgl(this.encoder, ((uint) (value)));
+				NativeMethods.SpeechEncoderSetChannels(this.encoder, ((uint) (value)));
 			}
 		}
 
@@ -340,13 +340,13 @@ namespace GarriTor.Encoder
 		{
 			get
 			{
-				ulong local1 = Module1.dgo(this.encoder);
+				ulong local1 = NativeMethods.SpeechEncoderGetMaximumInputDataLength(this.encoder);
 
 				return ((int) (local1));
 			}
 			set
 			{
-				Module1.dgp(this.encoder, ((uint) (value)));
+				NativeMethods.SpeechEncoderSetMaximumInputDataLength(this.encoder, ((uint) (value)));
 			}
 		}
 
@@ -356,13 +356,13 @@ namespace GarriTor.Encoder
 		{
 			get
 			{
-				ulong local1 = Module1.dgq(this.encoder);
+				ulong local1 = NativeMethods.SpeechEncoderGetOutputBitrate(this.encoder);
 
 				return ((int) (local1));
 			}
 			set
 			{
-				Module1.dgr(this.encoder, ((uint) (value)));
+				NativeMethods.SpeechEncoderSetOutputBitrate(this.encoder, ((uint) (value)));
 			}
 		}
 
@@ -372,13 +372,13 @@ namespace GarriTor.Encoder
 		{
 			get
 			{
-				ulong local1 = Module1.dgs(this.encoder);
+				ulong local1 = NativeMethods.SpeechEncoderGetPacketDuration(this.encoder);
 
 				return ((int) (local1));
 			}
 			set
 			{
-				Module1.dgt(this.encoder, ((uint) (value)));
+				NativeMethods.SpeechEncoderSetPacketDuration(this.encoder, ((uint) (value)));
 			}
 		}
 
@@ -388,13 +388,13 @@ namespace GarriTor.Encoder
 		{
 			get
 			{
-				ulong local1 = Module1.dgu(this.encoder);
+				ulong local1 = NativeMethods.SpeechEncoderGetPayloadType(this.encoder);
 
 				return ((int) (local1));
 			}
 			set
 			{
-				Module1.dgv(this.encoder, ((uint) (value)));
+				NativeMethods.SpeechEncoderSetPayloadType(this.encoder, ((uint) (value)));
 			}
 		}
 
@@ -405,13 +405,13 @@ namespace GarriTor.Encoder
 		{
 			get
 			{
-				global::GarriTor.SpeechStreamType local1 = Module1.dgw(this.encoder);
+				global::GarriTor.SpeechStreamType local1 = NativeMethods.SpeechEncoderGetStreamType(this.encoder);
 
 				return local1;
 			}
 			set
 			{
-				Module1.dgx(this.encoder, value);
+				NativeMethods.SpeechEncoderSetStreamType(this.encoder, value);
 			}
 		}
 

@@ -16,15 +16,15 @@ namespace GarriTor.Encoder
             : base()
         {
             // Constructed in place; a constructor throw frees the raw block.
-            global::Encoder.VorbisEncoder* memory = (global::Encoder.VorbisEncoder*)Module1.@new(344u);
+            global::Encoder.VorbisEncoder* memory = (global::Encoder.VorbisEncoder*)NativeMethods.New(344u);
 
             try
             {
-                encoder = memory != null ? Module1.dit(memory) : null;
+                encoder = memory != null ? NativeMethods.VorbisEncoderConstructor(memory) : null;
             }
             catch
             {
-                Module1.delete(memory);
+                NativeMethods.Delete(memory);
                 throw;
             }
 
@@ -56,8 +56,8 @@ namespace GarriTor.Encoder
             if (encoder != null)
             {
                 // Destroy before freeing; the null reset below keeps repeat disposal harmless.
-                Module1.diu(encoder);
-                Module1.delete(encoder);
+                NativeMethods.VorbisEncoderDestructor(encoder);
+                NativeMethods.Delete(encoder);
             }
 
             encoder = null;

@@ -23,7 +23,7 @@ namespace GarriTor.Encoder
             if (encoder != null)
             {
                 encoder->Dispose();
-                Module1.delete(encoder, 52u);
+                NativeMethods.Delete(encoder, 52u);
             }
 
             encoder = null;

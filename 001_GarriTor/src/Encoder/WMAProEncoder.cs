@@ -19,15 +19,15 @@ namespace GarriTor.Encoder
             DelegateInvocation.Invoke();
 
             // The 52 byte size here must match the size passed to delete.
-            global::Encoder.WMAEncoder* memory = (global::Encoder.WMAEncoder*)Module1.@new(52u);
+            global::Encoder.WMAEncoder* memory = (global::Encoder.WMAEncoder*)NativeMethods.New(52u);
 
             try
             {
-                encoder = memory != null ? Module1.dlq(memory) : null;
+                encoder = memory != null ? NativeMethods.WMAEncoderConstructor(memory) : null;
             }
             catch
             {
-                Module1.delete(memory, 52u);
+                NativeMethods.Delete(memory, 52u);
                 throw;
             }
 

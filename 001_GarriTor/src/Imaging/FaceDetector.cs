@@ -30,14 +30,14 @@ namespace GarriTor.Imaging
 		public unsafe FaceDetector()
         {
 			m_isDisposed = false;
-			InternalFaceDetection* allocated = (InternalFaceDetection*)Module1.@new(4u);
+			InternalFaceDetection* allocated = (InternalFaceDetection*)NativeMethods.New(4u);
 			try
 			{
 				if (allocated != null)
 				{
 					// The inner detector is built only when the outer block was allocated; if it
 					// throws, both the inner and outer blocks are freed before rethrowing.
-					FaceDetectionNative* nativeAllocated = (FaceDetectionNative*)Module1.@new(4u);
+					FaceDetectionNative* nativeAllocated = (FaceDetectionNative*)NativeMethods.New(4u);
 					FaceDetectionNative* native;
 					try
 					{
@@ -45,7 +45,7 @@ namespace GarriTor.Imaging
 					}
 					catch
 					{
-						Module1.delete(nativeAllocated, 4u);
+						NativeMethods.Delete(nativeAllocated, 4u);
 						throw;
 					}
 					allocated->detector = native;
@@ -53,7 +53,7 @@ namespace GarriTor.Imaging
 			}
 			catch
 			{
-				Module1.delete(allocated, 4u);
+				NativeMethods.Delete(allocated, 4u);
 				throw;
 			}
 			impl = allocated;
@@ -82,7 +82,7 @@ namespace GarriTor.Imaging
 			if (__impl != null)
 			{
 				__impl->Dispose();
-				Module1.delete(__impl, 4u);
+				NativeMethods.Delete(__impl, 4u);
 			}
 		}
 		

@@ -24,7 +24,7 @@ namespace GarriTor.Signals
 		{
         	// The 40-byte block is released by the catch below if construction throws, so a failed
         	// constructor leaks nothing.
-        	global::Signals.ToneGenerator* allocated = (global::Signals.ToneGenerator*)Module1.@new(40u);
+        	global::Signals.ToneGenerator* allocated = (global::Signals.ToneGenerator*)NativeMethods.New(40u);
         	global::Signals.ToneGenerator* constructed;
 			try
 			{
@@ -32,7 +32,7 @@ namespace GarriTor.Signals
 			}
 			catch
 			{
-				Module1.delete(allocated, 40u);
+				NativeMethods.Delete(allocated, 40u);
 				throw;
 			}
 			det = constructed;
@@ -91,7 +91,7 @@ namespace GarriTor.Signals
         	if ((__det) != null)
 			{
 				__det->Dispose();
-				Module1.delete(__det, ((uint)(40u)));
+				NativeMethods.Delete(__det, ((uint)(40u)));
 			}
 			det = null;
         }

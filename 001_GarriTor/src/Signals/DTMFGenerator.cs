@@ -25,7 +25,7 @@ namespace GarriTor.Signals
 		{
         	// On a throwing native constructor the raw block is freed here and the exception
         	// rethrown, so the field is never left pointing at half-built memory.
-        	global::Signals.ToneGenerator* allocated = (global::Signals.ToneGenerator*)Module1.@new(40u);
+        	global::Signals.ToneGenerator* allocated = (global::Signals.ToneGenerator*)NativeMethods.New(40u);
         	global::Signals.ToneGenerator* constructed;
 			try
 			{
@@ -33,7 +33,7 @@ namespace GarriTor.Signals
 			}
 			catch
 			{
-				Module1.delete(allocated, 40u);
+				NativeMethods.Delete(allocated, 40u);
 				throw;
 			}
 			gen = constructed;
@@ -55,7 +55,7 @@ namespace GarriTor.Signals
             if ((__gen) != null)
             {
                 __gen->Dispose();
-            	Module1.delete(__gen, ((uint)(40u)));                
+            	NativeMethods.Delete(__gen, ((uint)(40u)));                
             }
             gen = null;
         }
@@ -113,7 +113,7 @@ namespace GarriTor.Signals
                     {
                         // An empty packet is released as below before null is returned.
                         genSamples->Dispose();
-                        Module1.delete(genSamples, ((uint)(104u)));
+                        NativeMethods.Delete(genSamples, ((uint)(104u)));
                         return null;
                     }
                     returnValue = new byte[((int)(sampleBufferLength))];
@@ -122,7 +122,7 @@ namespace GarriTor.Signals
                 // The native packet is owned by this method once copied and is freed with its
                 // 104-byte size.
                 genSamples->Dispose();
-                Module1.delete(genSamples, ((uint)(104u)));
+                NativeMethods.Delete(genSamples, ((uint)(104u)));
                 return returnValue;
             }
         }

@@ -46,7 +46,7 @@ namespace GarriTor.Wave
 			{
 				// Memory is freed only when the state was initialized, so calling this twice, or
 				// with no state allocated, is harmless.
-				Module1.ippsFree(this.pALCMem);
+				NativeMethods.ippsFree(this.pALCMem);
 				this.pALCMem = null;
 				this.isInitialized = false;
 			}
@@ -70,7 +70,7 @@ namespace GarriTor.Wave
 				{
 					// IPP sets target and threshold together, so the current target level is
 					// passed along with the new threshold.
-					Module1.ippsALCSetLevel_G169_16s(this._targetLevel, value, this.pALCMem);
+					NativeMethods.ippsALCSetLevel_G169_16s(this._targetLevel, value, this.pALCMem);
 				}
 			}
 		}
@@ -89,7 +89,7 @@ namespace GarriTor.Wave
 
 				if ((this.isInitialized))
 				{
-					Module1.ippsALCSetLevel_G169_16s(value, this._thresholdLevel, this.pALCMem);
+					NativeMethods.ippsALCSetLevel_G169_16s(value, this._thresholdLevel, this.pALCMem);
 				}
 			}
 		}
@@ -108,7 +108,7 @@ namespace GarriTor.Wave
 
 				if ((this.isInitialized))
 				{
-					Module1.ippsALCSetGain_G169_16s(value, this.pALCMem);
+					NativeMethods.ippsALCSetGain_G169_16s(value, this.pALCMem);
 				}
 			}
 		}
@@ -136,12 +136,12 @@ namespace GarriTor.Wave
 			if (!this.isInitialized)
 			{
 				// The IPP state is created on first use and handed the stored levels.
-				this.pALCMem = Module1.ippsALCInitAlloc_G169_16s();
+				this.pALCMem = NativeMethods.ippsALCInitAlloc_G169_16s();
 				this.isInitialized = true;
 				this.TargetLevel = this._targetLevel;
 				this.GainLevel = this._gainLevel;
 			}
-			Module1.ippsALC_G169_16s(((short*)(local5)), local3, local2, this.pALCMem);
+			NativeMethods.ippsALC_G169_16s(((short*)(local5)), local3, local2, this.pALCMem);
 			inputBuffer.Buffer.Unpin();
 			local1.Buffer.Unpin();
 

@@ -45,7 +45,7 @@ namespace GarriTor.Wave
         
         public unsafe EchoCancellation()
         {
-        	InternalEC* allocated = (InternalEC*)Module1.@new(8u);
+        	InternalEC* allocated = (InternalEC*)NativeMethods.New(8u);
         	InternalEC* constructed;
         	try
         	{
@@ -53,7 +53,7 @@ namespace GarriTor.Wave
         	}
         	catch
         	{
-        		Module1.delete(allocated, 8u);
+        		NativeMethods.Delete(allocated, 8u);
         		throw;
         	}
         	internalEC = constructed;

@@ -23,7 +23,7 @@ namespace GarriTor.Wave
             byte[] data = new byte[resampled->Count];
             Marshal.Copy(new IntPtr(resampled->Data_), data, 0, data.Length);
             resampled->Dispose();
-            Module1.delete(resampled, 104u);
+            NativeMethods.Delete(resampled, 104u);
             return new OffsetBuffer<byte>(data);
         }
     }

@@ -81,7 +81,7 @@ namespace GarriTor.Wave
             isInitialized = false;
 			// Freed in the catch without a size, matching the unsized delete used in
 			// ReleaseNative.
-			BaseResampler* allocated = (BaseResampler*)Module1.@new(24u);
+			BaseResampler* allocated = (BaseResampler*)NativeMethods.New(24u);
 			BaseResampler* constructed;
 			try
 			{
@@ -89,7 +89,7 @@ namespace GarriTor.Wave
 			}
 			catch
 			{
-				Module1.delete(allocated);
+				NativeMethods.Delete(allocated);
 				throw;
 			}
 			resampler = constructed;
@@ -120,7 +120,7 @@ namespace GarriTor.Wave
             if (__resampler != null)
 			{
 				__resampler->Dispose();
-				Module1.delete(__resampler);
+				NativeMethods.Delete(__resampler);
 			}
         }
 

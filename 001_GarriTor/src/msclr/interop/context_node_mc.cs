@@ -82,7 +82,7 @@ namespace msclr.interop
 
 		private unsafe void DisposeImpl()
 		{
-			Module1.delete_array(this._ptr);
+			NativeMethods.DeleteArray(this._ptr);
 		}
 
 		[HandleProcessCorruptedStateExceptions]
@@ -90,7 +90,7 @@ namespace msclr.interop
 		{
 			if (disposing)
 			{
-				Module1.delete_array(this._ptr);
+				NativeMethods.DeleteArray(this._ptr);
 				return;
 			}
 			DisposeImpl();
