@@ -1,5 +1,5 @@
 // Stand-in for the native Signals.ToneGenerator: 16-bit mono PCM sine tones and DTMF dual tones
-// computed at the set sample frequency. One struct serves both vocabularies (DTMF*.cs and ToneGenerator.g.cs).
+// computed at the set sample frequency. One struct serves both vocabularies (DTMF*.cs and ToneGenerator.cs).
 using System;
 
 namespace Signals

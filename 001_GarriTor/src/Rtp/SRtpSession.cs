@@ -2,80 +2,226 @@ using System;
 
 namespace GarriTor.Rtp
 {
+	/// <summary>
+	/// The Secure RTP(SRTP) framework consists of a media plane and a key-managment plane.
+	/// The media plane includes encryption and message authentication functions that
+	/// are applied to RTP and RTCP packets, and a set of cryptographic operations they employ.
+	/// </summary>
 	public unsafe partial class SRtpSession
+		: ISRtpSession, global::System.IDisposable
 	{
-		// libsrtp writes its trailer behind the packet: up to SRTP_MAX_TRAILER_LEN bytes, and the SRTCP index besides.
-		const int MaxTrailerLength = 16 + 128 + 4;
+		#region static fields
+		[global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
+		[global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+		static object initLockObject = new global::System.Object();
+		[global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+		[global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
+		static bool isKernelInitialized = false;
+		#endregion
+		
+		#region (fields)
+		[global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
+		[global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+		bool m_isDisposed;
+		[global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
+		[global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+		InternalSRTPSession* pimpl;
+		[global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+		[global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
+		bool isInitialized;
+		[global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
+		[global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+		long instanceCount;
+		#endregion
 		
 		/// <summary>
-		/// Adds the stream to the SRTP session, with libsrtp's default policy for SRTP and SRTCP.
+		/// Initializes a new instance of the <see cref="SRtpSession"/> class.
+		/// </summary>
+		public SRtpSession()
+		{
+			this.instanceCount = 0L;
+			lock (initLockObject)
+			{
+				this.m_isDisposed = false;
+				this.isInitialized = false;
+				InternalSRTPSession* session = (InternalSRTPSession*)NativeMethods.New(4u);
+				if (session != null)
+				{
+					session->__impl = null;
+				}
+				this.pimpl = session;
+				if (!(SRtpSession.isKernelInitialized))
+				{
+					NativeMethods.srtp_init();
+					SRtpSession.isKernelInitialized = true;
+				}
+				this.Init();
+			}
+		}
+		
+		#region (private methods)
+		void DisposeImpl()
+		{
+			if (!m_isDisposed)
+			{
+				Cleanup();
+				m_isDisposed = true;
+			}
+		}
+		
+		void Cleanup()
+		{
+			lock (initLockObject)
+			{
+				NativeMethods.srtp_dealloc(pimpl->__impl);
+				NativeMethods.Delete(pimpl, 4u);
+			}
+		}
+		#endregion
+		
+		/// <summary>
+		/// Remove the stream from the SRTP session.
 		/// </summary>
 		/// <param name="streamConfiguration">Stream configuration information.</param>
 		/// <returns></returns>
-		public virtual SRtpStatusCode AddStream(SRtpStreamConfiguration streamConfiguration)
+		public virtual SRtpStatusCode RemoveStream(SRtpStreamConfiguration streamConfiguration)
 		{
-			srtp_policy_t policy = default(srtp_policy_t);
-			NativeMethods.srtp_crypto_policy_set_rtp_default(&policy.rtp);
-			NativeMethods.srtp_crypto_policy_set_rtcp_default(&policy.rtcp);
-			policy.ssrc.type = srtp_ssrc_type_t.ssrc_specific;
-			policy.ssrc.value = streamConfiguration.Ssrc;
-			// libsrtp takes the master key followed by the master salt
-			byte[] key = new byte[policy.rtp.cipher_key_len];
-			Buffer.BlockCopy(streamConfiguration.MasterKey, 0, key, 0, streamConfiguration.MasterKey.Length);
-			Buffer.BlockCopy(streamConfiguration.MasterSalt, 0, key, streamConfiguration.MasterKey.Length, streamConfiguration.MasterSalt.Length);
-			fixed (byte* pKey = key)
+			unchecked
 			{
-				policy.key = pKey;
-				return NativeMethods.srtp_add_stream(pimpl->__impl, &policy);
+				System.UInt32 ssrc = (System.UInt32)System.Net.IPAddress.HostToNetworkOrder((int)streamConfiguration.Ssrc); // libsrtp takes it in network byte order
+				return NativeMethods.srtp_remove_stream(pimpl->__impl, ssrc);
 			}
 		}
 		
 		/// <summary>
-		/// Protects the RTP or RTCP packet using SRTP; on success data holds the protected packet.
+		/// Protects the RTCP packet using SRTP.
 		/// </summary>
-		/// <param name="data">The packet to be protected.</param>
-		/// <param name="isRtcp"><c>true</c> for an RTCP packet.</param>
+		/// <param name="inputRaw">The RTCP packet to be protected using SRTP.</param>
 		/// <returns></returns>
-		public virtual SRtpStatusCode Protect(ref OffsetBuffer<byte> data, bool isRtcp)
+		public virtual SRtpStatusCode Protect(ref RtcpCompoundPacket inputRaw)
 		{
-			return Transform(ref data, isRtcp, true);
-		}
-		
-		/// <summary>
-		/// Unprotects the SRTP or SRTCP packet; on success data holds the plain packet.
-		/// </summary>
-		/// <param name="data">The packet recieved from the network.</param>
-		/// <param name="isRtcp"><c>true</c> for an RTCP packet.</param>
-		/// <returns></returns>
-		public virtual SRtpStatusCode UnProtect(ref OffsetBuffer<byte> data, bool isRtcp)
-		{
-			return Transform(ref data, isRtcp, false);
-		}
-		
-		SRtpStatusCode Transform(ref OffsetBuffer<byte> data, bool isRtcp, bool protect)
-		{
-			byte[] packet = new byte[data.Count + (protect ? MaxTrailerLength : 0)];
-			Buffer.BlockCopy(data.Array, data.Offset, packet, 0, data.Count);
-			int length = data.Count;
+			RtcpCompoundPacket localResult;
 			SRtpStatusCode status;
-			fixed (byte* p = packet)
-			{
-				srtp_ctx_t* session = pimpl->__impl;
-				if (protect)
-				{
-					status = isRtcp ? NativeMethods.srtp_protect_rtcp(session, p, &length) : NativeMethods.srtp_protect(session, p, &length);
-				}
-				else
-				{
-					status = isRtcp ? NativeMethods.srtp_unprotect_rtcp(session, p, &length) : NativeMethods.srtp_unprotect(session, p, &length);
-				}
-			}
+			OffsetBuffer<byte> temp = null;
+			temp = inputRaw.ToOffsetBuffer();
+			status = Protect(ref temp, true);
 			if (status == SRtpStatusCode.None)
 			{
-				Array.Resize(ref packet, length);
-				data = new OffsetBuffer<byte>(packet);
+				localResult = new RtcpCompoundPacket();
+				inputRaw = localResult;
+				byte[] array;
+				System.UInt32 iRead = 0;
+				localResult.ParseData(array = temp.Array, ref iRead);
 			}
 			return status;
 		}
+		
+		/// <summary>
+		/// Protects the RTP packet using SRTP.
+		/// </summary>
+		/// <param name="inputRaw">The RTP packet to be protected using SRTP.</param>
+		/// <returns></returns>
+		public virtual SRtpStatusCode Protect(ref RtpPacket inputRaw)
+		{
+			SRtpStatusCode status;
+			OffsetBuffer<byte> temp = null;
+			temp = inputRaw.ToOffsetBuffer();
+			status = Protect(ref temp, false);
+			if (status == SRtpStatusCode.None)
+			{
+				inputRaw = new RtpPacket(temp);
+			}
+			return status;
+		}
+		
+		/// <summary>
+		/// Packet recieved from the network is decrypted using this function.
+		/// </summary>
+		/// <param name="inputRaw">The RTCP packet to be unprotected using SRTP.</param>
+		/// <returns></returns>
+		public virtual SRtpStatusCode UnProtect(ref RtcpCompoundPacket inputRaw)
+		{
+			RtcpCompoundPacket localResult;
+			SRtpStatusCode status;
+			OffsetBuffer<byte> temp = null;
+			temp = inputRaw.ToOffsetBuffer();
+			status = UnProtect(ref temp, true);
+			if (status == SRtpStatusCode.None)
+			{
+				localResult = new RtcpCompoundPacket();
+				inputRaw = localResult;
+				byte[] array;
+				System.UInt32 iRead = 0;
+				localResult.ParseData(array = temp.Array, ref iRead);
+			}
+			return status;
+		}
+		
+		/// <summary>
+		/// Packet recieved from the network is decrypted using this function.
+		/// </summary>
+		/// <param name="inputRaw">The RTP packet to be unprotected using SRTP.</param>
+		/// <returns></returns>
+		public virtual SRtpStatusCode UnProtect(ref RtpPacket inputRaw)
+		{
+			SRtpStatusCode status;
+			OffsetBuffer<byte> temp = null;
+			temp = inputRaw.ToOffsetBuffer();
+			status = UnProtect(ref temp, false);
+			if (status == SRtpStatusCode.None)
+			{
+				inputRaw = new RtpPacket(temp);
+			}
+			return status;
+		}
+		
+		[global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
+		[return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
+		bool Init()
+		{
+			lock (initLockObject)
+			{
+				if ((int)NativeMethods.srtp_create(&(pimpl->__impl), 0) != 0)
+				{
+					return false;
+				}
+				isInitialized = true;
+			}
+			return true;
+		}
+		#region IDisposable (template)
+		
+		/// <summary>
+		/// Releases unmanaged and - optionally - managed resources
+		/// </summary>
+		/// <param name="disposing"><c>true</c> to release both managed and unmanaged resources; <c>false</c> to release only unmanaged resources.</param>
+		[global::System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
+		protected virtual void Dispose([global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
+		{
+			if (disposing)
+			{
+				this.DisposeImpl();
+			}
+			else
+			{
+				Cleanup();
+			}
+		}
+		
+		/// <summary>
+		/// Releases unmanaged and managed resources
+		/// </summary>
+		public void Dispose()
+		{
+			Dispose(true);
+			
+			// This object will be cleaned up by the Dispose method. 
+			// Therefore, you should call GC.SupressFinalize to 
+			// take this object off the finalization queue 
+			// and prevent finalization code for this object 
+			// from executing a second time.
+			GC.SuppressFinalize(this);
+		}
+		#endregion
 	}
 }
