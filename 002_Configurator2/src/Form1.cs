@@ -35,7 +35,7 @@ namespace Configurator_2
 
         protected override void WndProc(ref Message m)
         {
-            var message = (int)m.Msg;
+            var message = m.Msg;
             if ((message == 0x0219) && ((int)m.WParam == 0x00008004) && Device_Ready && !port.IsOpen)  // 0x0219 = WM_DEVICECHANGE, 0x8004 = DBT_DEVICEREMOVECOMPLETE
             {
                 MessageBox.Show("Порт неожиданно закрылся!\n Возможно адаптер был отключен от ПК.");
@@ -286,7 +286,7 @@ namespace Configurator_2
                     else
                     {
                         MessageBox.Show("Файл успешно прочитан.");
-                        label18.Text = openFileDialog1.FileName.ToString();
+                        label18.Text = openFileDialog1.FileName;
                         StartUpdate.Enabled = true;
                         sr.Close();
                         sr.Dispose();
@@ -486,9 +486,9 @@ namespace Configurator_2
                     count[2] = (byte)(age & 0xff);
                     count[3] = 0x46;
                     port.Write(count, 0, 4);
-                    port.Write(bin_file1, (int)adress, age);
+                    port.Write(bin_file1, adress, age);
                     port.ReadChar();
-                    BeginInvoke((MethodInvoker)(() => { UpdateProgress.Value = (int)adress; }));
+                    BeginInvoke((MethodInvoker)(() => { UpdateProgress.Value = adress; }));
                 }
 
                 BeginInvoke((MethodInvoker)(() => { UpdateProgress.Visible = false; UpdateLabel.Visible = false; tabControl1.TabPages.Remove(ConfigPage);
@@ -576,7 +576,7 @@ namespace Configurator_2
                         port.Write(count, 0, 4);
                         port.Write(bin_file1, adress, age);
                         port.ReadChar();
-                        BeginInvoke((MethodInvoker)(() => { UpdateProgress.Value = (int)adress; }));
+                        BeginInvoke((MethodInvoker)(() => { UpdateProgress.Value = adress; }));
                     }
 
                     BeginInvoke((MethodInvoker)(() => { UpdateProgress.Visible = false; UpdateLabel.Visible = false; 
@@ -1229,9 +1229,9 @@ namespace Configurator_2
         {
             byte chksum = 0;
             uint first_byte = 0;
-            uint tmp2 = 0;
-            uint tmp3 = 0;
-            uint tmp4 = 0;
+            uint byte2 = 0;
+            uint byte3 = 0;
+            uint byte4 = 0;
             int age = 0;
             char[] soft_version = new char[8];
             GetVersionButton_Click(this, null);
@@ -1281,7 +1281,7 @@ namespace Configurator_2
                     }
                 }
                 if (chksum != ((0 - Crc(num)) & 0xFF)) { MessageBox.Show("Ошибка при чтении конфигурации!");  return; }
-                tmp2 = num[5];
+                byte2 = num[5];
                 System.Threading.Thread.Sleep(10);
 
                 if (soft_version[0] == '2')
@@ -1304,7 +1304,7 @@ namespace Configurator_2
                         }
                     }
                     if (chksum != ((0 - Crc(num)) & 0xFF)) { MessageBox.Show("Ошибка при чтении конфигурации!"); return; }
-                    tmp3 = num[5];
+                    byte3 = num[5];
                     System.Threading.Thread.Sleep(10);
                     var konfa4 = "svc cfg4".ToCharArray();
                     port.Write(konfa4, 0, konfa4.Length);
@@ -1324,7 +1324,7 @@ namespace Configurator_2
                         }
                     }
                     if (chksum != ((0 - Crc(num)) & 0xFF)) { MessageBox.Show("Ошибка при чтении конфигурации!"); return; }
-                    tmp4 = num[5];           
+                    byte4 = num[5];           
                     System.Threading.Thread.Sleep(10);
                 }
             }
@@ -1357,17 +1357,17 @@ namespace Configurator_2
 
             // The low three bits are the behaviour index, clamped to 4 because the list has five
             // entries. Bits 5..7 are the protocol, and anything above 2 is shown as "НЕТ".
-            if ((tmp2 & 7) < 5) PovedenieTablo.SelectedIndex = (int)tmp2 & 7; else PovedenieTablo.SelectedIndex = (int)4;
-            if ((tmp2 >> 5) < 3) ProtocolSetect.SelectedIndex = (int)(tmp2 >> 5); else ProtocolSetect.SelectedIndex = 3;
+            if ((byte2 & 7) < 5) PovedenieTablo.SelectedIndex = (int)byte2 & 7; else PovedenieTablo.SelectedIndex = 4;
+            if ((byte2 >> 5) < 3) ProtocolSetect.SelectedIndex = (int)(byte2 >> 5); else ProtocolSetect.SelectedIndex = 3;
 
             if (soft_version[0] == '2')
             {
                 // Each nibble is 0..15 and is clamped to 10. The three brightness controls have a
                 // minimum of 1, so a brightness of 0 is shown as 1, while the volume control accepts 0.
-                if ((tmp3 & 0x0f) > 10) YarkostRed.Value = 10; else YarkostRed.Value = (decimal)Math.Max(1, tmp3 & 0x0f);
-                if (((tmp3 >> 4) & 0x0f) > 10) YarkostGreen.Value = 10; else YarkostGreen.Value = (decimal)Math.Max(1, (tmp3 >> 4) & 0x0f);
-                if ((tmp4 & 0x0f) > 10) UrovenZvuka.Value = 10; else UrovenZvuka.Value = (decimal)(tmp4 & 0x0f);
-                if (((tmp4 >> 4) & 0x0f) > 10) YarkostYellow.Value = 10; else YarkostYellow.Value = (decimal)Math.Max(1, (tmp4 >> 4) & 0x0f);
+                if ((byte3 & 0x0f) > 10) YarkostRed.Value = 10; else YarkostRed.Value = Math.Max(1, byte3 & 0x0f);
+                if (((byte3 >> 4) & 0x0f) > 10) YarkostGreen.Value = 10; else YarkostGreen.Value = Math.Max(1, (byte3 >> 4) & 0x0f);
+                if ((byte4 & 0x0f) > 10) UrovenZvuka.Value = 10; else UrovenZvuka.Value = byte4 & 0x0f;
+                if (((byte4 >> 4) & 0x0f) > 10) YarkostYellow.Value = 10; else YarkostYellow.Value = Math.Max(1, (byte4 >> 4) & 0x0f);
             }
 
         }
