@@ -32,32 +32,32 @@ namespace GarriTor.Encoder
 
 			// The native encoder is allocated as an 84-byte block and then constructed in place;
 			// the same size must be passed to delete wherever this block is freed.
-			global::Encoder.SpeechEncoder* local1 = ((global::Encoder.SpeechEncoder*)(NativeMethods.New(84U)));
-			bool local2 = false;
+			global::Encoder.SpeechEncoder* memory = (global::Encoder.SpeechEncoder*)NativeMethods.New(84U);
+			bool constructed = false;
 
 			try
 			{
-				if (local1 != null)
+				if (memory != null)
 				{
-					local1 = NativeMethods.SpeechEncoderConstructor(local1);
+					memory = NativeMethods.SpeechEncoderConstructor(memory);
 				}
 
-				local2 = true;
+				constructed = true;
 			}
 			finally
 			{
 				// Frees the raw block only when the in-place constructor threw, so a failed
 				// construction does not leak and a successful one is not freed here.
-				if (!local2)
+				if (!constructed)
 				{
-					NativeMethods.Delete(((void *)((global::Encoder.SpeechEncoder*)(local1))), 84U);
+					NativeMethods.Delete(memory, 84U);
 				}
 			}
 
-			this.encoder = local1;
+			this.encoder = memory;
 			// The stream type is set to value 1 right after construction, so a new encoder always
 			// starts with that stream type until StreamType is assigned.
-			NativeMethods.SpeechEncoderSetStreamType(local1, (global::Encoder.SpeechEncoder.StreamType) (1));
+			NativeMethods.SpeechEncoderSetStreamType(memory, (global::Encoder.SpeechEncoder.StreamType)1);
 			global::GarriTor.DelegateInvocation.Invoke();
 		}
 
@@ -77,12 +77,10 @@ namespace GarriTor.Encoder
 		{
 			// Calls the native teardown before freeing the block, and nulls the field afterwards
 			// so a second release does nothing.
-			global::Encoder.SpeechEncoder* local1 = this.encoder;
-
-			if (local1 != null)
+			if (this.encoder != null)
 			{
-				NativeMethods.SpeechEncoderDestructor(local1);
-				NativeMethods.Delete(((void *)((global::Encoder.SpeechEncoder*)(local1))), 84U);
+				NativeMethods.SpeechEncoderDestructor(this.encoder);
+				NativeMethods.Delete(this.encoder, 84U);
 			}
 
 			this.encoder = null;
@@ -93,27 +91,24 @@ namespace GarriTor.Encoder
 		[return: global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)]
 		public virtual unsafe bool Init()
 		{
-			bool local1 = true;
 			// Init runs under a lock shared by all speech encoders from the codec factory, so
 			// native initialization never runs on two encoders at once.
-			global::msclr.@lock local2 = new global::msclr.@lock(GarriTor.Encoder.SpeechCodecFactory.GetEncoderSync());
-			bool local3;
+			global::msclr.@lock initLock = new global::msclr.@lock(GarriTor.Encoder.SpeechCodecFactory.GetEncoderSync());
+			bool initialized;
 
 			try
 			{
-				string local4 = "The codec was not set on the speech encoder.";
-				byte local5 = ((byte) ((this.isCodecSet == local1) ? 1 : 0));
 				// Init requires SetCodec to have been called first; without it the precondition
 				// fails before any native call.
-				global::GarriTor.Helpers.Precondition.Evaluate(local5 != 0, local4);
-				local3 = NativeMethods.SpeechEncoderInit(this.encoder);
+				global::GarriTor.Helpers.Precondition.Evaluate(this.isCodecSet, "The codec was not set on the speech encoder.");
+				initialized = NativeMethods.SpeechEncoderInit(this.encoder);
 			}
 			finally
 			{
-				((global::System.IDisposable)local2).Dispose();
+				initLock.Dispose();
 			}
 
-			return local3;
+			return initialized;
 		}
 
 		/// <summary>Sets the
@@ -124,11 +119,11 @@ namespace GarriTor.Encoder
 		{
 			this.sdCodec = codec;
 
-			// Maps the public codec value onto the native codec type; the numbers are values of
-			// the public codec enumeration, and 38 through 54 are the only ones handled.
-			switch (((int) (codec)))
+			// Maps the public codec value onto the native codec type; SpeechCodecPCMMULAW through
+			// SpeechCodecNone are the only ones handled.
+			switch (codec)
 			{
-			case (38):
+			case Codec.SpeechCodecPCMMULAW:
 			{
 				this.encoderCodec = global::Encoder.SpeechEncoder.CodecTypes.SPEECHCODEC_PCMMULAW;
 
@@ -136,7 +131,7 @@ namespace GarriTor.Encoder
 
 			}
 
-			case (39):
+			case Codec.SpeechCodecPCMALAW:
 			{
 				this.encoderCodec = global::Encoder.SpeechEncoder.CodecTypes.SPEECHCODEC_PCMALAW;
 
@@ -144,7 +139,7 @@ namespace GarriTor.Encoder
 
 			}
 
-			case (40):
+			case Codec.SpeechCodecAMR:
 			{
 				this.encoderCodec = global::Encoder.SpeechEncoder.CodecTypes.SPEECHCODEC_GSMAMR;
 
@@ -154,13 +149,13 @@ namespace GarriTor.Encoder
 
 			// Value 41 leaves encoderCodec unchanged, so the native encoder receives whatever
 			// codec was set before, or the field's default on a first call.
-			case (41):
+			case (Codec)41:
 			{
 				break;
 
 			}
 
-			case (42):
+			case Codec.SpeechCodecAMRWideband:
 			{
 				this.encoderCodec = global::Encoder.SpeechEncoder.CodecTypes.SPEECHCODEC_G7222;
 
@@ -168,7 +163,7 @@ namespace GarriTor.Encoder
 
 			}
 
-			case (43):
+			case Codec.SpeechCodecG722:
 			{
 				this.encoderCodec = global::Encoder.SpeechEncoder.CodecTypes.SPEECHCODEC_G722;
 
@@ -176,7 +171,7 @@ namespace GarriTor.Encoder
 
 			}
 
-			case (44):
+			case Codec.SpeechCodecG726_32:
 			{
 				this.encoderCodec = global::Encoder.SpeechEncoder.CodecTypes.SPEECHCODEC_G726;
 
@@ -184,7 +179,7 @@ namespace GarriTor.Encoder
 
 			}
 
-			case (45):
+			case Codec.SpeechCodecILBC:
 			{
 				this.encoderCodec = global::Encoder.SpeechEncoder.CodecTypes.SPEECHCODEC_ILBC;
 
@@ -192,7 +187,7 @@ namespace GarriTor.Encoder
 
 			}
 
-			case (46):
+			case Codec.SpeechCodecPCM:
 			{
 				this.encoderCodec = global::Encoder.SpeechEncoder.CodecTypes.SPEECHCODEC_PCM;
 
@@ -200,7 +195,7 @@ namespace GarriTor.Encoder
 
 			}
 
-			case (47):
+			case Codec.SpeechCodecG1111:
 			{
 				this.encoderCodec = global::Encoder.SpeechEncoder.CodecTypes.SPEECHCODEC_G1111;
 
@@ -208,7 +203,7 @@ namespace GarriTor.Encoder
 
 			}
 
-			case (48):
+			case Codec.SpeechCodecG723:
 			{
 				this.encoderCodec = global::Encoder.SpeechEncoder.CodecTypes.SPEECHCODEC_G7231;
 
@@ -216,7 +211,7 @@ namespace GarriTor.Encoder
 
 			}
 
-			case (49):
+			case Codec.AudioCodecMP3:
 			{
 				this.encoderCodec = global::Encoder.SpeechEncoder.CodecTypes.SPEECHCODEC_MP3;
 
@@ -224,7 +219,7 @@ namespace GarriTor.Encoder
 
 			}
 
-			case (50):
+			case Codec.SpeechCodecWAVLAW:
 			{
 				this.encoderCodec = global::Encoder.SpeechEncoder.CodecTypes.SPEECHCODEC_WAVLAW;
 
@@ -232,7 +227,7 @@ namespace GarriTor.Encoder
 
 			}
 
-			case (51):
+			case Codec.SpeechCodecMP3PRO:
 			{
 				this.encoderCodec = global::Encoder.SpeechEncoder.CodecTypes.SPEECHCODEC_MP3PRO;
 
@@ -240,7 +235,7 @@ namespace GarriTor.Encoder
 
 			}
 
-			case (52):
+			case Codec.SpeechCodecMP2:
 			{
 				this.encoderCodec = global::Encoder.SpeechEncoder.CodecTypes.SPEECHCODEC_MP2;
 
@@ -248,7 +243,7 @@ namespace GarriTor.Encoder
 
 			}
 
-			case (53):
+			case Codec.SpeechCodecSpeex:
 			{
 				this.encoderCodec = global::Encoder.SpeechEncoder.CodecTypes.SPEECHCODEC_SPEEX;
 
@@ -256,9 +251,9 @@ namespace GarriTor.Encoder
 
 			}
 
-			// Value 54 selects no codec, and it still counts as a codec being set, so Init may
+			// SpeechCodecNone selects no codec, and it still counts as a codec being set, so Init may
 			// proceed.
-			case (54):
+			case Codec.SpeechCodecNone:
 			{
 				this.isCodecSet = true;
 				this.encoderCodec = global::Encoder.SpeechEncoder.CodecTypes.SPEECHCODEC_NONE;
@@ -268,7 +263,7 @@ namespace GarriTor.Encoder
 			}
 			}
 
-			// Any value outside 38 to 54 also reaches this call with the previous encoderCodec and
+			// Any value not listed above also reaches this call with the previous encoderCodec and
 			// marks the codec as set.
 			NativeMethods.SpeechEncoderSetCodec(this.encoder, this.encoderCodec);
 			this.isCodecSet = true;
@@ -289,11 +284,9 @@ namespace GarriTor.Encoder
 		{
 			get
 			{
-				// Native getters return a 64-bit value that is truncated to int; values above
+				// Native getters return an unsigned value that is cast to int; values above
 				// int.MaxValue wrap.
-				ulong local1 = NativeMethods.SpeechEncoderGetSampleRate(this.encoder);
-
-				return ((int) (local1));
+				return (int)NativeMethods.SpeechEncoderGetSampleRate(this.encoder);
 			}
 			set
 			{
@@ -308,9 +301,7 @@ namespace GarriTor.Encoder
 		{
 			get
 			{
-				ulong local1 = NativeMethods.SpeechEncoderGetBitsPerSample(this.encoder);
-
-				return ((int) (local1));
+				return (int)NativeMethods.SpeechEncoderGetBitsPerSample(this.encoder);
 			}
 			set
 			{
@@ -324,9 +315,7 @@ namespace GarriTor.Encoder
 		{
 			get
 			{
-				ulong local1 = NativeMethods.SpeechEncoderGetChannels(this.encoder);
-
-				return ((int) (local1));
+				return (int)NativeMethods.SpeechEncoderGetChannels(this.encoder);
 			}
 			set
 			{
@@ -340,9 +329,7 @@ namespace GarriTor.Encoder
 		{
 			get
 			{
-				ulong local1 = NativeMethods.SpeechEncoderGetMaximumInputDataLength(this.encoder);
-
-				return ((int) (local1));
+				return (int)NativeMethods.SpeechEncoderGetMaximumInputDataLength(this.encoder);
 			}
 			set
 			{
@@ -356,9 +343,7 @@ namespace GarriTor.Encoder
 		{
 			get
 			{
-				ulong local1 = NativeMethods.SpeechEncoderGetOutputBitrate(this.encoder);
-
-				return ((int) (local1));
+				return (int)NativeMethods.SpeechEncoderGetOutputBitrate(this.encoder);
 			}
 			set
 			{
@@ -372,9 +357,7 @@ namespace GarriTor.Encoder
 		{
 			get
 			{
-				ulong local1 = NativeMethods.SpeechEncoderGetPacketDuration(this.encoder);
-
-				return ((int) (local1));
+				return (int)NativeMethods.SpeechEncoderGetPacketDuration(this.encoder);
 			}
 			set
 			{
@@ -388,9 +371,7 @@ namespace GarriTor.Encoder
 		{
 			get
 			{
-				ulong local1 = NativeMethods.SpeechEncoderGetPayloadType(this.encoder);
-
-				return ((int) (local1));
+				return (int)NativeMethods.SpeechEncoderGetPayloadType(this.encoder);
 			}
 			set
 			{
@@ -405,9 +386,7 @@ namespace GarriTor.Encoder
 		{
 			get
 			{
-				global::GarriTor.SpeechStreamType local1 = NativeMethods.SpeechEncoderGetStreamType(this.encoder);
-
-				return local1;
+				return NativeMethods.SpeechEncoderGetStreamType(this.encoder);
 			}
 			set
 			{
@@ -421,33 +400,28 @@ namespace GarriTor.Encoder
 		///  <see cref="GarriTor.MediaBuffer{T}" />.</returns>
 		public virtual global::GarriTor.MediaBuffer<byte> EncodeToBuffer(global::GarriTor.MediaBuffer<byte> inputBuffer)
 		{
-			int local2;
-			byte[] local3;
-			int local5 = inputBuffer.Buffer.Count;
-			local2 = inputBuffer.Buffer.Offset;
-			local3 = inputBuffer.Buffer.Array;
 			// Encodes only the Count bytes that start at Offset in the array segment, not the
 			// whole underlying array.
-			byte[] local4 = this.EncodeToBuffer(local3, local2, local5);
+			byte[] encoded = this.EncodeToBuffer(inputBuffer.Buffer.Array, inputBuffer.Buffer.Offset, inputBuffer.Buffer.Count);
 
 			// A null result from the encoder is passed through as null rather than as an empty
 			// buffer.
-			if (local4 == null)
+			if (encoded == null)
 			{
 				return null;
 			}
 
 			// The output buffer takes the input's metadata, so its timestamps match the input PCM
 			// buffer.
-			return new GarriTor.MediaBuffer<byte>(local4).CopyMetaDataFrom(inputBuffer);
+			return new GarriTor.MediaBuffer<byte>(encoded).CopyMetaDataFrom(inputBuffer);
 		}
 
 		[global::System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
 		{
 			// On explicit dispose, ReleaseOnce guards against double release; on the finalizer
 			// path the native block is released directly.
-			if (A_0)
+			if (disposing)
 			{
 				this.ReleaseOnce();
 			}
