@@ -59,28 +59,20 @@ namespace GarriTor.Encoder
         {
             stopWatch.Restart();
 
-            Byte[] temp;
-            UInt32 _length;
+            Byte[] coded;
             global::Network.RawPacket* nPacket;
             MediaBuffer<byte> _outputBuffer;
             CodecOperationStatus _status;
-            TimeSpan dSum;
             TimeSpan pts;
             TimeSpan dur;
-            IntPtr _data;
-
-            global::Encoder.MPEGAEncoder* _processor;
 
             // The input stays pinned until after the drain loop because the native call reads
             // through this pointer.
-            Byte* code = (Byte*)inputBuffer.Buffer.Pin().ToPointer();
+            Byte* data = (Byte*)inputBuffer.Buffer.Pin().ToPointer();
 
             _status = CodecOperationStatus.Error;
 
-            _processor = encoder;
-            _length = (UInt32)(inputBuffer.Buffer.Count);
-
-            nPacket = NativeMethods.MPEGAEncoderEncode(_processor, code, _length);
+            nPacket = NativeMethods.MPEGAEncoderEncode(encoder, data, (UInt32)inputBuffer.Buffer.Count);
 
             if (nPacket != null)
             {
@@ -88,17 +80,15 @@ namespace GarriTor.Encoder
 
                 do
                 {
-                    temp = new Byte[nPacket->_length];
+                    coded = new Byte[nPacket->_length];
 
-                    _data = new IntPtr(nPacket->_data);
-
-                    Marshal.Copy(_data, temp, 0, temp.Length);
+                    Marshal.Copy(new IntPtr(nPacket->_data), coded, 0, coded.Length);
 
                     // Native duration and timestamp are in seconds.
                     dur = ((Double)nPacket->_duration).SecondsToTimeSpanAccurate();
                     pts = ((Double)nPacket->_pts).SecondsToTimeSpanAccurate();
 
-                    _outputBuffer = new MediaBuffer<byte>(temp, pts, dur);
+                    _outputBuffer = new MediaBuffer<byte>(coded, pts, dur);
 
                     _outputBuffer.IsKeyFrame = true;// audio frames are all key frames.
 
@@ -109,18 +99,13 @@ namespace GarriTor.Encoder
 
                     // The time reported per packet runs from the start of this call, not per
                     // packet.
-                    dSum = stopWatch.Elapsed;
+                    _outputBuffer.ProcessingTime = stopWatch.Elapsed;
 
-                    _outputBuffer.ProcessingTime = dSum;
-
-                    ((BlockingCollection<MediaBuffer<Byte>>)OutputQueue).Add(_outputBuffer);
-
-                    _processor = encoder;
-                    _length = (UInt32)(inputBuffer.Buffer.Count);
+                    OutputQueue.Add(_outputBuffer);
 
                     // A null input pointer asks for packets still buffered, with no new samples;
                     // the loop ends when none remain.
-                    nPacket = NativeMethods.MPEGAEncoderEncode(_processor, (Byte*)0, _length);
+                    nPacket = NativeMethods.MPEGAEncoderEncode(encoder, null, (UInt32)inputBuffer.Buffer.Count);
                 }
                 while (nPacket != null);
             }
