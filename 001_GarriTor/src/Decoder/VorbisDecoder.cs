@@ -131,7 +131,7 @@ namespace GarriTor.Decoder
 
             // The codebook takes whatever remains. With 100 bytes, a 4 byte prefix and lengths 30
             // and 20, it is 100 - 20 - 30 - 4 = 46.
-            lengthCodeBook = (Int32)inputBuffer.Buffer.Count - lengthComment - lengthHeader - ((int)stream.Position);
+            lengthCodeBook = inputBuffer.Buffer.Count - lengthComment - lengthHeader - (int)stream.Position;
 
             // Read here
             header = ReadXiphBuffer(stream, lengthHeader);
@@ -150,28 +150,28 @@ namespace GarriTor.Decoder
         /// </summary>
         Int32 GetXiphLength(MemoryStream stream)
         {
-            Int32 returnValue;
-            Int32 _return = 0;
+            Int32 lengthByte;
+            Int32 length = 0;
 
-            returnValue = stream.ReadByte();
+            lengthByte = stream.ReadByte();
 
-            if (returnValue == 0xFF)
+            if (lengthByte == 0xFF)
             {
 
                 do
                 {
-                    _return = returnValue + _return;
-                    returnValue = stream.ReadByte();
+                    length = lengthByte + length;
+                    lengthByte = stream.ReadByte();
                 }
-                while (returnValue == 0xFF);
+                while (lengthByte == 0xFF);
             }
 
-            if (returnValue < 0)
+            if (lengthByte < 0)
             {
                 return -1;
             }
 
-            return _return + returnValue;
+            return length + lengthByte;
         }
 
         /// <summary>
@@ -180,13 +180,13 @@ namespace GarriTor.Decoder
         /// </summary>
         MediaBuffer<byte> ReadXiphBuffer(MemoryStream stream, Int32 length)
         {
-            Byte[] _return = new Byte[length];
+            Byte[] data = new Byte[length];
 
-            Boolean readed = length == stream.Read(_return, 0, length);
+            Boolean readed = length == stream.Read(data, 0, length);
 
             Debug.Assert(readed);
 
-            return new MediaBuffer<byte>(_return);
+            return new MediaBuffer<byte>(data);
         }
 
         [HandleProcessCorruptedStateExceptions]
