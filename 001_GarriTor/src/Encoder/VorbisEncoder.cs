@@ -96,33 +96,32 @@ namespace GarriTor.Encoder
                 byte[] buffer;
 
                 // Reads the native encoder's headers, so this must run before disposal.
-                global::Encoder.VorbisCodecPrivate* av = (global::Encoder.VorbisCodecPrivate*)(IntPtr)encoder->v;
+                global::Encoder.VorbisCodecPrivate* codecPrivate = (global::Encoder.VorbisCodecPrivate*)encoder->v;
 
                 EbmlWriter writer = EbmlWriter.CreateMemoryWriter();
                 // The lead byte is skipped by the decoder, which takes the lengths that follow.
-                writer.WriteByte((byte)0x02);
+                writer.WriteByte(0x02);
 
                 // Only two lengths are written; the codebook length is what remains after them.
-                writer.WriteXiphInt(av->HeaderLength);
-                writer.WriteXiphInt(av->CommentLength);
+                writer.WriteXiphInt(codecPrivate->HeaderLength);
+                writer.WriteXiphInt(codecPrivate->CommentLength);
 
-                buffer = new Byte[av->HeaderLength];
-                Marshal.Copy((IntPtr)av->header, buffer, 0, av->HeaderLength);
+                buffer = new Byte[codecPrivate->HeaderLength];
+                Marshal.Copy((IntPtr)codecPrivate->header, buffer, 0, codecPrivate->HeaderLength);
                 writer.WriteBytes(buffer);
 
-                buffer = new Byte[av->CommentLength];
-                Marshal.Copy((IntPtr)av->comment, buffer, 0, av->CommentLength);
+                buffer = new Byte[codecPrivate->CommentLength];
+                Marshal.Copy((IntPtr)codecPrivate->comment, buffer, 0, codecPrivate->CommentLength);
                 writer.WriteBytes(buffer);
 
-                buffer = new Byte[av->CodeBookLength];
-                Marshal.Copy((IntPtr)av->codebook, buffer, 0, av->CodeBookLength);
+                buffer = new Byte[codecPrivate->CodeBookLength];
+                Marshal.Copy((IntPtr)codecPrivate->codebook, buffer, 0, codecPrivate->CodeBookLength);
                 writer.WriteBytes(buffer);
 
                 // The whole memory stream is copied out after rewinding it to the start.
                 privateData = new Byte[writer.BaseStream.Length];
                 writer.BaseStream.Position = 0;
-                Int32 readSize = (Int32)writer.BaseStream.Length;
-                writer.BaseStream.Read(privateData, 0, readSize);
+                writer.BaseStream.Read(privateData, 0, (Int32)writer.BaseStream.Length);
             }
 
             return new MediaBuffer<byte>(privateData);
