@@ -12,7 +12,7 @@ namespace GarriTor.Decoder
             return (InternalH265Decoder*)NativeMethods.New((uint)sizeof(InternalH265Decoder));
         }
 
-        private static unsafe global::Decoder.H265Decoder* newAvcDecoder()
+        private static unsafe global::Decoder.H265Decoder* newH265DecoderNative()
         {
             return (global::Decoder.H265Decoder*)NativeMethods.New((uint)sizeof(global::Decoder.H265Decoder));
         }
@@ -28,7 +28,7 @@ namespace GarriTor.Decoder
         /// <summary>
         /// The native decoder owns nothing besides its own block, which delete frees.
         /// </summary>
-        private static unsafe void deleteAvcDecoder(global::Decoder.H265Decoder* decoder)
+        private static unsafe void deleteH265DecoderNative(global::Decoder.H265Decoder* decoder)
         {
         }
 

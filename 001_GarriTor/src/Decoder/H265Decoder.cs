@@ -37,8 +37,7 @@ namespace GarriTor.Decoder
             {
                 pimpl = newInternalH265Decoder();
 
-                var AvcCodec = newAvcDecoder();
-                deref(pimpl) = AvcCodec;
+                deref(pimpl) = newH265DecoderNative();
                 auTool = new H265AccessUnitTool(null);
                 transform = new H265Transform();
                 m_isDisposed = false;
@@ -68,11 +67,11 @@ namespace GarriTor.Decoder
         /// </summary>
         unsafe void disposeInternal()
         {
-            var AvcCodec = deref(pimpl);
-            if (AvcCodec != null)
+            var decoder = deref(pimpl);
+            if (decoder != null)
             {
-                deleteAvcDecoder(AvcCodec);
-                delete(AvcCodec);
+                deleteH265DecoderNative(decoder);
+                delete(decoder);
             }
             deref(pimpl) = null;
 
@@ -97,29 +96,20 @@ namespace GarriTor.Decoder
 
             if (configuration.DecoderSpecificData != null)
             {
-                OffsetBuffer<byte> Nal;
-                uint    n;
-                byte    *y;
-                IntPtr  b;
-
-                var avcFrameConfiguration = configuration.DecoderSpecificData.ToBinaryRepresentation(DecoderSpecificDataOutputType.Parsed);
-                var config = HevcDecoderConfigurationRecord.Create(avcFrameConfiguration.Array);
+                var specificData = configuration.DecoderSpecificData.ToBinaryRepresentation(DecoderSpecificDataOutputType.Parsed);
+                var config = HevcDecoderConfigurationRecord.Create(specificData.Array);
 
                 foreach (var nalGroup in config.NalGroups)
                 {
                     foreach (var nal in nalGroup.Nals)
                     {
-                        Nal = nal;
-
                         // Each NAL is pinned only for the native call and unpinned right after; an
                         // exception from the native call leaves it pinned.
-                        b = Nal.Pin();    
-                        y = (byte*)b.ToPointer();
-                        n = (uint)Nal.Count;
+                        var data = (byte*)nal.Pin().ToPointer();
 
-                        setInternalH265DecoderProperties(deref(pimpl), y, n);
+                        setInternalH265DecoderProperties(deref(pimpl), data, (uint)nal.Count);
 
-                        Nal.Unpin();
+                        nal.Unpin();
                     }
                 }
             }
