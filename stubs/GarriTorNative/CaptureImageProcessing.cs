@@ -5,7 +5,7 @@ internal unsafe struct InternalFaceDetection
 {
     public ImageProcessing.FaceDetectionNative* detector;
 
-    /// <summary>Frees the detector, which FaceDetector allocated with NativeMethods.@new.</summary>
+    /// <summary>Frees the detector, which FaceDetector allocated with NativeMethods.New.</summary>
     public void Dispose()
     {
         NativeMethods.Delete(detector, 4u);
@@ -15,7 +15,7 @@ internal unsafe struct InternalFaceDetection
 
 internal unsafe struct InternalObjectTracker
 {
-    public ImageProcessing.ObjectTrackingNative* __impl;
+    public ImageProcessing.ObjectTrackingNative* native;
 }
 
 namespace ImageProcessing
@@ -61,7 +61,7 @@ internal static unsafe partial class NativeMethods
     /// <summary>Frees the tracker, which ObjectTracker allocated with NativeMethods.New.</summary>
     public static void InternalObjectTrackerDestructor(InternalObjectTracker* p)
     {
-        Delete(p->__impl, (uint)sizeof(ImageProcessing.ObjectTrackingNative));
-        p->__impl = null;
+        Delete(p->native, (uint)sizeof(ImageProcessing.ObjectTrackingNative));
+        p->native = null;
     }
 }

@@ -38,17 +38,15 @@ namespace GarriTor.Imaging
 					// The inner detector is built only when the outer block was allocated; if it
 					// throws, both the inner and outer blocks are freed before rethrowing.
 					FaceDetectionNative* nativeAllocated = (FaceDetectionNative*)NativeMethods.New(4u);
-					FaceDetectionNative* native;
 					try
 					{
-						native = nativeAllocated != null ? nativeAllocated->Construct() : null;
+						allocated->detector = nativeAllocated != null ? nativeAllocated->Construct() : null;
 					}
 					catch
 					{
 						NativeMethods.Delete(nativeAllocated, 4u);
 						throw;
 					}
-					allocated->detector = native;
 				}
 			}
 			catch
@@ -78,11 +76,10 @@ namespace GarriTor.Imaging
 
 		private unsafe void ReleaseNative()
 		{
-			InternalFaceDetection* __impl = impl;
-			if (__impl != null)
+			if (impl != null)
 			{
-				__impl->Dispose();
-				NativeMethods.Delete(__impl, 4u);
+				impl->Dispose();
+				NativeMethods.Delete(impl, 4u);
 			}
 		}
 		

@@ -35,7 +35,7 @@ namespace GarriTor.Imaging
 					ImageProcessing.ObjectTrackingNative* native = (ImageProcessing.ObjectTrackingNative*)NativeMethods.New((uint)sizeof(ImageProcessing.ObjectTrackingNative));
 					try
 					{
-						tracker->__impl = native != null ? NativeMethods.ObjectTrackingNativeConstructor(native) : null;
+						tracker->native = native != null ? NativeMethods.ObjectTrackingNativeConstructor(native) : null;
 					}
 					catch
 					{
@@ -64,11 +64,10 @@ namespace GarriTor.Imaging
 		
 		void Cleanup()
 		{
-			InternalObjectTracker* pObj = this.impl;
-			if (pObj != null)
+			if (impl != null)
 			{
-				NativeMethods.InternalObjectTrackerDestructor(pObj);
-				NativeMethods.Delete(pObj, (uint)sizeof(InternalObjectTracker));
+				NativeMethods.InternalObjectTrackerDestructor(impl);
+				NativeMethods.Delete(impl, (uint)sizeof(InternalObjectTracker));
 			}
 		}
 		#endregion
@@ -82,7 +81,7 @@ namespace GarriTor.Imaging
 		public bool Init(ObjectTrackerConfiguration configuration)
 		{
 			this.configuration = configuration;
-			impl->__impl->Init((System.UInt32)configuration.FilterSize, (System.UInt32)configuration.NumScaleLevels, (System.UInt32)configuration.ScaleWindowSize, configuration.RegularizerSpace, configuration.NuSpace, configuration.RegularizerScale, configuration.NuScale, configuration.ScalePyramidAlpha);
+			impl->native->Init((System.UInt32)configuration.FilterSize, (System.UInt32)configuration.NumScaleLevels, (System.UInt32)configuration.ScaleWindowSize, configuration.RegularizerSpace, configuration.NuSpace, configuration.RegularizerScale, configuration.NuScale, configuration.ScalePyramidAlpha);
 			return true;
 		}
 		#region IDisposable (template)
