@@ -44,10 +44,8 @@ namespace GarriTor.Imaging
             if (BufferX1.Buffer.Count < pixels) throw new Exception("Buffer1 is not big enough.");
             if (BufferX2.Buffer.Count < pixels) throw new Exception("Buffer2 is not big enough.");
 
-            var handle1 = BufferX1.Buffer.Pin();
-            var x1 = (byte*)handle1.ToPointer();
-            var handle2 = BufferX2.Buffer.Pin();
-            var x2 = (byte*)handle2.ToPointer();
+            var x1 = (byte*)BufferX1.Buffer.Pin().ToPointer();
+            var x2 = (byte*)BufferX2.Buffer.Pin().ToPointer();
 
             var Y = 1 - alpha;
 
@@ -70,12 +68,7 @@ namespace GarriTor.Imaging
 
         public static unsafe System.Drawing.Bitmap Rgb24ToBitmap(this PictureMediaBuffer inputBuffer)
         {
-            System.Drawing.Bitmap bmp;
-            var height = inputBuffer.Height;
-            var width = inputBuffer.Width;
-
-            bmp = Rgb24ToBitmap(inputBuffer, width, height);
-            return bmp;
+            return Rgb24ToBitmap(inputBuffer, inputBuffer.Width, inputBuffer.Height);
         }
         /// <summary>
         /// Copies input.Buffer.Count bytes straight into Scan0 as one block, so the input must
@@ -102,12 +95,7 @@ namespace GarriTor.Imaging
 
         public static unsafe System.Drawing.Bitmap ArgbToBitmap(this PictureMediaBuffer inputBuffer)
         {
-            System.Drawing.Bitmap bmp;
-            var height = inputBuffer.Height;
-            var width = inputBuffer.Width;
-
-            bmp = ArgbToBitmap(inputBuffer, width, height);
-            return bmp;
+            return ArgbToBitmap(inputBuffer, inputBuffer.Width, inputBuffer.Height);
         }
         /// <summary>
         /// Same single block copy as the RGB24 path, with 4 bytes per pixel.
