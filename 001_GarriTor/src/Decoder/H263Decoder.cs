@@ -31,18 +31,16 @@ namespace GarriTor.Decoder
 			bool constructed = false;
 			try
 			{
-				global::Decoder.H263Decoder* allocated = (global::Decoder.H263Decoder*)NativeMethods.New(152u);
-				global::Decoder.H263Decoder* created;
+				global::Decoder.H263Decoder* memory = (global::Decoder.H263Decoder*)NativeMethods.New(152u);
 				try
 				{
-					created = allocated != null ? allocated->Construct() : null;
+					decoder = memory != null ? memory->Construct() : null;
 				}
 				catch
 				{
-					NativeMethods.Delete(allocated, 152u);
+					NativeMethods.Delete(memory, 152u);
 					throw;
 				}
-				decoder = created;
 				GarriTor.DelegateInvocation.Invoke();
 				constructed = true;
 			}
@@ -84,11 +82,11 @@ namespace GarriTor.Decoder
 				}
 				// Offset +4 is read, so the loop stops 4 bytes before the end to stay inside the
 				// buffer.
-				if (((inputBuffer.Buffer[startIndex] == 0) && ((inputBuffer.Buffer[startIndex + 1]) == 0) && ((sbyte)(inputBuffer.Buffer[startIndex + 2] & 128)) != 0))
+				if (inputBuffer.Buffer[startIndex] == 0 && inputBuffer.Buffer[startIndex + 1] == 0 && (inputBuffer.Buffer[startIndex + 2] & 128) != 0)
                 {
                     // PTYPE bit 9, the picture coding type: set (INTER) gives Inter, clear (INTRA)
                     // gives Header; buffers of 4 bytes or fewer always give None.
-                    int pictureType = (int)((sbyte)(inputBuffer.Buffer[startIndex + 4] & 2));
+                    int pictureType = inputBuffer.Buffer[startIndex + 4] & 2;
                     if ((pictureType != 0))
 					{
 						if (pictureType == 2)

@@ -22,18 +22,17 @@ namespace GarriTor.Decoder
             try
             {
                 DelegateInvocation.Invoke();
-                InternalH264ACC* pimplTemp = (InternalH264ACC*)NativeMethods.New((uint)sizeof(InternalH264ACC));
-                pimpl = pimplTemp;
+                pimpl = (InternalH264ACC*)NativeMethods.New((uint)sizeof(InternalH264ACC));
                 // A 160-byte native decoder; if its constructor throws, the raw block is freed and
                 // the error rethrown. A null allocation stores null.
-                var ptr = (global::Decoder.H264Decoder2*)NativeMethods.New(160u);
+                var memory = (global::Decoder.H264Decoder2*)NativeMethods.New(160u);
                 try
                 {
-                    pimpl->decoder = ptr != null ? NativeMethods.ConstructH264Decoder2(ptr) : null;
+                    pimpl->decoder = memory != null ? NativeMethods.ConstructH264Decoder2(memory) : null;
                 }
                 catch
                 {
-                    NativeMethods.Delete(ptr, 160u);
+                    NativeMethods.Delete(memory, 160u);
                     throw;
                 }
 

@@ -40,14 +40,14 @@ namespace GarriTor.Decoder
                 pimpl = pimplTemp;
                 // A 160-byte native decoder. A null allocation stores 0, and a throwing
                 // constructor frees the block and rethrows.
-                var ptr = (global::Decoder.H264Decoder*)NativeMethods.New(160u);
+                var memory = (global::Decoder.H264Decoder*)NativeMethods.New(160u);
                 try
                 {
-                    pimpl->decoder = ptr != null ? NativeMethods.ConstructH264Decoder(ptr) : null;
+                    pimpl->decoder = memory != null ? NativeMethods.ConstructH264Decoder(memory) : null;
                 }
                 catch
                 {
-                    NativeMethods.Delete(ptr, 160u);
+                    NativeMethods.Delete(memory, 160u);
                     throw;
                 }
 

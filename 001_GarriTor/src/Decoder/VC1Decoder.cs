@@ -38,8 +38,7 @@ namespace GarriTor.Decoder
 			}
 			catch
 			{
-				global::System.IDisposable disposable = (global::System.IDisposable)this;
-				disposable.Dispose();
+				this.Dispose();
 				throw;
 			}
 		}

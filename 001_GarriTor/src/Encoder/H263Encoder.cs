@@ -32,18 +32,16 @@ namespace GarriTor.Encoder
 			bool constructed = false;
 			try
 			{
-				global::Encoder.H263Encoder* allocated = (global::Encoder.H263Encoder*)NativeMethods.New(488u);
-				global::Encoder.H263Encoder* created;
+				global::Encoder.H263Encoder* memory = (global::Encoder.H263Encoder*)NativeMethods.New(488u);
 				try
 				{
-					created = allocated != null ? allocated->Construct() : null;
+					encoder = memory != null ? memory->Construct() : null;
 				}
 				catch
 				{
-					NativeMethods.Delete(allocated, 488u);
+					NativeMethods.Delete(memory, 488u);
 					throw;
 				}
-				encoder = created;
 				encoder->SetFrameType(global::Encoder.H263Encoder.FrameTypes.INTRA);
 				GarriTor.DelegateInvocation.Invoke();
 				base.Codec = Codec.H263;

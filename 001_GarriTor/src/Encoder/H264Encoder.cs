@@ -39,7 +39,7 @@ namespace GarriTor.Encoder
             {
                 if (encoder != null)
                 {
-                    ((IDisposable)encoder).Dispose();
+                    encoder.Dispose();
                 }
                 DisposeUnmanaged();
                 m_isDisposed = true;

@@ -19,14 +19,14 @@ namespace GarriTor.Encoder
                 isInitialized = false;
                 // A 104-byte native encoder. A null allocation leaves encoder null, and a throwing
                 // constructor frees the block and rethrows.
-                var ptr = (global::Encoder.H264Encoder2*)NativeMethods.New(104u);
+                var memory = (global::Encoder.H264Encoder2*)NativeMethods.New(104u);
                 try
                 {
-                    encoder = ptr != null ? NativeMethods.ConstructH264Encoder2(ptr) : null;
+                    encoder = memory != null ? NativeMethods.ConstructH264Encoder2(memory) : null;
                 }
                 catch
                 {
-                    NativeMethods.Delete(ptr, 104u);
+                    NativeMethods.Delete(memory, 104u);
                     throw;
                 }
                 Codec = Codec.H264;

@@ -17,14 +17,14 @@ namespace GarriTor.Encoder
                 isInitialized = false;
                 // A 96-byte native encoder. A null allocation leaves encoder null, and a throwing
                 // constructor frees the block and rethrows.
-                var ptr = (global::Encoder.H264Encoder*)NativeMethods.New(96u);
+                var memory = (global::Encoder.H264Encoder*)NativeMethods.New(96u);
                 try
                 {
-                    encoder = ptr != null ? NativeMethods.ConstructH264Encoder(ptr) : null;
+                    encoder = memory != null ? NativeMethods.ConstructH264Encoder(memory) : null;
                 }
                 catch
                 {
-                    NativeMethods.Delete(ptr, 96u);
+                    NativeMethods.Delete(memory, 96u);
                     throw;
                 }
                 Codec = Codec.H264;
