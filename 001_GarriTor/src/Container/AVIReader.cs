@@ -29,29 +29,29 @@ namespace GarriTor.Container
 		{
 			this.m_isDisposed = false;
 			// The native reader is 504 bytes; Close must free it with the same size.
-			Reader.AVIReader* local2 = ((Reader.AVIReader*)(NativeMethods.New(504U)));
-			bool local3 = false;
-			Reader.AVIReader* local1 = null;
+			Reader.AVIReader* memory = (Reader.AVIReader*)NativeMethods.New(504U);
+			bool constructed = false;
+			Reader.AVIReader* reader = null;
 
 			try
 			{
 				// If the allocation returned null, the reader stays null.
-				if ((local2) != null)
+				if (memory != null)
 				{
-					local1 = NativeMethods.AVIReaderConstructor(local2);
+					reader = NativeMethods.AVIReaderConstructor(memory);
 				}
 
-				local3 = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!local3)
+				if (!constructed)
 				{
-					NativeMethods.Delete(((void *)((Reader.AVIReader*)(local2))), 504U);
+					NativeMethods.Delete(memory, 504U);
 				}
 			}
 
-			this.reader = local1;
+			this.reader = reader;
 			global::GarriTor.DelegateInvocation.Invoke();
 		}
 
@@ -95,13 +95,13 @@ namespace GarriTor.Container
 
 			this.Tracks = new global::System.Collections.Generic.List<global::GarriTor.TrackInfo>();
 
-			for (int local1 = 0; local1 < NativeMethods.AVIReaderGetTrackCount(this.reader); local1++)
+			for (int track = 0; track < NativeMethods.AVIReaderGetTrackCount(this.reader); track++)
 			{
-				Reader.StreamTrackInfo local2 = NativeMethods.AVIReaderGetTrackInfo(this.reader, local1);
+				Reader.StreamTrackInfo info = NativeMethods.AVIReaderGetTrackInfo(this.reader, track);
 				this.Tracks.Add(new global::GarriTor.TrackInfo
 				{
-					TrackNumber = local1, Codec = this.StreamTrackToCodec(local2.type), IsVideo = local2.video, Width = local2.width, Height = local2.height,
-					FrameRate = local2.frameRate, Channels = local2.channels, SampleRate = local2.sampleRate, BitsPerSample = local2.bitsPerSample
+					TrackNumber = track, Codec = this.StreamTrackToCodec(info.type), IsVideo = info.video, Width = info.width, Height = info.height,
+					FrameRate = info.frameRate, Channels = info.channels, SampleRate = info.sampleRate, BitsPerSample = info.bitsPerSample
 				});
 			}
 
@@ -114,27 +114,26 @@ namespace GarriTor.Container
 		//  <see cref="GarriTor.MediaBuffer{T}"/> which contains the frame data for the specified track or null if no more frames available.</returns>
 		private unsafe global::GarriTor.MediaBuffer<byte> GetNextFrame(int track)
 		{
-			Network.RawPacket* local1 = NativeMethods.AVIReaderGetNextPacket(this.reader, track, false);
+			Network.RawPacket* packet = NativeMethods.AVIReaderGetNextPacket(this.reader, track, false);
 
-			if (local1 == (null))
+			if (packet == null)
 			{
 				return null;
 			}
 
-			byte[] local4 = new byte[local1->_length];
-			global::System.TimeSpan local5;
-			global::System.TimeSpan local6;
-			System.IntPtr local7 = new IntPtr(local1->_data);
-			System.Runtime.InteropServices.Marshal.Copy(local7, local4, 0, local4.Length);
-			local6 = global::GarriTor.Helpers.NumberExtensions.SecondsToTimeSpanAccurate(local1->_duration);
-			local5 = global::GarriTor.Helpers.NumberExtensions.SecondsToTimeSpanAccurate(local1->_pts);
-			global::GarriTor.MediaBuffer<byte> local8 = new GarriTor.MediaBuffer<byte>(local4, local5, local6);
-			local8.IsKeyFrame = local1->IsKeyFrame;
+			byte[] data = new byte[packet->_length];
+			global::System.TimeSpan start;
+			global::System.TimeSpan duration;
+			System.Runtime.InteropServices.Marshal.Copy(new IntPtr(packet->_data), data, 0, data.Length);
+			duration = global::GarriTor.Helpers.NumberExtensions.SecondsToTimeSpanAccurate(packet->_duration);
+			start = global::GarriTor.Helpers.NumberExtensions.SecondsToTimeSpanAccurate(packet->_pts);
+			global::GarriTor.MediaBuffer<byte> output = new GarriTor.MediaBuffer<byte>(data, start, duration);
+			output.IsKeyFrame = packet->IsKeyFrame;
 			// The native packet cleanup runs, and the packet is then freed as a 104-byte block.
-			NativeMethods.RawPacketDestructor(local1);
-			NativeMethods.Delete(((void *)((Network.RawPacket*)(local1))), 104U);
+			NativeMethods.RawPacketDestructor(packet);
+			NativeMethods.Delete(packet, 104U);
 
-			return local8;
+			return output;
 		}
 
 		/// <summary>Returns the next available frame from selected track.</summary>
@@ -152,9 +151,7 @@ namespace GarriTor.Container
 		///  <see cref="GarriTor.TrackStatus" />.</returns>
 		private unsafe global::GarriTor.TrackStatus GetTrackStatus(int track)
 		{
-			global::GarriTor.TrackStatus local1 = NativeMethods.AVIReaderGetTrackStatus(this.reader, track);
-
-			return local1;
+			return NativeMethods.AVIReaderGetTrackStatus(this.reader, track);
 		}
 
 		/// <summary>Gets the track status.</summary>
@@ -163,11 +160,7 @@ namespace GarriTor.Container
 		///  <see cref="GarriTor.TrackStatus" />.</returns>
 		public virtual unsafe global::GarriTor.TrackStatus GetTrackStatus(global::GarriTor.TrackInfo track)
 		{
-			Reader.AVIReader* local1 = this.reader;
-			int local2 = track.TrackNumber;
-			global::GarriTor.TrackStatus local3 = NativeMethods.AVIReaderGetTrackStatus(local1, local2);
-
-			return local3;
+			return NativeMethods.AVIReaderGetTrackStatus(this.reader, track.TrackNumber);
 		}
 
 		/// <summary>Gets or sets the current position inside the internal stream.</summary>
@@ -177,16 +170,11 @@ namespace GarriTor.Container
 		{
 			get
 			{
-				double local1 = NativeMethods.AVIReaderGetPosition(this.reader);
-				global::System.TimeSpan local2 = global::GarriTor.Helpers.NumberExtensions.SecondsToTimeSpanAccurate(local1);
-
-				return local2;
+				return global::GarriTor.Helpers.NumberExtensions.SecondsToTimeSpanAccurate(NativeMethods.AVIReaderGetPosition(this.reader));
 			}
 			set
 			{
-				Reader.AVIReader* local1 = this.reader;
-				double local2 = value.TotalSeconds;
-				NativeMethods.AVIReaderSetPosition(local1, local2);
+				NativeMethods.AVIReaderSetPosition(this.reader, value.TotalSeconds);
 			}
 		}
 
@@ -212,27 +200,23 @@ namespace GarriTor.Container
 		{
 			// Indexes Tracks by list position and throws if Tracks is null or the index is out of
 			// range.
-			global::GarriTor.TrackInfo local1 = this.Tracks[track];
-
-			return local1;
+			return this.Tracks[track];
 		}
 
 		private unsafe void Close()
 		{
-			Reader.AVIReader* local1 = this.reader;
-
-			if (local1 != null)
+			if (this.reader != null)
 			{
-				NativeMethods.AVIReaderDestructor(local1);
-				NativeMethods.Delete(((void *)((Reader.AVIReader*)(local1))), 504U);
+				NativeMethods.AVIReaderDestructor(this.reader);
+				NativeMethods.Delete(this.reader, 504U);
 			}
 
 			this.reader = null;
 		}
 
 		/// <summary>
-		/// Maps native track types onto public codec values; H263 and generic video both map to 20,
-		/// and unknown types fall back to 0, the same as Audio.
+		/// Maps native track types onto public codec values; H263 and generic video both map to H263,
+		/// and unknown types fall back to None, the same as Audio.
 		/// </summary>
 		private global::GarriTor.Codec StreamTrackToCodec(Reader.StreamTrackInfo.StreamTrackType stt)
 		{
@@ -240,110 +224,110 @@ namespace GarriTor.Container
 			{
 			case (Reader.StreamTrackInfo.StreamTrackType.Audio):
 			{
-				return ((GarriTor.Codec)(0));
+				return Codec.None;
 			}
 
 			case (Reader.StreamTrackInfo.StreamTrackType.AudioCbr):
 			{
-				return ((GarriTor.Codec)(1));
+				return Codec.AudioCbr;
 			}
 
 			case (Reader.StreamTrackInfo.StreamTrackType.AudioVbr):
 			{
-				return ((GarriTor.Codec)(2));
+				return Codec.AudioVbr;
 			}
 
 			case (Reader.StreamTrackInfo.StreamTrackType.Application):
 			{
-				return ((GarriTor.Codec)(3));
+				return Codec.Application;
 			}
 
 			case (Reader.StreamTrackInfo.StreamTrackType.Control):
 			{
-				return ((GarriTor.Codec)(4));
+				return Codec.Control;
 			}
 
 			case (Reader.StreamTrackInfo.StreamTrackType.Divx4):
 			{
-				return ((GarriTor.Codec)(5));
+				return Codec.DIVX4;
 			}
 
 			case (Reader.StreamTrackInfo.StreamTrackType.Divx5):
 			{
-				return ((GarriTor.Codec)(6));
+				return Codec.DIVX5;
 			}
 
 			case (Reader.StreamTrackInfo.StreamTrackType.Dv):
 			{
-				return ((GarriTor.Codec)(8));
+				return Codec.DV;
 			}
 
 			case (Reader.StreamTrackInfo.StreamTrackType.Dxn):
 			{
-				return ((GarriTor.Codec)(10));
+				return Codec.DXN;
 			}
 
 			case (Reader.StreamTrackInfo.StreamTrackType.Flv1):
 			{
-				return ((GarriTor.Codec)(11));
+				return Codec.FLV1;
 			}
 
 			case (Reader.StreamTrackInfo.StreamTrackType.Flv4):
 			{
-				return ((GarriTor.Codec)(15));
+				return Codec.FLV4;
 			}
 
 			case (Reader.StreamTrackInfo.StreamTrackType.H263):
 			{
-				return ((GarriTor.Codec)(20));
+				return Codec.H263;
 			}
 
 			case (Reader.StreamTrackInfo.StreamTrackType.Video):
 			{
-				return ((GarriTor.Codec)(20));
+				return Codec.H263;
 			}
 
 			case (Reader.StreamTrackInfo.StreamTrackType.Vp6):
 			{
-				return ((GarriTor.Codec)(21));
+				return Codec.VP6;
 			}
 
 			case (Reader.StreamTrackInfo.StreamTrackType.X264):
 			{
-				return ((GarriTor.Codec)(22));
+				return Codec.H264;
 			}
 
 			case (Reader.StreamTrackInfo.StreamTrackType.Xvid):
 			{
-				return ((GarriTor.Codec)(23));
+				return Codec.MPEG4;
 			}
 
 			case (Reader.StreamTrackInfo.StreamTrackType.G7231):
 			{
-				return ((GarriTor.Codec)(48));
+				return Codec.SpeechCodecG723;
 			}
 
 			case (Reader.StreamTrackInfo.StreamTrackType.Mp3):
 			{
-				return ((GarriTor.Codec)(49));
+				return Codec.AudioCodecMP3;
 			}
 
 			case (Reader.StreamTrackInfo.StreamTrackType.WavLaw):
 			{
-				return ((GarriTor.Codec)(50));
+				return Codec.SpeechCodecWAVLAW;
 			}
 
 			default:
 			{
-				return ((GarriTor.Codec)(0));
+				return Codec.None;
 			}
 			}
 		}
 
 		[global::System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				this.ReleaseOnce();
 			}
