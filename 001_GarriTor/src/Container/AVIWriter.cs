@@ -29,28 +29,28 @@ namespace GarriTor.Container
 			this.m_isDisposed = false;
 			// The native writer is a 44-byte block constructed in place and later freed with the
 			// same size.
-			Writer.AVICapsule* local2 = ((Writer.AVICapsule*)(NativeMethods.New(44U)));
-			bool local3 = false;
-			Writer.AVICapsule* local1 = null;
+			Writer.AVICapsule* memory = (Writer.AVICapsule*)NativeMethods.New(44U);
+			bool constructed = false;
+			Writer.AVICapsule* writer = null;
 
 			try
 			{
-				if (local2 != null)
+				if (memory != null)
 				{
-					local1 = NativeMethods.AVICapsuleConstructor(local2);
+					writer = NativeMethods.AVICapsuleConstructor(memory);
 				}
 
-				local3 = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!local3)
+				if (!constructed)
 				{
-					NativeMethods.Delete(((void *)((Writer.AVICapsule*)(local2))), 44U);
+					NativeMethods.Delete(memory, 44U);
 				}
 			}
 
-			this.writer = local1;
+			this.writer = writer;
 			global::GarriTor.DelegateInvocation.Invoke();
 			this.tempTrackList = new global::System.Collections.Generic.List<GarriTor.TrackInfo>();
 			this.isInitialized = false;
@@ -68,12 +68,10 @@ namespace GarriTor.Container
 
 		private unsafe void ReleaseNative()
 		{
-			Writer.AVICapsule* local1 = this.writer;
-
-			if (local1 != null)
+			if (this.writer != null)
 			{
-				NativeMethods.AVICapsuleDestructor(local1);
-				NativeMethods.Delete(((void *)((Writer.AVICapsule*)(local1))), 44U);
+				NativeMethods.AVICapsuleDestructor(this.writer);
+				NativeMethods.Delete(this.writer, 44U);
 			}
 
 			this.writer = null;
@@ -90,28 +88,22 @@ namespace GarriTor.Container
 		[return: global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)]
 		public virtual unsafe bool WriteTrack(global::GarriTor.TrackInfo track, global::GarriTor.MediaBuffer<byte> inputBuffer)
 		{
-			Writer.AVICapsule* local1 = this.writer;
-			uint local2 = (uint)track.TrackNumber;
 			// A track number with no native track makes the write return false without pinning the
 			// buffer.
-			Writer.AVITrackInfo* local3 = NativeMethods.AVICapsuleGetTrack(local1, local2);
+			Writer.AVITrackInfo* nativeTrack = NativeMethods.AVICapsuleGetTrack(this.writer, (uint)track.TrackNumber);
 
-			if ((local3) == (null))
+			if (nativeTrack == null)
 			{
 				return false;
 			}
 
 			// The buffer is pinned only for the native write; its Count bytes and key-frame flag
 			// are passed along.
-			System.IntPtr local4 = inputBuffer.Buffer.Pin();
-			byte* local5 = ((byte*)(local4.ToPointer()));
-			Writer.AVICapsule* local7 = this.writer;
-			bool local8 = inputBuffer.IsKeyFrame;
-			uint local9 = (uint)inputBuffer.Buffer.Count;
-			bool local6 = NativeMethods.AVICapsuleWriteTrack(local7, local3, local5, local9, local8);
+			byte* data = (byte*)inputBuffer.Buffer.Pin().ToPointer();
+			bool written = NativeMethods.AVICapsuleWriteTrack(this.writer, nativeTrack, data, (uint)inputBuffer.Buffer.Count, inputBuffer.IsKeyFrame);
 			inputBuffer.Buffer.Unpin();
 
-			return local6;
+			return written;
 		}
 
 		/// <summary>Ends the specified track.</summary>
@@ -119,14 +111,12 @@ namespace GarriTor.Container
 		//  <see cref="GarriTor.TrackInfo"/>.</param>
 		public virtual unsafe void EndTrack(global::GarriTor.TrackInfo track)
 		{
-			Writer.AVICapsule* local1 = this.writer;
-			uint local2 = (uint)track.TrackNumber;
-			Writer.AVITrackInfo* local3 = NativeMethods.AVICapsuleGetTrack(local1, local2);
+			Writer.AVITrackInfo* nativeTrack = NativeMethods.AVICapsuleGetTrack(this.writer, (uint)track.TrackNumber);
 
 			// Ending a track that the native writer does not know about does nothing.
-			if ((local3) != (null))
+			if (nativeTrack != null)
 			{
-				NativeMethods.AVICapsuleEndTrack(this.writer, local3);
+				NativeMethods.AVICapsuleEndTrack(this.writer, nativeTrack);
 			}
 		}
 
@@ -149,9 +139,9 @@ namespace GarriTor.Container
 		[return: global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)]
 		public virtual unsafe bool Init(string fileName)
 		{
-			foreach (global::GarriTor.TrackInfo local1 in this.tempTrackList)
+			foreach (global::GarriTor.TrackInfo track in this.tempTrackList)
 			{
-				NativeMethods.AVICapsuleAddTrack(this.writer, local1);
+				NativeMethods.AVICapsuleAddTrack(this.writer, track);
 			}
 
 			this.isInitialized = NativeMethods.AVICapsuleInit(this.writer, fileName);
@@ -168,9 +158,9 @@ namespace GarriTor.Container
 		}
 
 		[global::System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				this.ReleaseOnce();
 			}
