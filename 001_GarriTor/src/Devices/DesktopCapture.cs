@@ -31,15 +31,15 @@ namespace GarriTor.Devices
 		}
 
 		[global::System.Runtime.CompilerServices.SpecialName]
-		protected void raise_OnAccessLost(object value0)
+		protected void raise_OnAccessLost(object sender)
 		{
 			// The handler is copied to a local first, so an unsubscribe on another thread between
 			// the check and the call cannot cause a null call.
-			GarriTor.Devices.DesktopCapture.DesktopCaptureAccessLostDelegate local1 = this.accessLostHandler;
+			GarriTor.Devices.DesktopCapture.DesktopCaptureAccessLostDelegate handler = this.accessLostHandler;
 
-			if (local1 != null)
+			if (handler != null)
 			{
-				local1(value0);
+				handler(sender);
 			}
 
 			return;
@@ -77,28 +77,28 @@ namespace GarriTor.Devices
 			GarriTor.DelegateInvocation.Invoke();
 			// The native capture object is an 8-byte block constructed in place; a failed
 			// constructor frees the raw block.
-			InternalDesktopCapture* local1 = ((InternalDesktopCapture*)(NativeMethods.New(8U)));
-			bool local2 = false;
-			InternalDesktopCapture* local3 = null;
+			InternalDesktopCapture* memory = (InternalDesktopCapture*)NativeMethods.New(8U);
+			bool constructed = false;
+			InternalDesktopCapture* capture = null;
 
 			try
 			{
-				if (local1 != null)
+				if (memory != null)
 				{
-					local3 = NativeMethods.InternalDesktopCaptureConstructor(local1);
+					capture = NativeMethods.InternalDesktopCaptureConstructor(memory);
 				}
 
-				local2 = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!local2)
+				if (!constructed)
 				{
-					NativeMethods.Delete(((void *)((InternalDesktopCapture*)(local1))), 8U);
+					NativeMethods.Delete(memory, 8U);
 				}
 			}
 
-			this.pimpl = local3;
+			this.pimpl = capture;
 			// The object starts uninitialized; selecting a device or format does not change this
 			// flag.
 			this.isObjectInitialized = false;
@@ -118,12 +118,10 @@ namespace GarriTor.Devices
 		{
 			// pimpl is not cleared here, so only the disposed flag in ReleaseOnce prevents a
 			// second free.
-			InternalDesktopCapture* local1 = this.pimpl;
-
-			if (local1 != null)
+			if (this.pimpl != null)
 			{
-				NativeMethods.InternalDesktopCaptureDestructor(local1);
-				NativeMethods.Delete(((void *)((InternalDesktopCapture*)(local1))), 8U);
+				NativeMethods.InternalDesktopCaptureDestructor(this.pimpl);
+				NativeMethods.Delete(this.pimpl, 8U);
 			}
 		}
 
@@ -163,9 +161,9 @@ namespace GarriTor.Devices
 		}
 
 		[global::System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				this.ReleaseOnce();
 			}
