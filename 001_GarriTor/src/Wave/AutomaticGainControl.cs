@@ -118,21 +118,19 @@ namespace GarriTor.Wave
 		/// <returns>Media buffer contains the result of ALC.</returns>
 		public unsafe global::GarriTor.MediaBuffer<byte> Apply(global::GarriTor.MediaBuffer<byte> inputBuffer)
 		{
-			global::GarriTor.MediaBuffer<byte> local1 = new GarriTor.MediaBuffer<byte>(new byte[inputBuffer.Buffer.Count]);
-			int local2;
-			short* local3;
+			global::GarriTor.MediaBuffer<byte> output = new GarriTor.MediaBuffer<byte>(new byte[inputBuffer.Buffer.Count]);
+			int sampleCount;
+			short* outputSamples;
 
 			// Both buffers stay pinned while IPP runs so the garbage collector cannot move them;
 			// each is unpinned afterwards.
-			System.IntPtr local4 = inputBuffer.Buffer.Pin();
-			void* local5 = local4.ToPointer();
+			short* inputSamples = (short*)inputBuffer.Buffer.Pin().ToPointer();
 
-			System.IntPtr local6 = local1.Buffer.Pin();
-			local3 = ((short*)(local6.ToPointer()));
+			outputSamples = (short*)output.Buffer.Pin().ToPointer();
 
 			// The byte count is halved to give the number of 16-bit samples; for example 320 bytes
 			// give 160 samples, and an odd trailing byte is ignored.
-			local2 = inputBuffer.Buffer.Count / 2;
+			sampleCount = inputBuffer.Buffer.Count / 2;
 			if (!this.isInitialized)
 			{
 				// The IPP state is created on first use and handed the stored levels.
@@ -141,18 +139,18 @@ namespace GarriTor.Wave
 				this.TargetLevel = this._targetLevel;
 				this.GainLevel = this._gainLevel;
 			}
-			NativeMethods.ippsALC_G169_16s(((short*)(local5)), local3, local2, this.pALCMem);
+			NativeMethods.ippsALC_G169_16s(inputSamples, outputSamples, sampleCount, this.pALCMem);
 			inputBuffer.Buffer.Unpin();
-			local1.Buffer.Unpin();
+			output.Buffer.Unpin();
 
-			return local1;
+			return output;
 		}
 
-		protected virtual void Dispose([global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
 		{
 			// Only the explicit dispose path frees the IPP memory; the finalizer path does not
 			// touch it.
-			if (A_0)
+			if (disposing)
 			{
 				this.ReleaseMemory();
 			}
