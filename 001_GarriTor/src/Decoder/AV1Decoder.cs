@@ -15,41 +15,41 @@ namespace GarriTor.Decoder
 
 		public unsafe AV1Decoder()
 		{
-			bool local2 = false;
-			InternalAV1Decoder* local1;
+			bool completed = false;
+			InternalAV1Decoder* decoder;
 
 			try
 			{
 				// A 4-byte native block is allocated and constructed in place; a failed
 				// constructor frees the block with the same size.
-				local1 = ((InternalAV1Decoder*)(NativeMethods.New(4U)));
-				bool local3 = false;
+				decoder = (InternalAV1Decoder*)NativeMethods.New(4U);
+				bool constructed = false;
 
 				try
 				{
-					if (local1 != null)
+					if (decoder != null)
 					{
-						local1 = NativeMethods.InternalAV1DecoderConstructor(local1);
+						decoder = NativeMethods.InternalAV1DecoderConstructor(decoder);
 					}
 
-					local3 = true;
+					constructed = true;
 				}
 				finally
 				{
-					if (!local3)
+					if (!constructed)
 					{
-						NativeMethods.Delete(((void *)((InternalAV1Decoder*)(local1))), 4U);
+						NativeMethods.Delete(decoder, 4U);
 					}
 				}
 
-				this.pimpl = local1;
-				local2 = true;
+				this.pimpl = decoder;
+				completed = true;
 			}
 			finally
 			{
 				// If construction fails, the object disposes itself so nothing allocated so far is
 				// left behind.
-				if (!local2)
+				if (!completed)
 				{
 					((System.IDisposable)(this)).Dispose();
 				}
@@ -70,12 +70,10 @@ namespace GarriTor.Decoder
 		{
 			// Unlike the other wrappers this leaves pimpl unchanged, so only the disposed flag in
 			// ReleaseOnce prevents a second free.
-			InternalAV1Decoder* local1 = this.pimpl;
-
-			if (local1 != null)
+			if (this.pimpl != null)
 			{
-				NativeMethods.InternalAV1DecoderDestructor(local1);
-				NativeMethods.Delete(((void *)((InternalAV1Decoder*)(local1))), 4U);
+				NativeMethods.InternalAV1DecoderDestructor(this.pimpl);
+				NativeMethods.Delete(this.pimpl, 4U);
 			}
 		}
 
@@ -86,14 +84,14 @@ namespace GarriTor.Decoder
 
 		public override GarriTor.VideoFrameType Predict(GarriTor.MediaBuffer<byte> inputBuffer)
 		{
-			// Every input is reported as frame type 1, whatever its content.
-			return ((GarriTor.VideoFrameType)(1));
+			// Every input is reported as an I frame, whatever its content.
+			return GarriTor.VideoFrameType.I;
 		}
 
 		[global::System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				try
 				{
