@@ -96,7 +96,7 @@ namespace GarriTor.Tests
             {
                 Assert.Equal(VideoFrameType.I, h265.Predict(unit));
                 Assert.Equal(VideoFrameType.Video_Frame_Intra, vc1.Predict(unit));
-                Assert.Equal((VideoFrameType)1, av1.Predict(unit));
+                Assert.Equal(VideoFrameType.I, av1.Predict(unit));
             }
         }
 
