@@ -54,8 +54,8 @@ namespace GarriTor
         }
     }
 
-    internal class LogFactory2 : LogFactoryBase
+    internal class NamedLogFactory : LogFactoryBase
     {
-        public LogFactory2(string loggerName) : base(loggerName) { }
+        public NamedLogFactory(string loggerName) : base(loggerName) { }
     }
 }

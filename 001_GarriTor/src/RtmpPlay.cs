@@ -10,11 +10,11 @@ class RtmpPlayEventArgs
 }
 class RtmpPlay
 {
-	EventHandler<RtmpPlayEventArgs> _e;
+	EventHandler<RtmpPlayEventArgs> samplesAvailableHandlers;
 	
 	/// <summary>
 	/// Tracks every add and remove call through Interlocked, separately from the delegate list in
-	/// _e.
+	/// samplesAvailableHandlers.
 	/// </summary>
 	long eventHandlerSubscriberCount;
 	
@@ -25,12 +25,12 @@ class RtmpPlay
 	{
 		add
 		{
-			this._e = (EventHandler<RtmpPlayEventArgs>)global::System.Delegate.Combine(this._e, value);
+			this.samplesAvailableHandlers = (EventHandler<RtmpPlayEventArgs>)global::System.Delegate.Combine(this.samplesAvailableHandlers, value);
 			global::System.Threading.Interlocked.Increment(ref eventHandlerSubscriberCount);
 		}
 		remove
 		{
-			this._e = (EventHandler<RtmpPlayEventArgs>)global::System.Delegate.Remove(this._e, value);
+			this.samplesAvailableHandlers = (EventHandler<RtmpPlayEventArgs>)global::System.Delegate.Remove(this.samplesAvailableHandlers, value);
 			global::System.Threading.Interlocked.Decrement(ref eventHandlerSubscriberCount);
 		}
 	}
@@ -38,7 +38,7 @@ class RtmpPlay
 	{
 		// Copying the delegate to a local first means a handler removed after the null check
 		// cannot leave a null delegate to invoke.
-		EventHandler<RtmpPlayEventArgs> handlers = this._e;
+		EventHandler<RtmpPlayEventArgs> handlers = this.samplesAvailableHandlers;
 		if (handlers != null)
 		handlers(sender, e);
 	}

@@ -70,12 +70,12 @@ namespace msclr.interop
 	/// <summary>
 	/// Owns a native char array freed through delete_array.
 	/// </summary>
-	internal class tq : context_node_base, IDisposable
+	internal class context_node_string_to_char : context_node_base, IDisposable
 	{
 
 		private unsafe SByte* _ptr;
 
-		~tq()
+		~context_node_string_to_char()
 		{
 			Dispose(false);
 		}
@@ -104,23 +104,22 @@ namespace msclr.interop
 	}
 
 	// Creates a Unicode wchar_t* from a System::String*.
-	unsafe class tr : context_node_base, IDisposable
+	unsafe class context_node_string_to_wchar : context_node_base, IDisposable
 	{
 		/// <summary>
 		/// Copies the string into unmanaged UTF-16 memory and hands its address out through the
 		/// pointer argument; that memory lives until this object is disposed.
 		/// </summary>
-		public tr(Char** _to_object, String _from_object)
+		public context_node_string_to_wchar(Char** _to_object, String _from_object)
 		{
-			nint _ip = (nint)Marshal.StringToHGlobalUni(_from_object);
-			this._ip = _ip;
+			this._ip = Marshal.StringToHGlobalUni(_from_object);
 
-			*_to_object = (Char*)((void*)((IntPtr)this._ip));
+			*_to_object = (Char*)this._ip;
 		}
 
 		private IntPtr _ip;
 
-		~tr()
+		~context_node_string_to_wchar()
 		{
 			Dispose(false);
 		}
