@@ -38,8 +38,8 @@ namespace GarriTor.Signals
 			det = constructed;
 			det->SetType(global::Signals.ToneGenerator.GeneratorTypes.DTMF);
             GarriTor.DelegateInvocation.Invoke();
-			// Fixes the default sample rate at 0x1f40 until a caller sets SampleFrequency.
-			det->SampleFrequency(0x1f40);
+			// Fixes the default sample rate at 8000 until a caller sets SampleFrequency.
+			det->SampleFrequency(8000);
 		}
 
         ~DTMFDetector()
@@ -87,11 +87,10 @@ namespace GarriTor.Signals
         {
         	// The pointer is nulled after release, so a second call from Dispose and the finalizer
         	// finds null and frees nothing twice.
-        	global::Signals.ToneGenerator* __det = det;
-        	if ((__det) != null)
+        	if (det != null)
 			{
-				__det->Dispose();
-				NativeMethods.Delete(__det, ((uint)(40u)));
+				det->Dispose();
+				NativeMethods.Delete(det, 40u);
 			}
 			det = null;
         }
@@ -110,7 +109,7 @@ namespace GarriTor.Signals
         public void Dispose()
         {
             this.Dispose(true);
-            GC.SuppressFinalize((object)this);
+            GC.SuppressFinalize(this);
         }
     }
 }

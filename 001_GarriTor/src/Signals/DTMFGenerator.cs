@@ -51,11 +51,10 @@ namespace GarriTor.Signals
 		/// </summary>
 		private unsafe void DisposeImpl()
         {
-            global::Signals.ToneGenerator* __gen = gen;
-            if ((__gen) != null)
+            if (gen != null)
             {
-                __gen->Dispose();
-            	NativeMethods.Delete(__gen, ((uint)(40u)));                
+                gen->Dispose();
+            	NativeMethods.Delete(gen, 40u);
             }
             gen = null;
         }
@@ -97,7 +96,7 @@ namespace GarriTor.Signals
         /// </summary>
         public unsafe byte[] Generate(sbyte tone, uint duration, uint volume)
         {
-            global::Network.RawPacket* genSamples = gen->Generate(System.Convert.ToSByte(tone), duration, volume);
+            global::Network.RawPacket* genSamples = gen->Generate(tone, duration, volume);
             if ((genSamples == null))
             {
                 return null;
@@ -108,21 +107,21 @@ namespace GarriTor.Signals
                 {
                     // Count is the length in bytes; the managed copy has exactly that size, for
                     // example 320 bytes for 160 16-bit samples.
-                    uint sampleBufferLength = ((uint)(genSamples->Count));
+                    uint sampleBufferLength = (uint)genSamples->Count;
                     if ((sampleBufferLength == 0))
                     {
                         // An empty packet is released as below before null is returned.
                         genSamples->Dispose();
-                        NativeMethods.Delete(genSamples, ((uint)(104u)));
+                        NativeMethods.Delete(genSamples, 104u);
                         return null;
                     }
-                    returnValue = new byte[((int)(sampleBufferLength))];
-                    Marshal.Copy(new IntPtr((genSamples->Data_)), returnValue, 0, genSamples->Count);
+                    returnValue = new byte[(int)sampleBufferLength];
+                    Marshal.Copy(new IntPtr(genSamples->Data_), returnValue, 0, genSamples->Count);
                 }
                 // The native packet is owned by this method once copied and is freed with its
                 // 104-byte size.
                 genSamples->Dispose();
-                NativeMethods.Delete(genSamples, ((uint)(104u)));
+                NativeMethods.Delete(genSamples, 104u);
                 return returnValue;
             }
         }
@@ -143,7 +142,7 @@ namespace GarriTor.Signals
         public void Dispose()
         {
             Dispose(true);
-            GC.SuppressFinalize((object)this);
+            GC.SuppressFinalize(this);
         }
     }
 

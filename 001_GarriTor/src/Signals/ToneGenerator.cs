@@ -73,13 +73,13 @@ namespace GarriTor.Signals
 		{
 			set
 			{
-				pimpl->__impl->setSampleFrequency(unchecked((System.UInt32)(uint)value));
+				pimpl->__impl->setSampleFrequency(unchecked((uint)value));
 			}
 			get
 			{
 				unchecked
 				{
-					return (System.Int32)(System.UInt32)pimpl->__impl->getSampleFrequency();
+					return (int)pimpl->__impl->getSampleFrequency();
 				}
 			}
 		}
@@ -96,7 +96,7 @@ namespace GarriTor.Signals
 			{
 				unchecked
 				{
-					return (System.Int32)(System.UInt32)pimpl->__impl->getBitsPerSample();
+					return (int)pimpl->__impl->getBitsPerSample();
 				}
 			}
 		}
@@ -111,7 +111,7 @@ namespace GarriTor.Signals
 		{
 			get
 			{
-				return (int)1;
+				return 1;
 			}
 		}
 		
@@ -142,7 +142,7 @@ namespace GarriTor.Signals
 				data = new System.Byte[(System.Int32)readSize];
 				unchecked
 				{
-					global::System.Runtime.InteropServices.Marshal.Copy(new System.IntPtr((System.Byte*)result->Bytes), data, (System.Int32)0, (System.Int32)result->SavedSize);
+					global::System.Runtime.InteropServices.Marshal.Copy(new System.IntPtr(result->Bytes), data, 0, (System.Int32)result->SavedSize);
 				}
 				NativeMethods.RawPacketDestructor(result);
 				NativeMethods.Delete(result, 104u);
@@ -176,7 +176,7 @@ namespace GarriTor.Signals
 				data = new System.Byte[(System.Int32)readSize];
 				unchecked
 				{
-					global::System.Runtime.InteropServices.Marshal.Copy(new System.IntPtr((System.Byte*)result->Bytes), data, (System.Int32)0, (System.Int32)result->SavedSize);
+					global::System.Runtime.InteropServices.Marshal.Copy(new System.IntPtr(result->Bytes), data, 0, (System.Int32)result->SavedSize);
 				}
 				NativeMethods.RawPacketDestructor(result);
 				NativeMethods.Delete(result, 104u);
