@@ -85,10 +85,10 @@ namespace GarriTor.Wave
         public unsafe MediaBuffer<byte> Cancellation(MediaBuffer<byte> microphoneInput, MediaBuffer<byte> playbackData)
         {
             // A byte count halved gives the sample count at two bytes per sample.
-            int microphoneInputAsInt = (microphoneInput.Buffer.Count >> 1);
-            int playbackDataAsInt = (playbackData.Buffer.Count >> 1);
-            Precondition.Evaluate(microphoneInputAsInt == internalEC->frameSize, "Echo cancellation input for microphone data must be equal to the configured frame size");
-            Precondition.Evaluate(playbackDataAsInt == internalEC->frameSize, "Echo cancellation input for playback data must be equal to the configured frame size");
+            int microphoneSamples = (microphoneInput.Buffer.Count >> 1);
+            int playbackSamples = (playbackData.Buffer.Count >> 1);
+            Precondition.Evaluate(microphoneSamples == internalEC->frameSize, "Echo cancellation input for microphone data must be equal to the configured frame size");
+            Precondition.Evaluate(playbackSamples == internalEC->frameSize, "Echo cancellation input for playback data must be equal to the configured frame size");
 
             MediaBuffer<byte> returnBuffer = new MediaBuffer<byte>(microphoneInput.Buffer.Count);
             returnBuffer.CopyMetaDataFrom(microphoneInput);

@@ -117,7 +117,6 @@ namespace GarriTor.Wave
 				if (this.isInitialized)
 				{
 					IppsNRLevel level;
-					sbyte* pState = this.pNRReductionState;
 					switch (value)
 					{
 					case NoiseAttenuationLevel.None:
@@ -140,7 +139,7 @@ namespace GarriTor.Wave
 						level = IppsNRLevel.ippsNRLevelAutomatic;
 						break;
 					}
-					NativeMethods.ippsFilterNoiseLevel_EC_32f(level, pState);
+					NativeMethods.ippsFilterNoiseLevel_EC_32f(level, this.pNRReductionState);
 				}
 			}
 		}
@@ -173,10 +172,8 @@ namespace GarriTor.Wave
 		{
 			MediaBuffer<byte> result = new MediaBuffer<byte>(new byte[samples.Buffer.Count]);
 			short* pSrc, pDst;
-			IntPtr __pinnedInput = samples.Buffer.Pin();
-			pSrc = (short*)__pinnedInput.ToPointer();
-			IntPtr __pinnedObj = result.Buffer.Pin();
-			pDst = (short*)__pinnedObj.ToPointer();
+			pSrc = (short*)samples.Buffer.Pin().ToPointer();
+			pDst = (short*)result.Buffer.Pin().ToPointer();
 			System.Int32 len = samples.Buffer.Count / sizeof(short);
 			for (short* pInput = pSrc, pDestination = pDst,
 						pEnd = pInput + len;
@@ -197,8 +194,7 @@ namespace GarriTor.Wave
 		public void AttenuateInplace(MediaBuffer<byte> samples)
 		{
 			short* pInput;
-			IntPtr __pinnedPtr0 = samples.Buffer.Pin();
-			pInput = (short*)__pinnedPtr0.ToPointer();
+			pInput = (short*)samples.Buffer.Pin().ToPointer();
 			System.Int32 len = samples.Buffer.Count / sizeof(short);
 			this.m_noiseMetric.NoiseLine = string.Empty;
 			for (short* pCurrent = pInput,

@@ -116,11 +116,10 @@ namespace GarriTor.Wave
         /// </summary>
         private unsafe void ReleaseNative()
         {
-        	BaseResampler* __resampler = resampler;
-            if (__resampler != null)
+            if (resampler != null)
 			{
-				__resampler->Dispose();
-				NativeMethods.Delete(__resampler);
+				resampler->Dispose();
+				NativeMethods.Delete(resampler);
 			}
         }
 
@@ -199,7 +198,7 @@ namespace GarriTor.Wave
         public void Dispose()
         {
             Dispose(true);
-            GC.SuppressFinalize((object)this);
+            GC.SuppressFinalize(this);
         }
     }
 }

@@ -125,9 +125,7 @@ namespace GarriTor.Wave
                 return OpenDevice((string)null);
 
             win->Reset();
-            uint index = DeviceInfo.Index;
-            bool retValue = win->OpenDevice(index);
-            return retValue;
+            return win->OpenDevice(DeviceInfo.Index);
 
         }
 
@@ -153,8 +151,7 @@ namespace GarriTor.Wave
                 return false;
 
             win->Reset();
-            uint index = deviceInfo.Index;
-            return win->OpenDevice(index);
+            return win->OpenDevice(deviceInfo.Index);
         }
 
         public bool OpenDevice()
@@ -303,18 +300,18 @@ namespace GarriTor.Wave
         /// </summary>
         public unsafe int SetTransferBufferSizeMilliseconds(int milliseconds)
         {
-            int bufferSamples, calcBufferSize;
+            int bufferSize, bytesPerSecond;
             int sampleRate, channels, bitsPerSample;
 
             sampleRate = (int)win->GetSampleRate();
             channels   = (int)win->GetChannels();
             bitsPerSample = (int)win->GetBitsPerSample();
 
-            calcBufferSize = (bitsPerSample * channels * sampleRate) >> 3;
-            bufferSamples = (calcBufferSize * milliseconds) / 1000;
+            bytesPerSecond = (bitsPerSample * channels * sampleRate) >> 3;
+            bufferSize = (bytesPerSecond * milliseconds) / 1000;
 
-            win->SetTransferBufferSizeBytes((uint)bufferSamples);
-            return bufferSamples;
+            win->SetTransferBufferSizeBytes((uint)bufferSize);
+            return bufferSize;
         }
 
         public AudioDeviceInfo FindDeviceByName(string deviceName)
@@ -323,10 +320,10 @@ namespace GarriTor.Wave
             if (null == devices)
                 return null;
 
-            foreach (AudioDeviceInfo ade in devices)
+            foreach (AudioDeviceInfo device in devices)
             {
-                if (ade.Name == deviceName)
-                    return ade;
+                if (device.Name == deviceName)
+                    return device;
             }
             return null;
         }
@@ -337,10 +334,10 @@ namespace GarriTor.Wave
 
             if (null == devices)
                 return null;
-            foreach (AudioDeviceInfo ade in devices)
+            foreach (AudioDeviceInfo device in devices)
             {
-                if (ade.Index == index)
-                    return ade;
+                if (device.Index == index)
+                    return device;
             }
             return null;
         }
@@ -360,7 +357,7 @@ namespace GarriTor.Wave
         #region Internal Code
         unsafe private Guid FromGUID(global::_GUID* guid)
         {
-            Guid g = new Guid(((int*)guid)[0],
+            return new Guid(((int*)guid)[0],
                 ((short*)guid)[2],
                 ((short*)guid)[3],
             ((byte*)guid)[8],
@@ -371,7 +368,6 @@ namespace GarriTor.Wave
             ((byte*)guid)[13],
             ((byte*)guid)[14],
             ((byte*)guid)[15]);
-            return g;
         }
 
         private static String LookupDeviceNameByGuid(String guid)
@@ -398,8 +394,7 @@ namespace GarriTor.Wave
                 return null;
 
             byte[] data = new byte[f->bytesRecorded];
-            IntPtr p = new IntPtr(f->buffer);
-            Marshal.Copy(p, data, 0, data.Length);
+            Marshal.Copy(new IntPtr(f->buffer), data, 0, data.Length);
             win->RelesasePacket(f->buffer);
             NativeHeap.Delete(f, 8);
 
@@ -453,9 +448,7 @@ namespace GarriTor.Wave
 
             data = new byte[length];
 
-            IntPtr p = new IntPtr(r->raw_buffer);
-
-            Marshal.Copy(p, data, 0, data.Length);
+            Marshal.Copy(new IntPtr(r->raw_buffer), data, 0, data.Length);
             r->Clear();
             NativeHeap.Delete(r, 104);
 
@@ -496,9 +489,8 @@ namespace GarriTor.Wave
         #region Multithreaded Wave In Thread
         private unsafe void StartCallBackThread()
         {
-            string msg = "WaitSampleAvailable can only be started once.";
             Precondition.Evaluate(this.isThreadRunning == false &&
-                                  this.waitSampleThread == null, msg);
+                                  this.waitSampleThread == null, "WaitSampleAvailable can only be started once.");
 
             this.waitSampleThread = new Thread(WaveInSamplesAvailableThread);
             waitSampleThread.Name = "WaveInputSampleThread";
@@ -527,7 +519,7 @@ namespace GarriTor.Wave
         private unsafe void WaveInSamplesAvailableThread()
         {
             WaveInputEventArgs args = new WaveInputEventArgs();
-            EventHandler<WaveInputEventArgs> d;
+            EventHandler<WaveInputEventArgs> handlers;
 
             while (this.isThreadRunning)
             {
@@ -538,9 +530,9 @@ namespace GarriTor.Wave
                     args.Samples = GetNextDataTimed();
                     // Handlers are copied to a local so an unsubscribe between the null check and
                     // the call cannot cause a null call.
-                    d = samplesAvailableHandlers;
-                    if (d != null)
-                        d(this, args);
+                    handlers = samplesAvailableHandlers;
+                    if (handlers != null)
+                        handlers(this, args);
                 }
             }
             Debug.WriteLine("WaveInThread exited.");
@@ -550,8 +542,7 @@ namespace GarriTor.Wave
         [return: MarshalAs(UnmanagedType.U1)]
         private bool hasSampleAvailableEventSet()
         {
-            EventHandler<WaveInputEventArgs> d = samplesAvailableHandlers;
-            return d != null;
+            return samplesAvailableHandlers != null;
         }
 
        
