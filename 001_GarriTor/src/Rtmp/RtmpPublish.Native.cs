@@ -14,7 +14,7 @@ namespace GarriTor.Rtmp
 		
 		void PublishMetaData()
 		{
-			this.pub->sendMetaData((object)publisherConfiguration.VideoConfiguration != null, (object)publisherConfiguration.AudioConfiguration != null);
+			this.pub->sendMetaData(publisherConfiguration.VideoConfiguration != null, publisherConfiguration.AudioConfiguration != null);
 		}
 		
 		void PublishVideoParameters(VideoEncoderConfiguration configuration)

@@ -66,11 +66,11 @@ namespace GarriTor.Rtmp
 			}
 			this.pub->start();
 			this.PublishMetaData();
-			if ((object)publisherConfiguration.VideoConfiguration != null)
+			if (publisherConfiguration.VideoConfiguration != null)
 			{
 				this.PublishVideoParameters(publisherConfiguration.VideoConfiguration);
 			}
-			if ((object)publisherConfiguration.AudioConfiguration != null)
+			if (publisherConfiguration.AudioConfiguration != null)
 			{
 				this.PublishAudioParameters(publisherConfiguration.AudioConfiguration);
 			}

@@ -102,16 +102,14 @@ namespace GarriTor.Rtp
 		{
 			RtcpCompoundPacket localResult;
 			SRtpStatusCode status;
-			OffsetBuffer<byte> temp = null;
-			temp = inputRaw.ToOffsetBuffer();
-			status = Protect(ref temp, true);
+			OffsetBuffer<byte> buffer = inputRaw.ToOffsetBuffer();
+			status = Protect(ref buffer, true);
 			if (status == SRtpStatusCode.None)
 			{
 				localResult = new RtcpCompoundPacket();
 				inputRaw = localResult;
-				byte[] array;
 				System.UInt32 iRead = 0;
-				localResult.ParseData(array = temp.Array, ref iRead);
+				localResult.ParseData(buffer.Array, ref iRead);
 			}
 			return status;
 		}
@@ -124,12 +122,11 @@ namespace GarriTor.Rtp
 		public virtual SRtpStatusCode Protect(ref RtpPacket inputRaw)
 		{
 			SRtpStatusCode status;
-			OffsetBuffer<byte> temp = null;
-			temp = inputRaw.ToOffsetBuffer();
-			status = Protect(ref temp, false);
+			OffsetBuffer<byte> buffer = inputRaw.ToOffsetBuffer();
+			status = Protect(ref buffer, false);
 			if (status == SRtpStatusCode.None)
 			{
-				inputRaw = new RtpPacket(temp);
+				inputRaw = new RtpPacket(buffer);
 			}
 			return status;
 		}
@@ -143,16 +140,14 @@ namespace GarriTor.Rtp
 		{
 			RtcpCompoundPacket localResult;
 			SRtpStatusCode status;
-			OffsetBuffer<byte> temp = null;
-			temp = inputRaw.ToOffsetBuffer();
-			status = UnProtect(ref temp, true);
+			OffsetBuffer<byte> buffer = inputRaw.ToOffsetBuffer();
+			status = UnProtect(ref buffer, true);
 			if (status == SRtpStatusCode.None)
 			{
 				localResult = new RtcpCompoundPacket();
 				inputRaw = localResult;
-				byte[] array;
 				System.UInt32 iRead = 0;
-				localResult.ParseData(array = temp.Array, ref iRead);
+				localResult.ParseData(buffer.Array, ref iRead);
 			}
 			return status;
 		}
@@ -165,12 +160,11 @@ namespace GarriTor.Rtp
 		public virtual SRtpStatusCode UnProtect(ref RtpPacket inputRaw)
 		{
 			SRtpStatusCode status;
-			OffsetBuffer<byte> temp = null;
-			temp = inputRaw.ToOffsetBuffer();
-			status = UnProtect(ref temp, false);
+			OffsetBuffer<byte> buffer = inputRaw.ToOffsetBuffer();
+			status = UnProtect(ref buffer, false);
 			if (status == SRtpStatusCode.None)
 			{
-				inputRaw = new RtpPacket(temp);
+				inputRaw = new RtpPacket(buffer);
 			}
 			return status;
 		}
@@ -181,7 +175,7 @@ namespace GarriTor.Rtp
 		{
 			lock (initLockObject)
 			{
-				if ((int)NativeMethods.srtp_create(&(pimpl->__impl), 0) != 0)
+				if (NativeMethods.srtp_create(&(pimpl->__impl), 0) != SRtpStatusCode.None)
 				{
 					return false;
 				}
