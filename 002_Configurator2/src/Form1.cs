@@ -206,8 +206,8 @@ namespace Configurator_2
         private void openFileDialog1_FileOk(object sender, System.ComponentModel.CancelEventArgs e)
         {
             var firm_ver1 = new byte[] { 0x50, 0x72, 0x6F, 0x74, 0x6F, 0x6E, 0x4F, 0x72, 0x65, 0x6C };
-            var Result = false;
-            var Result1 = false;
+            var signatureFound = false;
+            var versionMatches = false;
             var get_extended_addr = true;
             char[] soft_ver = new char[8];
             if (!RecoverycheckBox1.Checked)
@@ -230,7 +230,7 @@ namespace Configurator_2
                 // The end-of-file record starts the checks, and lines after it are never read.
                 if (str.Equals(":00000001FF"))
                 {
-                    // Searches the loaded range for the firm_ver1 byte sequence. Result ends true
+                    // Searches the loaded range for the firm_ver1 byte sequence. signatureFound ends true
                     // only if all its bytes match at one position.
                     for (long i = addrinit; i < addr; i++)
                     {
@@ -240,16 +240,16 @@ namespace Configurator_2
                             {
                                 if (firm_ver1[j] == bin_file1[j + i])
                                 {
-                                    Result = true;
+                                    signatureFound = true;
                                 }
                                 else
                                 {
-                                    Result = false;
+                                    signatureFound = false;
                                     break;
                                 }
                             }
                         }
-                        if (Result) break;
+                        if (signatureFound) break;
                     }
                     // Matches the device version text against a version string in the image.
                     // "1.0." or "2.0." shorter than seven characters needs only the same first two
@@ -260,26 +260,26 @@ namespace Configurator_2
                     {
                         // Recovery mode skips this version match but not the signature search
                         // above.
-                        if (RecoverycheckBox1.Checked) { Result1 = true; break; }
+                        if (RecoverycheckBox1.Checked) { versionMatches = true; break; }
                         if ((soft_ver[0] == '1') && (soft_ver[1] == '.') && (soft_ver[2] == '0') && (soft_ver[3] == '.') && (soft_ver.Length < 7))
                         {
-                            if ((bin_file1[i] != '1') || (bin_file1[i + 1] != '.')) continue; Result1 = true; break;
+                            if ((bin_file1[i] != '1') || (bin_file1[i + 1] != '.')) continue; versionMatches = true; break;
                         }
                         if ((soft_ver[0] == '2') && (soft_ver[1] == '.') && (soft_ver[2] == '0') && (soft_ver[3] == '.') && (soft_ver.Length < 7))
                         {
-                            if ((bin_file1[i] != '2') || (bin_file1[i + 1] != '.')) continue; Result1 = true; break;
+                            if ((bin_file1[i] != '2') || (bin_file1[i + 1] != '.')) continue; versionMatches = true; break;
                         }
                         if ((soft_ver[0] == '1') && (soft_ver[1] == '.') && (soft_ver[6] == 'P'))
                         {
-                            if ((bin_file1[i] != '1') || (bin_file1[i + 1] != '.') || (bin_file1[i + 6] != 'P')) continue; Result1 = true; break;
+                            if ((bin_file1[i] != '1') || (bin_file1[i + 1] != '.') || (bin_file1[i + 6] != 'P')) continue; versionMatches = true; break;
                         }
                         if ((soft_ver[0] == '1') && (soft_ver[1] == '.') && (soft_ver[6] == 'T'))
                         {
-                            if ((bin_file1[i] != '1') || (bin_file1[i + 1] != '.') || (bin_file1[i + 6] != 'T')) continue; Result1 = true; break;
+                            if ((bin_file1[i] != '1') || (bin_file1[i + 1] != '.') || (bin_file1[i + 6] != 'T')) continue; versionMatches = true; break;
                         }
-                        if ((soft_ver[0] == '2') && (soft_ver[1] == '.') && (bin_file1[i] == '2') && (bin_file1[i + 1] == '.') && (bin_file1[i + 6] == 'M')) { Result1 = true; break; }
+                        if ((soft_ver[0] == '2') && (soft_ver[1] == '.') && (bin_file1[i] == '2') && (bin_file1[i + 1] == '.') && (bin_file1[i + 6] == 'M')) { versionMatches = true; break; }
                     }
-                    if (!Result || !Result1)
+                    if (!signatureFound || !versionMatches)
                     {
                         MessageBox.Show("Данный файл не предназначен для данного оборудования!"); label18.Text = "Не выбран."; StartUpdate.Enabled = false; sr.Close(); return;
                     }
