@@ -7,9 +7,9 @@ namespace GarriTor
         /// </summary>
         private unsafe void DisposeNativeObjects()
         {
-            NativeHeap.Delete(stabilizer, 24);
-            NativeHeap.Delete(inputColorConverter, 44);
-            NativeHeap.Delete(outputColorConverter, 44);
+            NativeMethods.Delete(stabilizer, 24);
+            NativeMethods.Delete(inputColorConverter, 44);
+            NativeMethods.Delete(outputColorConverter, 44);
             stabilizer = null;
             inputColorConverter = outputColorConverter = null;
         }

@@ -15,36 +15,36 @@ namespace GarriTor
         /// </summary>
         public unsafe VideoStabilization()
         {
-            CommonCodec.MFVideoStabilizer* stabilizerMemory = (CommonCodec.MFVideoStabilizer*)NativeHeap.New(24);
+            CommonCodec.MFVideoStabilizer* stabilizerMemory = (CommonCodec.MFVideoStabilizer*)NativeMethods.New(24);
             try
             {
                 stabilizer = stabilizerMemory != null ? CommonCodec.MFVideoStabilizer.Construct(stabilizerMemory) : null;
             }
             catch
             {
-                NativeHeap.Delete(stabilizerMemory, 24);
+                NativeMethods.Delete(stabilizerMemory, 24);
                 throw;
             }
 
-            CommonCodec.MFColorConverter* inputMemory = (CommonCodec.MFColorConverter*)NativeHeap.New(44);
+            CommonCodec.MFColorConverter* inputMemory = (CommonCodec.MFColorConverter*)NativeMethods.New(44);
             try
             {
                 inputColorConverter = inputMemory != null ? CommonCodec.MFColorConverter.Construct(inputMemory) : null;
             }
             catch
             {
-                NativeHeap.Delete(inputMemory, 44);
+                NativeMethods.Delete(inputMemory, 44);
                 throw;
             }
 
-            CommonCodec.MFColorConverter* outputMemory = (CommonCodec.MFColorConverter*)NativeHeap.New(44);
+            CommonCodec.MFColorConverter* outputMemory = (CommonCodec.MFColorConverter*)NativeMethods.New(44);
             try
             {
                 outputColorConverter = outputMemory != null ? CommonCodec.MFColorConverter.Construct(outputMemory) : null;
             }
             catch
             {
-                NativeHeap.Delete(outputMemory, 44);
+                NativeMethods.Delete(outputMemory, 44);
                 throw;
             }
             DelegateInvocation.Invoke();

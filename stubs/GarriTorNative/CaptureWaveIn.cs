@@ -208,7 +208,7 @@ namespace Audio
                         return null;
                     data = filled.Dequeue();
                 }
-                FramePacket* packet = (FramePacket*)NativeHeap.New(sizeof(FramePacket));
+                FramePacket* packet = (FramePacket*)NativeMethods.New((uint)sizeof(FramePacket));
                 packet->buffer = (sbyte*)NativeMethods.New((uint)data.Length);
                 packet->bytesRecorded = data.Length;
                 Marshal.Copy(data, 0, new IntPtr(packet->buffer), data.Length);

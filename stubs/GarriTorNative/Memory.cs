@@ -1,5 +1,5 @@
-// Stand-in for the native half's memory management: one allocator under the names NativeMethods.New/Delete
-// and NativeHeap.New/Delete, and GCHandles through which a stand-in struct reaches its managed engine.
+// Stand-in for the native half's memory management: the allocator NativeMethods.New/Delete, and
+// GCHandles through which a stand-in struct reaches its managed engine.
 using System;
 using System.Runtime.InteropServices;
 
@@ -76,23 +76,5 @@ internal static unsafe partial class NativeMethods
     public static uint GetTickCount()
     {
         return (uint)Environment.TickCount;
-    }
-}
-
-internal static unsafe partial class NativeHeap
-{
-    public static void* New(int size)
-    {
-        return NativeBlock.Alloc(size);
-    }
-
-    public static void Delete(void* p)
-    {
-        NativeBlock.Free(p);
-    }
-
-    public static void Delete(void* p, int size)
-    {
-        NativeBlock.Free(p);
     }
 }

@@ -11,7 +11,7 @@ namespace GarriTor.Decoder
 
         public unsafe VP8Decoder()
         {
-            decoder = global::Decoder.VP8Decoder.Construct((global::Decoder.VP8Decoder*)NativeHeap.New(sizeof(global::Decoder.VP8Decoder)));
+            decoder = global::Decoder.VP8Decoder.Construct((global::Decoder.VP8Decoder*)NativeMethods.New((uint)sizeof(global::Decoder.VP8Decoder)));
         }
 
         ~VP8Decoder()
@@ -28,7 +28,7 @@ namespace GarriTor.Decoder
         {
             if (decoder != null)
             {
-                NativeHeap.Delete(decoder);
+                NativeMethods.Delete(decoder);
                 decoder = null;
             }
             if (disposing)

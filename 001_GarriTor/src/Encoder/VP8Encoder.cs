@@ -9,7 +9,7 @@ namespace GarriTor.Encoder
     public partial class VP8Encoder : APVideoEncoderBase
     {
         /// <summary>
-        /// Native encoder is placed in a 72-byte block from NativeHeap; the block is freed here
+        /// Native encoder is placed in a 72-byte block from NativeMethods.New; the block is freed here
         /// only if its construction throws, after that the native object owns it.
         /// </summary>
         public unsafe VP8Encoder()
@@ -17,14 +17,14 @@ namespace GarriTor.Encoder
         {
             try
             {
-                global::Encoder.VP8Encoder* memory = (global::Encoder.VP8Encoder*)NativeHeap.New(72);
+                global::Encoder.VP8Encoder* memory = (global::Encoder.VP8Encoder*)NativeMethods.New(72);
                 try
                 {
                     encoder = memory != null ? global::Encoder.VP8Encoder.Construct(memory) : null;
                 }
                 catch
                 {
-                    NativeHeap.Delete(memory);
+                    NativeMethods.Delete(memory);
                     throw;
                 }
                 m_isDisposed = false;

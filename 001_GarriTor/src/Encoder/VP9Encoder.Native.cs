@@ -10,7 +10,7 @@ namespace GarriTor.Encoder
             if (encoder != null)
             {
                 global::Encoder.IBaseVideoEncoder.Destruct(encoder);
-                NativeHeap.Delete(encoder);
+                NativeMethods.Delete(encoder);
                 encoder = null;
             }
         }

@@ -17,15 +17,15 @@ namespace GarriTor.Encoder
         {
             try
             {
-                global::Encoder.VP8Encoder* memory = (global::Encoder.VP8Encoder*)NativeHeap.New(72);
+                global::Encoder.VP8Encoder* memory = (global::Encoder.VP8Encoder*)NativeMethods.New(72);
                 try
                 {
-                    // A null block from NativeHeap leaves encoder null instead of throwing here.
+                    // A null block from NativeMethods.New leaves encoder null instead of throwing here.
                     encoder = memory != null ? global::Encoder.VP8Encoder.Construct(memory) : null;
                 }
                 catch
                 {
-                    NativeHeap.Delete(memory);
+                    NativeMethods.Delete(memory);
                     throw;
                 }
                 m_isDisposed = false;

@@ -72,14 +72,14 @@ namespace GarriTor.Wave
         public unsafe WaveInput()
         {
             m_isDisposed = false;
-            Audio.WaveIn* memory = (Audio.WaveIn*)NativeHeap.New(200);
+            Audio.WaveIn* memory = (Audio.WaveIn*)NativeMethods.New(200);
             try
             {
                 win = memory != null ? Audio.WaveIn.Construct(memory) : null;
             }
             catch
             {
-                NativeHeap.Delete(memory, 200);
+                NativeMethods.Delete(memory, 200);
                 throw;
             }
             win->SetBitsPerSample(16);
@@ -396,7 +396,7 @@ namespace GarriTor.Wave
             byte[] data = new byte[f->bytesRecorded];
             Marshal.Copy(new IntPtr(f->buffer), data, 0, data.Length);
             win->RelesasePacket(f->buffer);
-            NativeHeap.Delete(f, 8);
+            NativeMethods.Delete(f, 8);
 
             return data;
         }
@@ -417,14 +417,14 @@ namespace GarriTor.Wave
             if (numPackets == 0)
                 return null;
 
-            Network.RawPacket* memory = (Network.RawPacket*)NativeHeap.New(104);
+            Network.RawPacket* memory = (Network.RawPacket*)NativeMethods.New(104);
             try
             {
                 r = memory != null ? Network.RawPacket.Construct(memory) : null;
             }
             catch
             {
-                NativeHeap.Delete(memory, 104);
+                NativeMethods.Delete(memory, 104);
                 throw;
             }
 
@@ -435,14 +435,14 @@ namespace GarriTor.Wave
                     continue;
                 r->AddData(f->buffer, (uint)f->bytesRecorded);
                 win->RelesasePacket(f->buffer);
-                NativeHeap.Delete(f, 8);
+                NativeMethods.Delete(f, 8);
             }
 
             uint length = (uint)r->length;
             if (length == 0)
             {
                 r->Clear();
-                NativeHeap.Delete(r, 104);
+                NativeMethods.Delete(r, 104);
                 return null;
             }
 
@@ -450,7 +450,7 @@ namespace GarriTor.Wave
 
             Marshal.Copy(new IntPtr(r->raw_buffer), data, 0, data.Length);
             r->Clear();
-            NativeHeap.Delete(r, 104);
+            NativeMethods.Delete(r, 104);
 
             return data;
         }
@@ -563,7 +563,7 @@ namespace GarriTor.Wave
                 if (deviceToDelete != null)
                 {
                     Audio.WaveIn.CloseDevice(deviceToDelete);
-                    NativeHeap.Delete(deviceToDelete, 200);
+                    NativeMethods.Delete(deviceToDelete, 200);
                 }
                 this.win = null;
             }
