@@ -6,7 +6,7 @@ namespace GarriTor.Encoder
 		[global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Never)]
 		private unsafe global::Encoder.SpeechEncoder * encoder;
 
-		private unsafe InternalSpeechEncoder * piml;
+		private unsafe InternalSpeechEncoder * pimpl;
 
 		[global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
 		[global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Never)]
